@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// An empty asset type.
+/// </summary>
+[System.Serializable]
+public class CrateDatabase : ScriptableObject
+{
+}

@@ -1,0 +1,33 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+public class DeathTrigger : IOComponent
+{
+	[Tooltip("Name of the interactive object or game object to receive the animation trigger.")]
+	public string TargetName;
+
+	[Tooltip("Animation Triggers")]
+	public List<string> Triggers;
+
+	/// <summary>
+	/// A spawned interactive object with TargetName takes priority over a scene GameObject lookup.
+	/// Every trigger is set on the first Animator found in the target or its children.
+	/// </summary>
+	public override void OnDeath()
+	{
+		GameObject gameObject;
+		if (ScriptManager.Instance.SpawnedInstances.ContainsKey(TargetName))
+		{
+			gameObject = ScriptManager.Instance.SpawnedInstances[TargetName].gameObject;
+		}
+		else
+		{
+			gameObject = GameObject.Find(TargetName);
+		}
+		Animator componentInChildren = gameObject.GetComponentInChildren<Animator>();
+		for (int i = 0; i < Triggers.Count; i++)
+		{
+			componentInChildren.SetTrigger(Triggers[i]);
+		}
+	}
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Declares the level type without any members of its own.
+/// </summary>
+public class Monastery_Primary_036 : GameScript
+{
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Adds no members of its own, so every behaviour comes from OnboardingState.
+/// </summary>
+public class OnboardingUpgradeScopeState : OnboardingState
+{
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Card with no behavior of its own; everything comes from Card.
+/// </summary>
+public class OutpostCard : Card 
+{
+}

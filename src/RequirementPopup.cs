@@ -1,0 +1,9 @@
+using UnityEngine;
+using GameClient.Localization;
+
+/// <summary>
+/// Adds nothing to PopupWindow.
+/// </summary>
+public class RequirementPopup : PopupWindow
+{
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// Behaviour comes from DeploySquadCard; the card asset supplies the name and spawn count.
+/// </summary>
+public class SC_ScoutSquad : DeploySquadCard
+{
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace WeaponScreen
+{
+	/// <summary>
+	/// Component with no members of its own.
+	/// </summary>
+	public class UpgradeBox : MonoBehaviour
+	{
+	}
+}
