@@ -14,7 +14,8 @@ public class AIController : IOComponent
 		PingPong = 2,
 		OnceThenRandom = 3,
 		Random = 4,
-		LoopTeleport = 5
+		LoopTeleport = 5,
+		OnceThenHere = 6
 	}
 
 	[HideInInspector]

@@ -2,9 +2,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using System.Collections;
 using System;
-using FullInspector;
-using HFX.PlayMaker;
-using HutongGames.PlayMaker;
 
 /// <summary>
 /// Timed assault mission driven by spawn definitions, waves and player moves, taken either from
@@ -171,7 +168,7 @@ public class AssaultMission : DesignLib
     /// The initial wave must be the first one added. MissionScript only treats Waves[0] as the
     /// setup wave.
     /// </summary>
-    protected void CreateInitialWave( SpawnInstance[] spawns	)
+    protected void CreateInitialWave( params SpawnInstance[] spawns	)
     {
         WaveData wave = new WaveData(0.0f, spawns, 0, true);
         foreach (var spawn in wave.Spawns)
@@ -181,7 +178,7 @@ public class AssaultMission : DesignLib
         Waves.Add(wave);
     }
 
-    protected void CreateWave( float timer, int movesCleared, SpawnInstance[] spawns )
+    protected void CreateWave( float timer, int movesCleared, params SpawnInstance[] spawns )
     {
         WaveData wave = new WaveData(timer, spawns, movesCleared);
         foreach (var spawn in wave.Spawns)

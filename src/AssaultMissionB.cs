@@ -1,7 +1,4 @@
 using UnityEngine;
-using FullInspector;
-using HFX.PlayMaker;
-using HutongGames.PlayMaker;
 
 
 // AssaultB Mission

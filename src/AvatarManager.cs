@@ -554,7 +554,7 @@ public class AvatarManager : MonoBehaviour, ISingleton
                                     // A deactivating transition counts as loaded only once it
                                     // reports Off. Until then processRequest stays false and the
                                     // list is not consumed.
-                                    if (m_requests[n].transition.state == AvatarTransitionState.Off && !m_requests[n].loaded)
+                                    if (m_requests[n].transition.state == AvatarTransitionState.None && !m_requests[n].loaded)
                                     {
                                         m_requests[n].loaded = true;
                                     }

@@ -10,7 +10,7 @@ public class AvatarPartRequest
 	public AvatarTransitionManager transition 				= null;
 	
 	public AvatarLivery		livery					= null;
-	public BodyPart			bodyPart 				= BodyPart.HEAD;
+	public BodyPart			bodyPart 				= BodyPart.Head;
 	public GameObject 		reference 				= null;
 	public GameObject 		skeleton 				= null;
 	public Animator			animator				= null;

@@ -79,7 +79,7 @@ public class BloodSplatManager : MonoBehaviour, ISingleton
         m_SplatterTexturePool = new List<Texture2D>(splatterPoolSize);
         // Textures are only created at max quality. Otherwise the pool stays empty and
         // getSplatterTexture always returns false.
-        if (DeviceLODManager.Quality == DeviceLODManager.QualityLevel.Max)
+        if (DeviceLODManager.Quality == DeviceQuality.High)
         {
             for (int i = 0; i < splatterPoolSize; i++)
             {

@@ -144,7 +144,7 @@ public class CardInfoPopup : PopupWindow
             Crate recommendedShopCrate = MultiplayerDatabase.GetRecommendedShopCrate(currentItem.baseCard);
             if (recommendedShopCrate != null)
             {
-                PopupManager.Instance.Show(PopupManager.EPopupType.CRATE_INFO, new CrateInfoPopup.Context
+                PopupManager.Instance.Show(PopupManager.EPopupType.CrateInfo, new CrateInfoPopup.Context
                 {
                     crate = recommendedShopCrate,
                     isShopOffer = true
@@ -227,7 +227,7 @@ public class CardInfoPopup : PopupWindow
                 flag = (currentItem.count >= requirements.cardsNeeded && PlayerInventory.Instance.cash >= requirements.softCurrencyCost);
                 costRoot.SetActive(true);
                 xpBonus.text = requirements.xpReward.ToString();
-                upgradeCost.Display(requirements, currentItem.baseCard);
+                upgradeCost.Display((PriceBundle)requirements, currentItem.baseCard);
                 upgradeButton.gameObject.SetActive(true);
                 upgradeButton.Highlight(flag);
             }

@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 
 using UnityEngine;
-using HFX.AI;
-using HFX.Scripting;
 
 /// <summary>
 /// Troop that walks to a defensive waypoint and launches drones: the first one at once, then one

@@ -3,8 +3,6 @@ using System.Collections.Generic;
 
 using UnityEngine;
 
-using HFX.AI;
-using HFX.Scripting;
 
 /// <summary>
 /// Troop that shields its starting base for TimedImmune seconds, raises friendly bases' HP ceiling,

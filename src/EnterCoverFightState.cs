@@ -24,7 +24,7 @@ internal class EnterCoverFightState : BaseCoverFightState
 		// first. Cover is applied in Tick once the strafe ends.
 		if (fromFightingPosition == CombatController.CoverPosition.Left)
 		{
-			if (coverPosition == CombatController.CoverPosition.Full || coverPosition == CombatController.CoverPosition.Crouch)
+			if (coverPosition == CombatController.CoverPosition.Hunker || coverPosition == CombatController.CoverPosition.Crouch)
 			{
 				Owner.Owner.PathController.SetMovementData("CoverStrafe_R", true);
 			}
@@ -36,7 +36,7 @@ internal class EnterCoverFightState : BaseCoverFightState
 		}
 		else if (fromFightingPosition == CombatController.CoverPosition.Right)
 		{
-			if (coverPosition == CombatController.CoverPosition.Full || coverPosition == CombatController.CoverPosition.Crouch)
+			if (coverPosition == CombatController.CoverPosition.Hunker || coverPosition == CombatController.CoverPosition.Crouch)
 			{
 				Owner.Owner.PathController.SetMovementData("CoverStrafe_L", true);
 			}

@@ -7,20 +7,14 @@ using GameClient;
 using GameClient.Flow;
 using GameClient.UI;
 using GameClient.Utils;
-using GameClient.Services.Auth;
-using HFXOnline.AgentServices;
 using HFXOnline.Core;
-using HFXOnline.Foundation;
 using HfxLocalization;
-using HFXOnline.Houston.DataModel.StoreData;
-using HfxLocalization.Loading;
-using GameClient.Ui;
+using static HFXOnline.Houston.DataModel.StoreData;
 using GameClient.Localization;
 using GameClient.Online;
 using GameClient.Online.Controllers;
 using GameClient.Online.Services;
 using GameClient.Store;
-using HFXOnline.Houston.DataModel.StoreData;
 using GameClient.Analytics;
 using SniperRemote.Client;
 using AssetBundles;
@@ -154,6 +148,36 @@ public class FlowManager : MonoBehaviour
             {
                 OnEvent( onEvent );
             }
+        }
+    }
+
+    /// <summary>
+    /// Registered callbacks get every flow event, lower priorities first, in registration order
+    /// within a priority.
+    /// </summary>
+    static public void Register( OnFlowEvent callback, uint priority = 0 )
+    {
+        int index = RegisteredEntries.FindLastIndex( entry => entry.priority <= priority ) + 1;
+        RegisteredEntries.Insert( index, new FlowEntry { onEvent = callback, priority = priority } );
+        RebuildOnEvent();
+    }
+
+    static public void Unregister( OnFlowEvent callback )
+    {
+        int index = RegisteredEntries.FindLastIndex( entry => entry.onEvent == callback );
+        if ( index >= 0 )
+        {
+            RegisteredEntries.RemoveAt( index );
+            RebuildOnEvent();
+        }
+    }
+
+    static private void RebuildOnEvent()
+    {
+        OnEvent = null;
+        foreach ( FlowEntry entry in RegisteredEntries )
+        {
+            OnEvent += entry.onEvent;
         }
     }
 
@@ -578,7 +602,7 @@ public class FlowManager : MonoBehaviour
         {
             while ( true )
             {
-                ShadowNetPopups.Instance.ShowContinuablePopup( serverStatusMessage, ErrorPopup.ContinuablePopup.EButtonConfiguration.ContinueButton,
+                ShadowNetPopups.Instance.ShowContinuablePopup( serverStatusMessage, GameClient.UI.ErrorPopup.ContinuablePopup.EButtonConfiguration.ContinueButton,
                     () => { Application.OpenURL("https://play.google.com/store/apps/details?id=com.valdemex.snipe"); } );
 
                 while ( ShadowNetPopups.Instance.IsShowingPopup )

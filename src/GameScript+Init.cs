@@ -1,8 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using HFX.Localization;
-using HFX.UI;
-using HFX.Graphics;
 using ScriptCommand;
 
 public partial class GameScript : ScriptableObject

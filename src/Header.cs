@@ -2,17 +2,11 @@ using UnityEngine;
 using System.Collections.Generic;
 using System;
 using System.Globalization;
-using HfxFramework;
 using UnityEngine.UI;
 using GameClient;
-using GameClient.Art;
 using GameClient.Localization;
-using GameClient.Core;
 using GameClient.PersistentData;
 using HfxLocalization;
-using Facebook;
-using GameClient.Music;
-using GameClient.Control.Services;
 
 
 /// <summary>

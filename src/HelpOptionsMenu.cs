@@ -1,7 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using GameClient.Core;
-using GameClient.Services;
 
 public class HelpOptionsMenu : MonoBehaviour 
 {

@@ -286,7 +286,7 @@ public class HumanoidTargetController : TargetController, IEffectsUser
     {
         // The splatter texture is only used with blood on, high quality and a splat manager
         // present.
-        if (GameClient.PersistentData.PlayerProfile.Instance.bloodOn && DeviceLODManager.Quality == GameClient.QualityLevel.High && BloodSplatManager.Instance != null)
+        if (GameClient.PersistentData.PlayerProfile.Instance.bloodOn && DeviceLODManager.Quality == DeviceQuality.High && BloodSplatManager.Instance != null)
         {
             if (BloodSplatManager.Instance.getSplatterTexture(out m_SplatterTexture))
             {

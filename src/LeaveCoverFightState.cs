@@ -11,7 +11,7 @@ internal class LeaveCoverFightState : BaseCoverFightState
 		// The current yaw is kept so crouch cover faces the direction the soldier already faces.
 		m_TargetAngle = Owner.transform.eulerAngles.y;
 		m_FightPosition = fightPosition;
-		if (coverPosition == CombatController.CoverPosition.Full)
+		if (coverPosition == CombatController.CoverPosition.Hunker)
 		{
 			Owner.Owner.SetAnimatorValue("FullCover", false);
 			Owner.Owner.SetAnimatorTrigger("LeaveFullCover");
@@ -25,7 +25,7 @@ internal class LeaveCoverFightState : BaseCoverFightState
 			(Owner.Owner as Character).SetOffCover();
 			break;
 		case CombatController.CoverPosition.Right:
-			if (coverPosition == CombatController.CoverPosition.Full || coverPosition == CombatController.CoverPosition.Crouch)
+			if (coverPosition == CombatController.CoverPosition.Hunker || coverPosition == CombatController.CoverPosition.Crouch)
 			{
 				Owner.Owner.PathController.SetMovementData("CoverStrafe_R", true);
 			}
@@ -37,7 +37,7 @@ internal class LeaveCoverFightState : BaseCoverFightState
 			SetStrafeDestination(Owner.Owner.transform.position + Owner.Owner.transform.right, false);
 			break;
 		case CombatController.CoverPosition.Left:
-			if (coverPosition == CombatController.CoverPosition.Full || coverPosition == CombatController.CoverPosition.Crouch)
+			if (coverPosition == CombatController.CoverPosition.Hunker || coverPosition == CombatController.CoverPosition.Crouch)
 			{
 				Owner.Owner.PathController.SetMovementData("CoverStrafe_L", true);
 			}

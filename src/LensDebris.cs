@@ -1,5 +1,4 @@
 using HfxCore;
-using HfxOnline;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;

@@ -3,11 +3,9 @@ using GooglePlayGames;
 using UnityEngine;
 using System.Collections;
 using SniperRemote.Client;
-using ShadowNet.SignalClient;
 using GameClient.UI;
 using AssetBundles;
 using HfxCore;
-using GameClient.Audio;
 
 public class LoginManager : MonoBehaviour, ISingleton
 {

@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using UnityEngine.UI;
 using System;
-using CoverCheck;
 
 /// <summary>
 /// AI script for multiplayer bases.
@@ -234,7 +233,7 @@ public class MPBaseAIController : AIController
             for( int i=0; i<htc.bodyRegions.Length; ++i )
             {
                 htc.bodyRegions[i].damageMultiplier = Owner.TargetController.defaultDamageMultiplier;
-                if (htc.bodyRegions[i].regionColor == BodyRegionColor.Red)
+                if (htc.bodyRegions[i].regionColor == BodyRegion.BodyRegionVertexColor.Head)
                 {
                     htc.bodyRegions[i].damageMultiplier *= headShotDmg;
                 }
@@ -387,14 +386,14 @@ public class MPBaseAIController : AIController
 		//-- Shooting from the hip
 		SyncRandom();
         UnitCard card = Owner.GetDeploymentCard() as UnitCard;
-		if ( card != null && card.UsePath == UnitCard.UsePathType.UsePath )
+		if ( card != null && card.UsePath == UnitCard.PathSelections.LowPath )
 		{
 			float fireDirAngle = (Team == 0) ? -90f : 90f;
 			float fireTime1 = UnityEngine.Random.Range(1f, MinFightTimer);
 			float fireTime2 = UnityEngine.Random.Range(4f, 6f);
 
 			var s1 = CombatController.CoverPosition.Crouch;
-			var s2 = (UnityEngine.Random.Range(0, 2) == 0) ? CombatController.CoverPosition.LeftShoulder : CombatController.CoverPosition.RightShoulder;
+			var s2 = (UnityEngine.Random.Range(0, 2) == 0) ? CombatController.CoverPosition.Left : CombatController.CoverPosition.Right;
 
 			MultiplayerMission.SingletonInstance.SetCoverFighting( Owner.name, "", fireDirAngle, fireTime1, s1, fireDirAngle, fireTime2, s2 );
 		}

@@ -370,7 +370,7 @@ public class MPTrainingController : IOComponent
 			tc.RayCollisionPoint((int) TargetController.UnifiedRayCollisionPointEnum.TOP), tc.RayCollisionPoint((int) TargetController.UnifiedRayCollisionPointEnum.CHEST), false);
 
 		// color-code debug output of LOS from vantage(?) to player
-		if (value == Cover2.Value.Clear)
+		if (value == Cover2.Value.Open)
 		{
 			Debug.DrawLine(sniperPos, target.TargetController.RayCollisionPoint((int) TargetController.UnifiedRayCollisionPointEnum.LEFTFOOT), Color.green);
 		}
@@ -620,9 +620,9 @@ public class MPTrainingController : IOComponent
 			Cover2.Value value = Cover2.Calculate(pos, target.transform.position, target.TargetController.RayCollisionPoint((int) TargetController.UnifiedRayCollisionPointEnum.LEFTFOOT).y,
 				target.TargetController.RayCollisionPoint((int) TargetController.UnifiedRayCollisionPointEnum.TOP), target.TargetController.RayCollisionPoint((int) TargetController.UnifiedRayCollisionPointEnum.CHEST), false);
 
-			Debug.DrawLine(pos, target.transform.position, value == Cover2.Value.Concealed || value == Cover2.Value.Clear ? Color.green : Color.red);
+			Debug.DrawLine(pos, target.transform.position, value == Cover2.Value.Concealed || value == Cover2.Value.Open ? Color.green : Color.red);
 
-			if (value == Cover2.Value.Clear)
+			if (value == Cover2.Value.Open)
 			{
 				indicesClear.Add(i);
 			}

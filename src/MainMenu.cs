@@ -9,8 +9,6 @@ using UnityEngine.UI;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using GameClient.Control.Services;
-using GameClient.Music;
 
 public class MainMenu : FrontEndMenu 
 {
@@ -81,11 +79,11 @@ public class MainMenu : FrontEndMenu
 		m_upgradeablePerksCounter.UpdateValue();
         var allTroopCards = MultiplayerDatabase.GetCollectibleCardsOfType<DeploymentCard>();
 		// Format gives owned/total with two digits, e.g. 7 of 24 reads "07/24 COLLECTED".
-		m_unitsTallyText.text = string.Format(LocalizationDatabase.ExpandLocPlaceholders(m_collectedTextFormat), allTroopCards.Where(c => c.HaveCard()).Count(), allTroopCards.Count());
+		m_unitsTallyText.text = string.Format(TextLocalizationHelper.ExpandLocPlaceholders(m_collectedTextFormat), allTroopCards.Where(c => Inventory.HasCard(c)).Count(), allTroopCards.Count());
 		var allGearCards = MultiplayerDatabase.GetCollectibleCardsOfType<GearCard>();
-		m_gearTallyText.text = string.Format(LocalizationDatabase.ExpandLocPlaceholders(m_collectedTextFormat), allGearCards.Where(c => c.HaveCard()).Count(), allGearCards.Count());
+		m_gearTallyText.text = string.Format(TextLocalizationHelper.ExpandLocPlaceholders(m_collectedTextFormat), allGearCards.Where(c => Inventory.HasCard(c)).Count(), allGearCards.Count());
 		
-		m_currentRankText.SetTemplateText(MedalReward.GetCurrent().ToString());
+		m_currentRankText.SetTemplateText(MultiplayerProfile.Instance.Medals.ToString());
 		m_currentGunName.SetTemplateText(currentGun.GetLocalizedName());
 
 		MissionManager.Instance.RefreshTimers();

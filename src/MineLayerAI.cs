@@ -76,7 +76,7 @@ public class MineLayerAI : MPBaseAIController
 			{
 				this.LayingMine = 0f;
 				base.Owner.SetAnimatorValue ("PlayContextual", 0);
-				base.SetState (new MPMoveState (this, MPBaseAIController.DefaultMovementType));
+				base.SetState (new MPMoveState (this, base.DefaultMovementType));
 			}
 			else
 			{
@@ -103,7 +103,7 @@ public class MineLayerAI : MPBaseAIController
 					{
 						','
 					});
-					base.SetState (new MPMoveState (this, MPBaseAIController.DefaultMovementType));
+					base.SetState (new MPMoveState (this, base.DefaultMovementType));
 				}
 			}
 		}

@@ -198,7 +198,7 @@ public class MissionManager : ISingleton
 	/// <summary>
 	/// A sniper debug mission overrides the sniper mode with its own package type, including PVP.
 	/// </summary>
-	public MissionPackage.MissionType CurrentSniperMode { get { return DebugMission != null && DebugMission.RequiredGun == GUNTYPE.SNIPER ? DebugMission.Package.Type : m_currentSniperMission; } }
+	public MissionPackage.MissionType CurrentSniperMode { get { return DebugMission != null && DebugMission.RequiredGun == Gun.GunType.Sniper ? DebugMission.Package.Type : m_currentSniperMission; } }
 
 	public MissionStatus CurrentMissionStatus
 	{
@@ -264,7 +264,7 @@ public class MissionManager : ISingleton
 
 	public MissionPackage GetMissionPackageForGun(Gun g)
 	{
-		if (g.Type == GUNTYPE.SNIPER)
+		if (g.Type == Gun.GunType.Sniper)
 		{
 			// Sniper guns use whichever of BlackOps or Primary is the current sniper package, not
 			// the gun-to-type table.
@@ -316,7 +316,7 @@ public class MissionManager : ISingleton
 		m_currentMission = mission;
 		CurrentMissionStatus.Mission = mission;
 		// Remembers the last non-PVP sniper package so the sniper mode returns to it later.
-		if (mission != null && mission.RequiredGun == GUNTYPE.SNIPER && mission.Package.Type != MissionPackage.MissionType.PVP)
+		if (mission != null && mission.RequiredGun == Gun.GunType.Sniper && mission.Package.Type != MissionPackage.MissionType.PVP)
 		{
 			m_currentSniperMission = mission.Package.Type;
 		}

@@ -1,6 +1,5 @@
 using System.Collections;
 using UnityEngine;
-using HeavyFirepower;
 
 /// <summary>
 /// Mission script for a timed drone level: two enemy waves, each must be wiped out before the clock

@@ -1,6 +1,5 @@
 using System.Collections;
 using UnityEngine;
-using HeavyFirepower;
 
 /// <summary>
 /// Mission script for a timed drone level with three enemy waves and a 40 second clock.

@@ -1,7 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using Shared;
-using Shared.POI;
 
 /**
  *  Mission script

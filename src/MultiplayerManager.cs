@@ -7,9 +7,6 @@ using UnityEngine;
 
 using AssetBundles;
 using HfxCore;
-using HfxCore.Xml;
-using Inventory;
-using Bundles;
 using GameClient.Analytics;
 using SniperRemote.Dtos.PlayerLoadoutStore;
 using SniperRemote.Client;

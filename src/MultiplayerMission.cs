@@ -129,7 +129,7 @@ public class MultiplayerMission : DesignLib, ISingleton
         if (timeLeft > 0f) 
         {
             RespawnText.gameObject.SetActive(true);
-            string text = string.Format(MelnoliaLocalization.TextLocalizationHelper.ExpandLocPlaceholders("$[1171:RESPAWN IN {0} SECONDS]"), (int)(timeLeft + 0.999f));
+            string text = string.Format(HfxLocalization.TextLocalizationHelper.ExpandLocPlaceholders("$[1171:RESPAWN IN {0} SECONDS]"), (int)(timeLeft + 0.999f));
             ShowTimerMessage(text);
             UIManager.Instance.ShootButton.gameObject.SetActive(false);
             TugOWar.Instance.SetMapRespawnTimerValue((int)(timeLeft + 0.999f));

@@ -5,7 +5,6 @@ using GameClient.Analytics;
 using System;
 using SniperRemote.Dtos;
 using SniperRemote.Client;
-using ShadowNet.SignalClient;
 
 /// <summary>
 /// Per-match result for a two-player game: playerInfo always holds exactly two entries, index 0 and

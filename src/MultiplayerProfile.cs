@@ -277,7 +277,7 @@ public class MultiplayerProfile : ISingleton
    public static MultiplayerProfile Create()
    {
       Instance = new MultiplayerProfile();
-      MultiplayerProfile.SingletonList.Add(Instance);
+      SingletonList.Add(Instance);
       Instance.Initialize();
       return Instance;
    }
@@ -288,7 +288,7 @@ public class MultiplayerProfile : ISingleton
       OnDelayedCrateStartTimer = null;
       OnDelayedCrateUnlock = null;
 
-      MultiplayerProfile.SingletonList.Remove(Instance);
+      SingletonList.Remove(Instance);
       Instance = null;
    }
    private void Initialize()

@@ -1,11 +1,10 @@
 using UnityEngine;
 using UnityEngine.UI;
 
-using MelnoliaLocalization;
+using HfxLocalization;
 
 using System;
 
-using UI;
 
 public class MultiplayerRosterCard : MonoBehaviour 
 {

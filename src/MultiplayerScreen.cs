@@ -2,7 +2,6 @@ using System.Collections;
 
 using GameClient.Analytics;
 using GameClient.Localization.UI;
-using SniperRemote.Dto.Client;
 using SniperRemote.Client;
 
 using AssetBundles;
@@ -11,7 +10,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Events;
 
-using UIPresenter = FrontEndManager.UIPresenter;
 using OnCompletedTasksDelegate = FrontEndManager.OnCompletedTasksDelegate;
 
 /// <summary>

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using GameClient.Analytics;
-using GameClient.Inventory;
 using GameClient.Store;
 using HFXOnline.Houston.DataModel;
 using UnityEngine;

@@ -1,8 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using UnityEngine.UI;
-using HfxPlatform.iOS;
-using GameKit;
 using System;
 using System.Text;
 using SniperRemote.Client;
@@ -10,7 +8,6 @@ using SniperRemote.Dtos;
 using GameClient.Online;
 using GameClient.Online.DataModel;
 using GameClient.Online.Services;
-using GameClient.Online.Exceptions;
 
 public class OptionsMenu : FrontEndMenu {
 

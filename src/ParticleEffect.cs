@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using HfxCore;
-using HfxMiniJSON;
 
 [System.Serializable]
 public class ParticleEffect 

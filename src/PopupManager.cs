@@ -2,7 +2,6 @@ using System;
 using UnityEngine;
 using UnityEngine.UI;
 using System.Collections;
-using GameClient.PersistentData.FrontEndTransition;
 
 public class PopupManager : MonoBehaviour, ISingleton
 {

@@ -113,7 +113,7 @@ public class PriceBundle
 	{
 		if(Blueprints > 0)
 		{
-			GameClient.PersistentData.Inventory.TrySpendCards( gun.GetBluePrint() , Blueprints, onSuccessCallback);
+			Inventory.TrySpendCards( gun.GetBluePrint() , Blueprints, onSuccessCallback);
 		}
 		else if(onSuccessCallback != null)
 		{

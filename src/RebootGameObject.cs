@@ -1,7 +1,6 @@
 using System.Collections;
 using AssetBundles;
 using GameClient.Analytics;
-using GameClient.Online.Services.ModuleMgmt;
 using GameClient.Utils;
 using UnityEngine;
 using UnityEngine.SceneManagement;

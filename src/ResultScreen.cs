@@ -7,7 +7,6 @@ using System;
 using System.Collections;
 using Cyvemex.UI;
 using GameClient.Analytics;
-using GameClient.Managers;
 using HfxLocalization;
 
 using System.Linq;

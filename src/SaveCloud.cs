@@ -1,5 +1,4 @@
 using GameClient.PersistentData;
-using SimpleJson;
 using SniperRemote.Client;
 using SniperRemote.Dtos.KeyValueStore;
 

@@ -3,7 +3,6 @@ using System;
 using System.Linq;
 using System.Collections;
 using System.Collections.Generic;
-using SimpleJson;
 using GameClient.PersistentData;
 using SniperRemote.Client;
 using SniperRemote.Dtos;
@@ -1174,6 +1173,18 @@ class SaveData : ISaveData, ISingleton
                 System.Globalization.NumberStyles.Float,
                 System.Globalization.CultureInfo.InvariantCulture,
                 out result);
+    }
+
+    /// <summary>
+    /// Reads a date written by Format(DateTime): its ticks.
+    /// </summary>
+    static public bool TryParseDate(string value, out DateTime result)
+    {
+        long ticks;
+        bool ok = Int64.TryParse(value, System.Globalization.NumberStyles.None, System.Globalization.CultureInfo.InvariantCulture, out ticks)
+                  && ticks <= DateTime.MaxValue.Ticks;
+        result = ok ? new DateTime(ticks) : default(DateTime);
+        return ok;
     }
     #endregion
     

@@ -236,7 +236,7 @@ public class ScriptManager : MonoBehaviour, ISingleton
         StartCoroutine(DownloadResources());
     }
 
-    IEnumerator DownloadResources()
+    System.Collections.IEnumerator DownloadResources()
     {
 
         // 1 Triple check guns are loaded

@@ -225,7 +225,7 @@ public class ShieldBearerAI : MPBaseAIController
 			if (this.BaseInRange && this.ShieldUp <= 0f)
 			{
 				base.MyState = MPBaseAIController.State.Fighting;
-				this.MinimalFightTimer = this.MinFightTimer;
+				this.MinimalFightTimer = MinFightTimer;
 				base.SetState (new PickTargetState (this));
 			}
 		}

@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 
 using GameClient.Analytics;
-using SniperRemote.Dto.Client;
 using SniperRemote.Client;
 
 /// <summary>

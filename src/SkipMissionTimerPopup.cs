@@ -1,6 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
-using GameClient;
+using GameClient.PersistentData;
 
 public class SkipMissionTimerPopup : PopupWindow 
 {

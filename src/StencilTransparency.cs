@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using PigLib.Diagnostics;
 using UnityEngine;
 using UnityEngine.Rendering;
 using UnityEngine.Serialization;

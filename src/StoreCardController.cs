@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using GameClient.Rest.Processors;
 using GameClient.PersistentData;
 using SniperRemote.Dtos;
 using SniperRemote.Client;
@@ -9,7 +8,6 @@ using HFXOnline.Houston.DataModel;
 using GameClient.Online;
 using GameClient.Analytics;
 using System.Collections;
-using HfxOnline;
 
 /// <summary>
 /// Caches the server's card offers keyed by deployment name, with the time they expire.

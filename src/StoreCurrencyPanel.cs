@@ -6,7 +6,7 @@ using GameClient.Store;
 using GameClient.Analytics;
 using System;
 using System.Globalization;
-using GameClient.Online;
+using Services = GameClient.Online.Services;
 
 /// <summary>
 /// Contains variables and helpers which set controls on store panels which purchase game currency

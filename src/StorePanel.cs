@@ -1,5 +1,4 @@
 using GameClient.Online;
-using GameClient.Rest;
 using GameClient.Store;
 using HFXOnline.Houston.DataModel;
 using HfxLocalization;

@@ -1,6 +1,5 @@
 using GameClient;
 using GameClient.Analytics;
-using GameClient.Dialog;
 using GameClient.Store;
 using GameClient.UI;
 using HFXOnline.Houston.DataModel;

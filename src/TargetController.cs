@@ -221,7 +221,16 @@ public class TargetController : IOComponent
 	}
 
 
-    
+	/// <summary>
+	/// The indices of RayCollisionPoint's sample points, in the order cover checks pass them.
+	/// </summary>
+	public enum UnifiedRayCollisionPointEnum
+	{
+		LEFTFOOT = 0,
+		TOP = 1,
+		CHEST = 2
+	}
+
 	public virtual Vector2 RayCollisionPoint(int index)
 	{
 		return Vector2.zero;

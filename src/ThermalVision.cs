@@ -1,5 +1,4 @@
 using HfxCore;
-using Pooling;
 using UnityEngine;
 using UnityEngine.Rendering;
 

@@ -3,9 +3,6 @@ using System.Collections.Generic;
 
 using UnityEngine;
 
-using HFX.Achievements;
-using HFX.Authorization;
-using HFX.Scripting;
 
 /// <summary>
 /// Card for a deployable troop; stat strings can be shown per second by dividing by the server fire

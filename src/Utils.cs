@@ -8,7 +8,7 @@ using System.Collections.Generic;
 
 using UnityEngine;
 
-class Utils
+static class Utils
 {
 	/// <summary>
 	/// Heading on the XZ plane in degrees, with 0 toward +z and 90 toward +x. A target at +z gives
@@ -116,7 +116,7 @@ class Utils
 	/// Breadth-first search. It returns the shallowest match, which can be source itself, or null
 	/// if nothing matches.
 	/// </summary>
-	public static Transform RecursiveFind ( Transform source, string name )
+	public static Transform RecursiveFind ( this Transform source, string name )
 	{
 		List<Transform> next = new List<Transform> ( );
 		List<Transform> children = new List<Transform> ( );

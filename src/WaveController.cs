@@ -1,4 +1,3 @@
-using HfxEngine;
 using UnityEngine;
 
 /// <summary>

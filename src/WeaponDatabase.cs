@@ -31,8 +31,8 @@ public class WeaponDatabase : ScriptableObject {
         // without gaps.
         m_Guns = new List<Gun>[System.Enum.GetNames(typeof(Gun.GunType)).Length];
 
-        m_Guns[(int)Gun.GunType.AssaultRifle] = AssaultRifles;
-        m_Guns[(int)Gun.GunType.SniperRifle] = SniperGuns;
+        m_Guns[(int)Gun.GunType.Assault] = AssaultRifles;
+        m_Guns[(int)Gun.GunType.Sniper] = SniperGuns;
         m_Guns[(int)Gun.GunType.Shotgun] = Shotguns;
         m_Guns[(int)Gun.GunType.Drone] = Drones;
 	}

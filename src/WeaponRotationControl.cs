@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Hfx.Unity.Frontend;
 
 /// <summary>
 /// Singleton that turns and pinch-zooms the displayed weapon by touch, and blends it back to its

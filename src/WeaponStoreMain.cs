@@ -4,9 +4,7 @@ using GameClient.PersistentData;
 using GameClient.Analytics;
 using UnityEngine;
 using Object = UnityEngine.Object;
-using DG.Tweening;
 using SniperRemote.Client;
-using GameClient.ExternalUI;
 
 /// <summary>
 /// Weapon store front-end component with no members of its own.

@@ -1,4 +1,3 @@
-using GameClient.Chat;
 using GameClient.PersistentData;
 using GameClient;
 using SniperRemote.Settings;
@@ -6,11 +5,8 @@ using System;
 using UnityEngine;
 using GameClient.Analytics;
 using SniperRemote.Dtos;
-using MissingDrones;
-using DG.Tweening;
 using GameClient.Localization.UI;
 using SniperRemote.Client;
-using GameClient.ExternalUI;
 using Object = UnityEngine.Object;
 using ChatSettingsObject = SniperRemote.Settings.ChatSettings;
 

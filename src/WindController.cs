@@ -1,4 +1,3 @@
-using HfxEngine;
 using UnityEngine;
 
 public class WindController : MonoBehaviour 

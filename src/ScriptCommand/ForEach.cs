@@ -39,7 +39,7 @@ namespace ScriptCommand
             end = line.IndexOf('"', start + 1);
             string sourceValues = line.Substring(start, end - start);
 
-            ScriptCommand command = new ForEachCommand(target, sourceValues);
+            CommandBlock command = new ForEachCommand(target, sourceValues);
             command.ConditionTree = null;
             command.CommandString = line;
             return command;

@@ -453,7 +453,7 @@ namespace WeaponScreen
                     Crate crate = MultiplayerDatabase.GetRecommendedShopCrate(owned.baseCard);
 
                     if (crate != null)
-                        PopupManager.Instance.Show(PopupManager.EPopupType.Crate_InfoPopup, new CrateInfoPopup.Context()
+                        PopupManager.Instance.Show(PopupManager.EPopupType.CrateInfo, new CrateInfoPopup.Context()
                         {
                             crate = crate,
                             isShopOffer = true,
@@ -538,32 +538,32 @@ namespace WeaponScreen
 
             switch (buttonIndex)
             {
-                case (int)Gun.UpgradeType.None:
+                case (int)Gun.EUpgradeAnimationType.None:
                     {
                         break;
                     }
-                case (int)Gun.UpgradeType.Muzzle: 
+                case (int)Gun.EUpgradeAnimationType.Muzzle: 
                     {
                         upgradeTr1 = GetTransformWithName(trs, "Hlpr_Muzzle");
                         upgradeTr2 = GetTransformWithName(trs, "Hlpr_Muzzle_Upgrade");
                         upgradeTypes = custom.muzzleData.m_UpgradeGameObjects;
                         break;
                     }
-                case (int)Gun.UpgradeType.Stock: 
+                case (int)Gun.EUpgradeAnimationType.Stock: 
                     {   
                         upgradeTr1 = GetTransformWithName(trs, "Hlpr_Stock");
                         upgradeTr2 = GetTransformWithName(trs, "Hlpr_Stock_Upgrade");
                         upgradeTypes = custom.stockData.m_UpgradeGameObjects;
                         break; 
                     }
-                case (int)Gun.UpgradeType.Scope: 
+                case (int)Gun.EUpgradeAnimationType.Scope: 
                     {   
                         upgradeTr1 = GetTransformWithName(trs, "Hlpr_Scope");
                         upgradeTr2 = GetTransformWithName(trs, "Hlpr_Scope_Upgrade");
                         upgradeTypes = custom.scopeData.m_UpgradeGameObjects;
                         break; 
                     }
-                case (int)Gun.UpgradeType.Clip: 
+                case (int)Gun.EUpgradeAnimationType.Magazine: 
                     {   
                         upgradeTr1 = GetTransformWithName(trs, "Ctrl_Clip");
                         upgradeTr2 = GetTransformWithName(trs, "Ctrl_Clip_Upgrade");

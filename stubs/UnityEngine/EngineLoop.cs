@@ -150,6 +150,7 @@ namespace UnityEngine
                 Time.AdvanceFixed();
             }
 
+            PendingOperations.Poll();
             SendToUpdated(0);
             CoroutineScheduler.ResumeAfterUpdate();
             SendToUpdated(1);

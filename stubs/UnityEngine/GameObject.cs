@@ -340,6 +340,26 @@ namespace UnityEngine
         #region Find
 
         /// <summary>Finds an active GameObject by name, or by a path such as "Root/Child".</summary>
+        /// <summary>Calls the method of that name on every MonoBehaviour of this object.</summary>
+        public void SendMessage(string methodName, object value, SendMessageOptions options)
+        {
+            foreach (Component component in m_Components.ToArray())
+            {
+                MonoBehaviour behaviour = component as MonoBehaviour;
+                System.Reflection.MethodInfo method = (object)behaviour == null ? null
+                    : Messages.Find(behaviour.GetType(), methodName, value == null ? 0 : 1)
+                        ?? Messages.Find(behaviour.GetType(), methodName, 0);
+                if (method != null)
+                {
+                    Messages.Call(method, behaviour, method.GetParameters().Length == 0 ? null : new object[] { value });
+                }
+                else if (options == SendMessageOptions.RequireReceiver && (object)behaviour != null)
+                {
+                    Debug.LogError("SendMessage " + methodName + " has no receiver on " + name);
+                }
+            }
+        }
+
         public static GameObject Find(string name)
         {
             int slash = name.IndexOf('/');
@@ -387,5 +407,11 @@ namespace UnityEngine
         }
 
         #endregion
+    }
+
+    public enum SendMessageOptions
+    {
+        RequireReceiver = 0,
+        DontRequireReceiver = 1
     }
 }

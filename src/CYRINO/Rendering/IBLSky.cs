@@ -100,6 +100,16 @@ namespace CYRINO.Rendering
             RenderSettings.fogEndDistance = mFogEnd;
         }
 
+        /// <summary>
+        /// Applies the sky with the capture's ambient colour for a cubemap render; ApplySky
+        /// restores the sky's own ambient afterwards.
+        /// </summary>
+        public void PrepareForCMRender(Color ambientColor)
+        {
+            ApplySky();
+            RenderSettings.ambientLight = ambientColor;
+        }
+
         void Start()
         {
             ApplySky();

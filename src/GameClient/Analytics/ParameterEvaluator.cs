@@ -50,7 +50,7 @@ namespace GameClient.Analytics
                     // Adds the seconds played since PlaytimeTracker started to the saved total.
                     // For example, 3600 saved seconds plus 120 in this session gives "3720".
                     TimeSpan tempTimeSpan = TimeSpan.FromSeconds(Time.realtimeSinceStartup - PlaytimeTracker.Instance.startTime);
-                    parameterValue = (GameClient.SaveData.Instance.TotalTimePlayed.TotalSeconds + tempTimeSpan.TotalSeconds).ToString();
+                    parameterValue = (SaveData.Instance.TotalTimePlayed.TotalSeconds + tempTimeSpan.TotalSeconds).ToString();
                     break;
 
                 case EParameter.gameCompleted:
@@ -91,7 +91,7 @@ namespace GameClient.Analytics
 
                 case EParameter.userLocalTime:
                     // The "o" format is the round-trip ISO 8601 form and includes the offset.
-                    parameterValue = GameClient.TimeManager.Now.ToString("o");
+                    parameterValue = TimeManager.Now.ToString("o");
                     break;
 
                 case EParameter.xp:
@@ -300,7 +300,7 @@ namespace GameClient.Analytics
                     break;
 
                 case EParameter.loadout:
-                    parameterValue = GetLoadout(GameClient.PersistentData.MultiplayerProfile.Instance.currentGearLoadout);
+                    parameterValue = GetLoadout(MultiplayerProfile.Instance.currentGearLoadout);
                     break;
 
                 case EParameter.sessionDuration:
@@ -602,38 +602,38 @@ namespace GameClient.Analytics
         {
             string result = string.Empty;
 
-            if (GameClient.PersistentData.MultiplayerProfile.Instance.currentDelayedCrateBeingOpened != null)
+            if (MultiplayerProfile.Instance.currentDelayedCrateBeingOpened != null)
             {
-                for (int i = 0; i < GameClient.PersistentData.MultiplayerProfile.Instance.delayedCrates.Length; i++)
+                for (int i = 0; i < MultiplayerProfile.Instance.delayedCrates.Length; i++)
                 {
-                    if (GameClient.PersistentData.MultiplayerProfile.Instance.delayedCrates[i] != null)
+                    if (MultiplayerProfile.Instance.delayedCrates[i] != null)
                     {
-                        result += GameClient.PersistentData.MultiplayerProfile.Instance.delayedCrates[i].crate.name + ": ";
-                        TimeSpan timeRemaining = GameClient.PersistentData.MultiplayerProfile.Instance.delayedCrates[i].GetTimeRemaining();
+                        result += MultiplayerProfile.Instance.delayedCrates[i].crate.name + ": ";
+                        TimeSpan timeRemaining = MultiplayerProfile.Instance.delayedCrates[i].GetTimeRemaining();
                         // A crate with no time left reports its full unlock duration if it is
                         // still locked, and 0 otherwise. For example, 2 hours, 30 minutes and 0
                         // seconds gives 2*3600 + 30*60 + 0 = 9000.
                         if (timeRemaining.TotalSeconds == 0)
                         {
-                            if (GameClient.PersistentData.MultiplayerProfile.Instance.delayedCrates[i].Locked)
-                                result += (GameClient.PersistentData.MultiplayerProfile.Instance.delayedCrates[i].crate.unlockHours * 60 * 60 +
-                                GameClient.PersistentData.MultiplayerProfile.Instance.delayedCrates[i].crate.unlockMinutes * 60 +
-                                GameClient.PersistentData.MultiplayerProfile.Instance.delayedCrates[i].crate.unlockSeconds) + ", ";
+                            if (MultiplayerProfile.Instance.delayedCrates[i].Locked)
+                                result += (MultiplayerProfile.Instance.delayedCrates[i].crate.unlockHours * 60 * 60 +
+                                MultiplayerProfile.Instance.delayedCrates[i].crate.unlockMinutes * 60 +
+                                MultiplayerProfile.Instance.delayedCrates[i].crate.unlockSeconds) + ", ";
                             else
                                 result += "0, ";
                         }
                         else
                         {
-                            result += GameClient.PersistentData.MultiplayerProfile.Instance.delayedCrates[i].GetTimeRemaining().TotalSeconds + ", ";
+                            result += MultiplayerProfile.Instance.delayedCrates[i].GetTimeRemaining().TotalSeconds + ", ";
                         }
                     }
                 }
             }
             // Falls back to the placeholder crate when NextFreeCrate is null.
-            CrateInstance nextFreeCrate = GameClient.PersistentData.MultiplayerProfile.Instance.NextFreeCrate ?? GameClient.PersistentData.MultiplayerProfile.Instance.nextFreeCratePlaceHolder;
+            CrateInstance nextFreeCrate = MultiplayerProfile.Instance.NextFreeCrate ?? MultiplayerProfile.Instance.nextFreeCratePlaceHolder;
             if (nextFreeCrate != null)
             {
-                result += nextFreeCrate.crate.name + ": " + GameClient.PersistentData.MultiplayerProfile.Instance.FreeCrateTimer.TotalSeconds;
+                result += nextFreeCrate.crate.name + ": " + MultiplayerProfile.Instance.FreeCrateTimer.TotalSeconds;
             }
             return FixTrailingCommas(result);
         }
@@ -649,7 +649,7 @@ namespace GameClient.Analytics
 
             for (int i = 0; i < MissionDatabase.Main.RegionCount; i++)
             {
-                GameClient.RegionData region = MissionDatabase.Main.GetRegion(i);
+                RegionData region = MissionDatabase.Main.GetRegion(i);
                 result += region.name + ": " + m_saveData.GetProgress(region, MissionPackage.MissionType.Primary) + ", " +
                     m_saveData.GetProgress(region, MissionPackage.MissionType.BlackOps) + ", " +
                     m_saveData.GetProgress(region, MissionPackage.MissionType.SupportAssault) + ", " +

@@ -6,9 +6,7 @@ using System.Runtime.InteropServices;
 using UnityEngine;
 using UnityEngine.UI;
 
-using HutongGames.PlayMaker;
 
-using SniperTower.ResourceInterface;
 using GameClient;
 
 using GameClient.Analytics;

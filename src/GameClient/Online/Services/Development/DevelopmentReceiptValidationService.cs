@@ -68,7 +68,7 @@ namespace GameClient.Online.Services.Development
 			m_publicKey = publicKey;
 			// by default, m_applePlatformParameter = k_applePlatformParameterDefault = "2". However, iPads
 			// expect "3".
-			if(Utils.IsUserInterfaceIdiomPad() != 0)
+			if(HfxNative.iOS.Utils.IsUserInterfaceIdiomPad() != 0)
 			{
 				m_applePlatformParameter = k_applePlatformParameterPad;
 			}
@@ -149,7 +149,7 @@ namespace GameClient.Online.Services.Development
 			Dictionary<string,string> formFieldDict = new Dictionary<string, string>();
 			
 			// this is a workaround to get appReceiptData on iOS
-			string base64EncodedAppReceipt = Utils.GetBase64EncodedAppReceipt();
+			string base64EncodedAppReceipt = HfxNative.iOS.Utils.GetBase64EncodedAppReceipt();
 
 			formFieldDict.Add("action", "transaction");
 			formFieldDict.Add("content", op.productId);
@@ -166,7 +166,7 @@ namespace GameClient.Online.Services.Development
 			Dictionary<string,string> formFieldDict = new Dictionary<string, string>(5);
 			
 			// this is a workaround to get appReceiptData on iOS
-			string base64EncodedAppReceipt = Utils.GetBase64EncodedAppReceipt();
+			string base64EncodedAppReceipt = HfxNative.iOS.Utils.GetBase64EncodedAppReceipt();
 
 			formFieldDict.Add("action", "transaction");
 			

@@ -5,7 +5,6 @@ using System.Globalization;
 using System.IO;
 using System.Text;
 using GameClient.Online.DataModel;
-using GameClient.Online.Networking;
 using GameClient.UI;
 using HfxLocalization;
 using HFXOnline.Core;

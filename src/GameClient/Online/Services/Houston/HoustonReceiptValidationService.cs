@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Text;
 using GameClient.Online.DataModel;
-using GameClient.Online.Networking;
 using GameClient.UI;
 using HFXOnline.Core;
 using JsonFx.Json;

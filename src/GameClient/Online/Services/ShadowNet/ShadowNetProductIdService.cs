@@ -1,12 +1,9 @@
 using System;
 using System.Collections.Generic;
 using HFXOnline.Core;
-using GameClient.Models;
 using GameClient.Online.Services;
 using SniperRemote.Dtos.Store;
 using SniperRemote.Client;
-using GameClient.Models.ProductModels;
-using GameClient.Models.DataModels;
 
 namespace GameClient.Online.Services.ShadowNet
 {

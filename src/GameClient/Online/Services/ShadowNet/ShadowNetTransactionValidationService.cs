@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using SniperRemote.Client;
 using SniperRemote.Dtos.Store;
 using HFXOnline.Core;
-using SniperRemote.Dtos.Login;
 
 namespace GameClient.Online.Services.ShadowNet
 {
@@ -61,6 +60,8 @@ namespace GameClient.Online.Services.ShadowNet
         // Private Impl.
         //----------------------------------------------------------------------
         private bool isInitialized { get { return m_coroutineStarter != null; } }
+
+        private ICoroutineStarter m_coroutineStarter;
 
         //----------------------------------------------------------------------
         class ResponseContext
