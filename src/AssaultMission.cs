@@ -215,7 +215,7 @@ public class AssaultMission : DesignLib
     /// Moves run in the order they were added. Each one waits until waveIndex waves are cleared and
     /// then until its own timer runs out.
     /// </summary>
-    protected void MoveToWaypoint(int waveIndex, float time, string waypoint, string nextCameraClamping, string movementType, float finalAngle, bool crouchAfterMove )
+    protected void MoveToWaypoint(int waveIndex, float time, string waypoint, string nextCameraClamping, string movementType = "Hurry", float finalAngle = 0.0f, bool crouchAfterMove = false )
     {
         MovementData data = new MovementData(waveIndex, time, waypoint, nextCameraClamping, finalAngle, movementType, crouchAfterMove);
 

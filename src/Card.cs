@@ -315,7 +315,7 @@ public class Card : AssetBundleScriptableObject
     /// Loads the detailed card picture, and by default sets the value to dictionary
     /// (which keeps track of all the images to make sure they only get loaded once)
     /// </summary>
-    public Coroutine LoadDeploymentPicture(Action<Sprite> onLoad, Action onFail)
+    public Coroutine LoadDeploymentPicture(Action<Sprite> onLoad = null, Action onFail = null)
     {
         // Every successful load also stores the sprite in the shared cache before the caller is
         // told.

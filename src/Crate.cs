@@ -425,7 +425,7 @@ public class Crate : ScriptableObject
     /// </summary>
     /// <param name="onLoad">Event for when the sprite is loaded.</param>
     /// <param name="onFail">Event for when the sprite fails to be loaded.</param>
-    public Coroutine LoadPreview(Action<Sprite> onLoad, Action onFail)
+    public Coroutine LoadPreview(Action<Sprite> onLoad, Action onFail = null)
     {
         return SpriteDictionary.LoadSprite(this, "crate_pictures", previewAssetPath, onLoad, onFail);
     }

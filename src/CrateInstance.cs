@@ -31,7 +31,7 @@ public class CrateInstance
     public event CrateCallback OnStateChange;
 
 
-    public CrateInstance(Crate c, int instanceID, string timerKey = null)
+    public CrateInstance(Crate c, int instanceID = 0, string timerKey = null)
     {
         crate = c;
         // The key is "<asset name> <id>". With a null crate, key stays null and the constructor

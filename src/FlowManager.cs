@@ -561,7 +561,7 @@ public class FlowManager : MonoBehaviour
         // FailCheckGameService can retry.
         m_GameServicestate = EGameServiceState.Started;
         var onlineManager = HfxOnlineManager.Create();
-        onlineManager.Init( consumer:null, onFailGameService:OnFailGameService);
+        onlineManager.Init( callback:null, failcallback:OnFailGameService);
         
         yield return WaitForFlowEvent
         ( 
@@ -806,7 +806,7 @@ public class FlowManager : MonoBehaviour
             string msg = "Waiting for " + flowEvent.ToString();
             StuckTask.ReportKeyed( this, msg + " retry " + m_Retry, 50, 30 );
             m_Retry ++;
-            HfxOnlineManager.Instance.Init( consumer:null, onFailGameService:OnFailGameService );
+            HfxOnlineManager.Instance.Init( callback:null, failcallback:OnFailGameService );
         }
     }
 

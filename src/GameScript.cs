@@ -110,7 +110,7 @@ public partial class GameScript : ScriptableObject
 	/// Short form: the spawn waypoint is also the first waypoint, so ReachedFirstWaypoint starts
 	/// true and requireFirstWaypoint is false.
 	/// </summary>
-	public void Spawn(string name, string model, AIArchetype archetype, string spawnWaypoint, float spawnAngle, bool crouchAtDestination = false)
+	public void Spawn(string name, string model, AIArchetype archetype, string spawnWaypoint, float spawnAngle = 0.0f, bool crouchAtDestination = false)
 	{
 		Spawn(name, model, archetype, spawnWaypoint, spawnAngle, spawnWaypoint, spawnAngle, "Walk", AIController.PathingType.Once, false, crouchAtDestination);
 	}
@@ -351,7 +351,7 @@ public partial class GameScript : ScriptableObject
 		(i as Character).SetOffCover();
 	}
 
-	public void MoveToCover(string name, CoverSide side, bool moveToCover = false, float coverAngle = 0)
+	public void MoveToCover(string name, CoverSide side = CoverSide.Middle, bool moveToCover = false, float coverAngle = 0)
 	{
 		InteractiveObject i = ScriptManager.Instance.SpawnedInstances[name];
 		if (IsDisabled(i))
@@ -987,7 +987,7 @@ public partial class GameScript : ScriptableObject
 		return true;
 	}
 
-	public void SetVictoryCamera(string targetName, float height, float rotationSpeed, float closeInSpeed, float closeInDistance, float leadInPct)
+	public void SetVictoryCamera(string targetName, float height = 1f, float rotationSpeed = 0.5f, float closeInSpeed = 1f, float closeInDistance = 5f, float leadInPct = 0.75f)
 	{
 		Sniper.Instance.SetVictoryCamera(
 			ScriptManager.Instance.SpawnedInstances[targetName].transform.position + new Vector3(0, height, 0),
@@ -1019,12 +1019,12 @@ public partial class GameScript : ScriptableObject
 		Sniper.Instance.ClearCameraOverride();
 	}
 
-	public void AllowMarking(bool allow)
+	public void AllowMarking(bool allow = true)
 	{
 		Sniper.Instance.AllowMarking = allow;
 	}
 
-	public void AllowFinalBullet(bool allow)
+	public void AllowFinalBullet(bool allow = true)
 	{
 		Sniper.Instance.EnableLastBullet = allow;
 	}
@@ -1401,7 +1401,7 @@ public partial class GameScript : ScriptableObject
 		}
 	}
 
-	public void MarkEnemy(string squaddie, string enemy, float delay)
+	public void MarkEnemy(string squaddie, string enemy, float delay = 0f)
 	{
 		InteractiveObject s = ScriptManager.Instance.SpawnedInstances[squaddie];
 		InteractiveObject e = ScriptManager.Instance.SpawnedInstances[enemy];
@@ -1634,7 +1634,7 @@ public partial class GameScript : ScriptableObject
 		MissionManager.Instance.CurrentMission.ConditionStates[index] = true;
 	}
 	
-	public void DeactivateLoseCondition(int index)
+	public void DeactivateLoseCondition(int index = 1)
 	{
 		MissionManager.Instance.CurrentMission.ConditionStates[index] = false;
 	}
@@ -1781,7 +1781,7 @@ public partial class GameScript : ScriptableObject
 		ScriptManager.Instance.EscapeWaypoints = new List<string>(waypoints);
 	}
 
-	public void EnableCombat(string name, bool enabled)
+	public void EnableCombat(string name, bool enabled = true)
 	{
 		Instance(name).AIController.SetCombatMode(enabled);
 	}

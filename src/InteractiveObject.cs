@@ -243,7 +243,7 @@ public class InteractiveObject : MonoBehaviour
         }
     }
 
-    public virtual void Hit(float damage, InteractiveObject attacker, Ray ray, string trigger, bool glancingHit, bool missedHit, bool instantUpdate)
+    public virtual void Hit(float damage, InteractiveObject attacker, Ray ray, string trigger = "", bool glancingHit = false, bool missedHit = false, bool instantUpdate = true)
     {
         KilledBy = attacker;
 
@@ -301,7 +301,7 @@ public class InteractiveObject : MonoBehaviour
                 UIManager.Instance.RedMeterColor, true);
     }
 
-    public void SetDeploymentCard(Card card, bool isSubCard)
+    public void SetDeploymentCard(Card card, bool isSubCard = false)
     {
         DeploymentCard = card;
         IsSubCard = isSubCard;

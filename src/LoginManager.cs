@@ -156,7 +156,7 @@ public class LoginManager : MonoBehaviour, ISingleton
 			yield return null;
 			tries += 1;
 			deviceUniqueId = tk.valdemexDeviceUniqueId();
-			StuckTask.Report("Waiting for deviceUniqueId", maxDuration: 2);
+			StuckTask.Report("Waiting for deviceUniqueId", stuckIterations: 2);
 		}
 		
 		// Subscribed only after the id is ready, and removed again in Execute and OnDisable.

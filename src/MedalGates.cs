@@ -98,7 +98,7 @@ public static class MedalGates
     /// Returns true only when the gate's alert was visible and has now been consumed. A type with
     /// no configured gate returns false without showing anything.
     /// </summary>
-    public static bool CheckGateUnlocked(TierDatabase.EMedalGate type, UnityEngine.Events.UnityAction onClosePopup, System.Action<bool> statusCallback)
+    public static bool CheckGateUnlocked(TierDatabase.EMedalGate type, UnityEngine.Events.UnityAction onClosePopup, System.Action<bool> statusCallback = null)
     {
         bool wasUnlocked = false;
         for (int i = 0; i < gates.Count; i++)

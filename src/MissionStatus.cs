@@ -199,7 +199,7 @@ public class MissionStatus
 			break;
 		case MissionReward.Experience:
         {
-            GameClient.PersistentData.PlayerProfile instance = GameClient.PersistentData.PlayerProfile.Instance;
+            GameClient.PersistentData.IPlayerProfile instance = GameClient.PersistentData.PlayerProfile.Instance;
             instance.AddXp(value);
             // Only positive experience is reported, so a zero-experience outcome sends no
             // analytics event.

@@ -26,7 +26,7 @@ public class Monastery_Primary_013 : DesignLib
 
 	public override System.Collections.IEnumerator MissionScript()
 	{
-		base.GameScript.LaunchSubscript(this.SubScript());
+		GameScript.LaunchSubscript(this.SubScript());
 		this.SetCamera("Camera_Position_A", true, false);
 		this.AllowMarking(true);
 		this.AllowFinalBullet(true);

@@ -1404,12 +1404,12 @@ public class MultiplayerMission : DesignLib, ISingleton
         ShowMessage(importance, MPFeed.MessageType.Neutral, message, null, null, duration);
     }
 
-    public void ShowFriendlyMessage(MPFeed.MessageImportance importance, string message, Card leftCard, Card rightCard, float duration = -1f)
+    public void ShowFriendlyMessage(MPFeed.MessageImportance importance, string message, Card leftCard = null, Card rightCard = null, float duration = -1f)
     {
         ShowMessage(importance, MPFeed.MessageType.Friendly, message, leftCard, rightCard, duration);
     }
 
-    public void ShowHostileMessage(MPFeed.MessageImportance importance, string message, Card leftCard, Card rightCard, float duration = -1f)
+    public void ShowHostileMessage(MPFeed.MessageImportance importance, string message, Card leftCard = null, Card rightCard = null, float duration = -1f)
     {
         ShowMessage(importance, MPFeed.MessageType.Hostile, message, leftCard, rightCard, duration);
     }

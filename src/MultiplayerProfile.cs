@@ -514,9 +514,9 @@ public class MultiplayerProfile : ISingleton
          else
          {
             var delay = MultiplayerDatabase.instance.FreeCrateDelay;
-            // allowReset is false, so a timer already running is left as it is, and the callback
+            // overrideOldTimer is false, so a timer already running is left as it is, and the callback
             // is only attached when a new timer actually started.
-            var success = TimeManager.Instance.StartTimer(k_FreeCrateTimer, delay, callLateOnOverflow: false, allowReset: false);
+            var success = TimeManager.Instance.StartTimer(k_FreeCrateTimer, delay, overrideOldTimer: false);
             if (success)
             {
                TimeManager.Instance.SetTimeUpCallback(k_FreeCrateTimer, (key) =>
@@ -1162,10 +1162,7 @@ public class MultiplayerProfile : ISingleton
          // the refill schedule does not drift. For example, with a 4h delay and 1h past expiry,
          // the new timer runs for 3h.
          var timePassed = TimeManager.Now - offline;
-         // callLateOnOverflow is true here so that a negative remaining time, from being offline
-         // longer than one delay, can fire again at once. The live path in GetFreeCrate passes
-         // false.
-         TimeManager.Instance.StartTimer(k_FreeCrateTimer, freeCrateDelay - timePassed, callLateOnOverflow: true, allowReset: false);
+         TimeManager.Instance.StartTimer(k_FreeCrateTimer, freeCrateDelay - timePassed, overrideOldTimer: false);
       }, callForAll: false);
 
       // The time-up handler is set again here for a timer restored from save data. Unlike the one
@@ -1232,7 +1229,7 @@ public class MultiplayerProfile : ISingleton
       public Card[] relatedCards = new Card[k_TroopDeckSize];
       public Action saveCallback;
 
-      public Deck(Action saveCallback)
+      public Deck(Action saveCallback = null)
       {
          this.saveCallback = saveCallback;
       }
@@ -1517,7 +1514,7 @@ public class MultiplayerProfile : ISingleton
          var timer = TimeManager.Instance;
          if (!timer.IsRunning(timerString))
          {
-            timer.StartTimer(timerString, delayGenerator(), callLateOnOverflow: false, allowReset: false);
+            timer.StartTimer(timerString, delayGenerator(), overrideOldTimer: false);
             timer.SetTimeUpCallback(timerString, (key) =>
             {
                AddCrate();
@@ -1563,7 +1560,7 @@ public class MultiplayerProfile : ISingleton
                // delay that expired 30 minutes ago restarts at 1h30 so the refill keeps its
                // schedule.
                var timePassed = TimeManager.Now - offline;
-               TimeManager.Instance.StartTimer(timerString, duration - timePassed, callLateOnOverflow: true, allowReset: false);
+               TimeManager.Instance.StartTimer(timerString, duration - timePassed, overrideOldTimer: false);
             }
          }, callForAll: false);
 

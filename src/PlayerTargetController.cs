@@ -116,7 +116,7 @@ public class PlayerTargetController : TargetController
         IncomingHits.Add(shotInfo);
     }
 
-    public void OnSniperHitInstant(float damage, string trigger, Ray shot)
+    public void OnSniperHitInstant(float damage, string trigger = "", Ray shot = default(Ray))
     {
         ShotInfo shotInfo = new ShotInfo();
         shotInfo.damage = damage;

@@ -74,7 +74,7 @@ public class SingletonHost : MonoBehaviour, ISingleton
 
 
     // Added to add singleton component as child.
-    public T SubsumeOrAdd<T>(T componentInstance) where T : MonoBehaviour
+    public T SubsumeOrAdd<T>(T componentInstance = null) where T : MonoBehaviour
     {
         if(componentInstance == null)
         {

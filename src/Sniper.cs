@@ -961,7 +961,7 @@ public class Sniper : MonoBehaviour, ISingleton
 		return ( FireTimer <= 0 );
 	}
 	
-	public bool AddCasuality(InteractiveObject victim, Vector3 trajectory, float distance)
+	public bool AddCasuality(InteractiveObject victim, Vector3 trajectory, float distance = 0f)
 	{
 		Casualty.AddVictim(victim, distance, ref KillsOnLastShot);
 		return true;

@@ -30,7 +30,7 @@ public class SpriteDictionary : ISingleton
 	/// <summary>
 	/// Unloads the recorded bundles but keeps the cached sprite entries and the bundle list.
 	/// </summary>
-	public static void Unload(bool clearDataReferences)
+	public static void Unload(bool clearDataReferences = true)
 	{
 		foreach(string bundleReference in Instance.assetBundleReferences)
 			AssetBundles.AssetBundleDatabase.Instance.UnloadBundle(bundleReference, clearDataReferences);

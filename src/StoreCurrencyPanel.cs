@@ -45,7 +45,7 @@ public class StoreCurrencyPanel : StorePanel
     /// <summary>
     /// builds up the panel
     /// </summary>
-    public void BuildPanel(StoreDataContext dc, StoreData.Trade primaryTrade, IStorePurchaseAttemptResponder storePurchaseAttemptResponder, int percentValueIncrease)
+    public void BuildPanel(StoreDataContext dc, StoreData.Trade primaryTrade, IStorePurchaseAttemptResponder storePurchaseAttemptResponder, int percentValueIncrease = 0)
     {
         // Uses the first getting's quantity as the title; a trade with no gettings throws here.
         m_Title.text = primaryTrade.gettings[0].quantity + "";

@@ -204,7 +204,7 @@ public class TargetController : IOComponent
 	}
 
 	// returns the default damage multiplier of the hit target
-	public virtual float GetDefaultDamageMultiplier(bool playerHit)
+	public virtual float GetDefaultDamageMultiplier(bool playerHit = false)
 	{
 		return defaultDamageMultiplier;
 	}

@@ -414,7 +414,7 @@ public class TimeManager : FlowSingleton, ISingleton
     /// The callback runs after timers load, with the end time of a timer that ran out while away,
     /// or MinValue when asked to report a timer that is not running.
     /// </summary>
-    public static void CallLateTimeUpCallbackIfNeeded(string key, LateTimeUpCallback cb, bool callIfNotRunningAnyway = false)
+    public static void CallLateTimeUpCallbackIfNeeded(string key, LateTimeUpCallback cb, bool callForAll = false)
     {
         OnTimersLoaded(() =>
         {
@@ -423,7 +423,7 @@ public class TimeManager : FlowSingleton, ISingleton
             {
                 cb(key, timer.end);
             }
-            else if(callIfNotRunningAnyway && !Instance.IsRunning(key))
+            else if(callForAll && !Instance.IsRunning(key))
             {
                 cb(key, DateTime.MinValue);
             }

@@ -607,7 +607,7 @@ public class UIManager : MonoBehaviour, ISingleton
 		this.MissionSummary.ShowResult(text, success);
 	}
 
-	public void MarkTarget(MarkingController target, float markPct, bool playSound, bool scriptMark = false)
+	public void MarkTarget(MarkingController target, float markPct, bool playSound = true, bool scriptMark = false)
 	{
 		this.LastMark = target;
 		if (this.LastMark.TimeSinceLastMark() <= 1f || scriptMark)

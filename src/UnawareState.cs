@@ -26,7 +26,7 @@ class UnawareState:AIState
 
 	public UnawareState(){}
 
-    public UnawareState(AIController _Owner, bool firstTime)
+    public UnawareState(AIController _Owner, bool firstTime = false)
     {
         Owner = _Owner;
 		

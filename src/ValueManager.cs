@@ -220,7 +220,7 @@ public class ValueManager : FlowSingleton, ISingleton
     /// <param name="get">the modifier function for this managed value</param>
     /// <param name="set">the setter function, used to define how the new value should be set</param>
     /// <param name="updateIfExisting">If a modifier of the same name already exists, should we completely override (your function may reference other objects and may need updating)</param>
-    public void AddModifier(string valueName, string modifierName, Func<float, float> get, Func<float, float> set, bool updateIfExisting = true)
+    public void AddModifier(string valueName, string modifierName, Func<float, float> get, Func<float, float> set = null, bool updateIfExisting = true)
     {
         if ( String.IsNullOrEmpty( valueName ) ) return;
 

@@ -313,7 +313,7 @@ namespace AssetBundles
             Data.Clear();
         }
 
-        public void UnloadBundle(string bundle, bool clearDataReferences)
+        public void UnloadBundle(string bundle, bool clearDataReferences = true)
         {
             AssetBundleManager.UnloadAssetBundle(bundle, true, clearDataReferences);
 
@@ -365,7 +365,7 @@ namespace AssetBundles
             UnloadBundles( onEvent );
         }
 
-        public void LoadAsset( string bundle, string asset, Type type, bool loadingLog, bool downloadOnly, string keyOverride = "" )
+        public void LoadAsset( string bundle, string asset, Type type, bool loadingLog = false, bool downloadOnly = false, string keyOverride = "" )
         {
             // Fire-and-forget: callers cannot wait on this request or learn whether it failed.
             StartCoroutine(LoadAssetCoroutine(bundle, asset, type, loadingLog, downloadOnly, keyOverride));

@@ -210,5 +210,27 @@ namespace ScriptCommand
             }
             return success;
         }
+
+        /// <summary>
+        /// Converts the bracket value from the given index to a Vector3, written as Vector3(x, y, z)
+        /// or as x, y, z.
+        /// </summary>
+        protected bool GetParameter(string line, int index, out Vector3 value)
+        {
+            value = Vector3.zero;
+            string textValue;
+            bool success = GetParameter(line, index, out textValue);
+            if (success)
+            {
+                string[] parts = textValue.Substring(textValue.IndexOf('(') + 1).Split(',');
+                float x = 0f, y = 0f, z = 0f;
+                success = parts.Length == 3
+                    && float.TryParse(parts[0].Trim(new char[] { ' ', 'f' }), out x)
+                    && float.TryParse(parts[1].Trim(new char[] { ' ', 'f' }), out y)
+                    && float.TryParse(parts[2].Trim(new char[] { ' ', 'f' }), out z);
+                value = new Vector3(x, y, z);
+            }
+            return success;
+        }
     }
 }

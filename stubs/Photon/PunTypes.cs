@@ -53,11 +53,6 @@ public struct PunEnumValue : IEquatable<PunEnumValue>
         m_Value = value;
     }
 
-    internal long value
-    {
-        get { return m_Value; }
-    }
-
     public static implicit operator PunEnumValue(Enum value)
     {
         return new PunEnumValue(Convert.ToInt64(value));

@@ -75,6 +75,10 @@ namespace UnityEngine
             }
         }
 
+        public static void DrawLine(Vector3 start, Vector3 end)
+        {
+        }
+
         public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration = 0f)
         {
         }

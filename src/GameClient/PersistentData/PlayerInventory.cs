@@ -161,7 +161,7 @@ namespace GameClient.PersistentData
         /// Cash is only credited once the backend replies; m_cash is then overwritten with the
         /// server's balance rather than incremented, so a stale local value corrects itself.
         /// </summary>
-        public void                             AddCash(int amount, Action onSuccess)
+        public void                             AddCash(int amount, Action onSuccess = null)
 		{
 			if (amount < 0)
 			{
@@ -186,7 +186,7 @@ namespace GameClient.PersistentData
             });
 		}
 	    
-		public void                             UseCash(int amount, Action onSuccess, Action onFail = null)
+		public void                             UseCash(int amount, Action onSuccess = null, Action onFail = null)
 		{
 			if (amount < 0)
 			{
@@ -266,7 +266,7 @@ namespace GameClient.PersistentData
             SaveData.Instance.TotalGoldEarned += amount;
 		}
 		
-		public void                             UseGold(int amount, Action onSuccess, Action onFail = null)
+		public void                             UseGold(int amount, Action onSuccess = null, Action onFail = null)
 		{
 			if (amount < 0)
 			{

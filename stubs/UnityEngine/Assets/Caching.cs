@@ -40,7 +40,7 @@ namespace UnityEngine
 
         public static bool IsVersionCached(string url, Hash128 hash)
         {
-            return Directory.Exists(VersionFolder(url, hash));
+            return hash.ToString().Length > 0 && Directory.Exists(VersionFolder(url, hash));
         }
     }
 }

@@ -33,7 +33,7 @@ namespace UnityEngine.Networking
         private readonly string m_ContentType;
         private DownloadHandler m_DownloadHandler;
         private AsyncOperation m_Operation;
-        private WebResponse m_Response;
+        private WebAnswer m_Response;
 
         private UnityWebRequest(string url, string method, byte[] body, string contentType)
         {
@@ -80,7 +80,7 @@ namespace UnityEngine.Networking
                 throw new InvalidOperationException("UnityWebRequest has already been sent; its field cannot be altered");
             }
             m_Operation = new AsyncOperation();
-            Task<WebResponse> task = WebTransport.Send(m_Method, m_Url, m_Body, m_ContentType);
+            Task<WebAnswer> task = WebTransport.Send(m_Method, m_Url, m_Body, m_ContentType);
             PendingOperations.Add(() =>
             {
                 if (!task.IsCompleted)

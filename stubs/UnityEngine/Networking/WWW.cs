@@ -18,7 +18,7 @@ namespace UnityEngine
     public class WWW : CustomYieldInstruction, IDisposable
     {
         private readonly string m_Url;
-        private WebResponse m_Response;
+        private WebAnswer m_Response;
         private AssetBundle m_AssetBundle;
         private bool m_BundleMade;
 
@@ -37,7 +37,7 @@ namespace UnityEngine
             m_CacheFolder = cacheFolder;
             if (Directory.Exists(cacheFolder))
             {
-                WebResponse cached = new WebResponse();
+                WebAnswer cached = new WebAnswer();
                 cached.headers = new Dictionary<string, string>();
                 Start(Task.FromResult(cached));
             }
@@ -59,7 +59,7 @@ namespace UnityEngine
             return WebUtility.UrlEncode(s);
         }
 
-        private void Start(Task<WebResponse> task)
+        private void Start(Task<WebAnswer> task)
         {
             PendingOperations.Add(() =>
             {
@@ -67,7 +67,7 @@ namespace UnityEngine
                 {
                     return false;
                 }
-                WebResponse response = task.Result;
+                WebAnswer response = task.Result;
                 if (response.error == null && response.responseCode >= 400)
                 {
                     response.error = response.responseCode + " " + (HttpStatusCode)response.responseCode;
@@ -126,6 +126,10 @@ namespace UnityEngine
                 if (m_CacheFolder != null)
                 {
                     m_AssetBundle = AssetBundle.LoadFromFile(m_CacheFolder);
+                    if (m_AssetBundle != null)
+                    {
+                        m_AssetBundle.name = Caching.BundleName(m_Url);
+                    }
                 }
                 else
                 {

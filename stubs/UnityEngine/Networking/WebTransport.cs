@@ -8,7 +8,7 @@ using System.Threading.Tasks;
 namespace UnityEngine.Networking
 {
     /// <summary>What came back for a request: a status and body, or a transport error.</summary>
-    internal sealed class WebResponse
+    internal sealed class WebAnswer
     {
         public long responseCode;
         public byte[] data;
@@ -23,8 +23,8 @@ namespace UnityEngine.Networking
 
         private static readonly HttpClient s_Client = new HttpClient();
 
-        /// <summary>Starts the request; the task never throws, a failure comes back as WebResponse.error.</summary>
-        internal static Task<WebResponse> Send(string method, string url, byte[] body, string contentType)
+        /// <summary>Starts the request; the task never throws, a failure comes back as WebAnswer.error.</summary>
+        internal static Task<WebAnswer> Send(string method, string url, byte[] body, string contentType)
         {
             string path = LocalPath(url);
             if (path != null)
@@ -53,9 +53,9 @@ namespace UnityEngine.Networking
             return null;
         }
 
-        private static WebResponse ReadFile(string path)
+        private static WebAnswer ReadFile(string path)
         {
-            WebResponse response = new WebResponse();
+            WebAnswer response = new WebAnswer();
             response.headers = new Dictionary<string, string>();
             if (!File.Exists(path))
             {
@@ -93,9 +93,9 @@ namespace UnityEngine.Networking
             return url;
         }
 
-        private static async Task<WebResponse> SendHttp(string method, string url, byte[] body, string contentType)
+        private static async Task<WebAnswer> SendHttp(string method, string url, byte[] body, string contentType)
         {
-            WebResponse response = new WebResponse();
+            WebAnswer response = new WebAnswer();
             response.headers = new Dictionary<string, string>();
             try
             {

@@ -274,6 +274,11 @@ namespace UnityEngine
             }
         }
 
+        public Color[] GetPixels(CubemapFace face, int miplevel = 0)
+        {
+            return (Color[])m_Faces[(int)face][miplevel].Clone();
+        }
+
         public void SetPixels(Color[] colors, CubemapFace face, int miplevel = 0)
         {
             Array.Copy(colors, m_Faces[(int)face][miplevel], m_Faces[(int)face][miplevel].Length);
