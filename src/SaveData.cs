@@ -445,15 +445,14 @@ class SaveData : ISaveData, ISingleton
 
     #region TimePlayed
     /// <summary>
-    /// Throws if the value is missing or not in TimeSpan format; nothing here writes a default
-    /// first.
+    /// Throws if the value is not in TimeSpan format; a missing value (a new profile) reads as zero.
     /// </summary>
     public TimeSpan TotalTimePlayed
     {
         get
         {
             string myDate = m_SavedData.GetValue(k_TimePlayed);
-            return TimeSpan.Parse(myDate);
+            return myDate == null ? TimeSpan.Zero : TimeSpan.Parse(myDate);
         }
         set
         {

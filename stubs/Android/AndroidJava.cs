@@ -1,7 +1,7 @@
-// Stand-in for the Unity engine's Android Java bridge (AndroidJavaObject, AndroidJavaClass, AndroidJavaProxy, AndroidJNIHelper): inert, there is no Java VM; calls do nothing and return default values.
+// Stand-in for the Unity engine's Android Java bridge (AndroidJavaObject, AndroidJavaClass, AndroidJavaProxy, AndroidJNIHelper): inert, there is no Java VM; calls do nothing and return default values (an inert object for a Java object, "" for a string).
 namespace UnityEngine
 {
-    /// <summary>A Java object; nothing is created, calls return default values.</summary>
+    /// <summary>A Java object; nothing is created, calls return default values (an inert object for a Java object, "" for a string).</summary>
     public class AndroidJavaObject
     {
         private readonly string m_ClassName;
@@ -17,7 +17,7 @@ namespace UnityEngine
 
         public ReturnType Call<ReturnType>(string methodName, params object[] args)
         {
-            return default(ReturnType);
+            return Inert<ReturnType>();
         }
 
         public void CallStatic(string methodName, params object[] args)
@@ -26,12 +26,25 @@ namespace UnityEngine
 
         public ReturnType CallStatic<ReturnType>(string methodName, params object[] args)
         {
-            return default(ReturnType);
+            return Inert<ReturnType>();
         }
 
         public FieldType GetStatic<FieldType>(string fieldName)
         {
-            return default(FieldType);
+            return Inert<FieldType>();
+        }
+
+        private static T Inert<T>()
+        {
+            if (typeof(T) == typeof(string))
+            {
+                return (T)(object)"";
+            }
+            if (typeof(AndroidJavaObject).IsAssignableFrom(typeof(T)))
+            {
+                return (T)(object)new AndroidJavaObject(typeof(T).Name);
+            }
+            return default(T);
         }
     }
 

@@ -107,6 +107,17 @@ namespace UnityEngine
                     {
                         ApplyDefaults(value, depth + 1);
                     }
+                    else if (depth < k_MaxDepth && (type.IsArray || IsList(type)) && IsSerializableClass(type.IsArray ? type.GetElementType() : type.GetGenericArguments()[0]))
+                    {
+                        // The elements of a list of [Serializable] classes get their defaults too.
+                        foreach (object element in (IList)value)
+                        {
+                            if (element != null)
+                            {
+                                ApplyDefaults(element, depth + 1);
+                            }
+                        }
+                    }
                     continue;
                 }
                 if (type == typeof(string))

@@ -42,7 +42,7 @@ namespace UnityEngine
 
 namespace UnityEngine.Audio
 {
-    /// <summary>A mixer: keeps the values set on its parameters; the mixer asset's groups and snapshots are not loaded, so there are none.</summary>
+    /// <summary>A mixer: keeps the values set on its parameters; the mixer asset's groups and snapshots are not loaded: a group is made for the path asked for, there are no snapshots.</summary>
     public class AudioMixer : Object
     {
         private readonly Dictionary<string, float> m_Values = new Dictionary<string, float>();
@@ -59,9 +59,12 @@ namespace UnityEngine.Audio
             return m_Values.TryGetValue(name, out value);
         }
 
+        /// <summary>The asset's groups are not loaded: the group asked for is there, named after the path.</summary>
         public AudioMixerGroup[] FindMatchingGroups(string subPath)
         {
-            return new AudioMixerGroup[0];
+            AudioMixerGroup group = new AudioMixerGroup();
+            group.name = subPath;
+            return new AudioMixerGroup[] { group };
         }
 
         public AudioMixerSnapshot FindSnapshot(string name)

@@ -83,7 +83,7 @@ namespace UnityEngine.Networking
             Task<WebAnswer> task = WebTransport.Send(m_Method, m_Url, m_Body, m_ContentType);
             PendingOperations.Add(() =>
             {
-                if (!task.IsCompleted)
+                if (!task.Wait(WebTransport.k_AnswerWait))
                 {
                     return false;
                 }

@@ -63,7 +63,7 @@ namespace UnityEngine
         {
             PendingOperations.Add(() =>
             {
-                if (!task.IsCompleted)
+                if (!task.Wait(WebTransport.k_AnswerWait))
                 {
                     return false;
                 }

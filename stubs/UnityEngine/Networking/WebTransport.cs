@@ -21,6 +21,12 @@ namespace UnityEngine.Networking
         /// <summary>"host=127.0.0.1:port" pairs separated by ';', e.g. gamecfg.example=127.0.0.1:5080.</summary>
         internal const string k_HostMapVariable = "ENGINE_HOST_MAP";
 
+        /// <summary>
+        /// How long the frame after a request waits for its answer, so that an answer from this machine
+        /// comes on that frame (frames run much faster than real time) and runs repeat exactly.
+        /// </summary>
+        internal static readonly TimeSpan k_AnswerWait = TimeSpan.FromSeconds(10);
+
         private static readonly HttpClient s_Client = new HttpClient();
 
         /// <summary>Starts the request; the task never throws, a failure comes back as WebAnswer.error.</summary>
