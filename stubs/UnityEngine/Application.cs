@@ -97,10 +97,10 @@ namespace UnityEngine
             get { return Path.GetDirectoryName(s_StreamingAssetsPath); }
         }
 
-        /// <summary>The package name, as the store link in the scripts names it.</summary>
+        /// <summary>The package name of this build (a neutral one: no store package is installed here).</summary>
         public static string bundleIdentifier
         {
-            get { return "com.valdemex.snipe"; }
+            get { return "com.example.game"; }
         }
 
         public static NetworkReachability internetReachability
