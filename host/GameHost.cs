@@ -5,7 +5,9 @@ using System.IO;
 using System.Reflection;
 using AssetBundles;
 using GameClient.Localization;
+using GameClient.Localization.UI;
 using GameClient.UI;
+using GameClient.UI.ErrorPopup;
 using StubServices;
 using UnityEngine;
 using UnityEngine.Audio;
@@ -36,6 +38,12 @@ public static class GameHost
     /// The Boot scene's root objects, inactive until the scene is set up.
     /// </summary>
     private static readonly List<GameObject> s_Placed = new List<GameObject>();
+
+    /// <summary>
+    /// The boot's error popup (ShadowNetPopups') and its message text.
+    /// </summary>
+    private static ShadowNetErrorPopup s_ErrorPopup;
+    private static LocalizedText s_ErrorMessage;
 
     /// <summary>
     /// Where the boot's messages go (loading screen and stuck-task texts); null drops them.
@@ -123,8 +131,35 @@ public static class GameHost
         SetField(bar.GetComponent<LoadingBar>(), "m_message", Child(bar, "Message").AddComponent<Text>());
         screen.m_loadingBar = bar.GetComponent<LoadingBar>();
 
+        GameObject dimmer = Place<PopupDimmer>("PopupDimmer");
+        // The game's own class is internal; the engine adds it to the scene by its type, as here.
+        Type popupsType = typeof(FlowManager).Assembly.GetType("ShadowNetPopups");
+        GameObject popups = Place("ShadowNetPopups", popupsType);
+        GameObject errorPopup = Child(popups, "ShadowNetErrorPopup");
+        GameObject panel = Child(errorPopup, "Panel");
+        panel.SetActive(false);
+        GameObject button = Child(panel, "Button");
+        s_ErrorPopup = errorPopup.AddComponent<ShadowNetErrorPopup>();
+        s_ErrorMessage = Child(panel, "Message").AddComponent<LocalizedText>();
+        SetField(s_ErrorPopup, "m_Panel", panel);
+        SetField(s_ErrorPopup, "m_MessageText", s_ErrorMessage);
+        SetField(s_ErrorPopup, "m_Button", button.AddComponent<Button>());
+        SetField(s_ErrorPopup, "m_ButtonText", Child(button, "Text").AddComponent<LocalizedText>());
+        SetField(s_ErrorPopup, "m_UrlText", Child(panel, "Url").AddComponent<Text>());
+        SetField(s_ErrorPopup, "m_PopupDimmer", dimmer.GetComponent<PopupDimmer>());
+        SetField(popups.GetComponent(popupsType), "m_ShadownetPopup", s_ErrorPopup);
+        GameObject blocking = Place<BlockingAsyncTaskPopup>("BlockingAsyncTaskPopup");
+        SetField(blocking.GetComponent<BlockingAsyncTaskPopup>(), "m_Message", Child(blocking, "Message").AddComponent<Text>());
+        SetField(blocking.GetComponent<BlockingAsyncTaskPopup>(), "m_PopupDimmer", dimmer.GetComponent<PopupDimmer>());
+
+        Place<CoroutineStarter>("CoroutineStarter");
         Place<AssetBundleDatabase>("AssetBundleDatabase");
         Place<TimeManager>("TimeManager");
+        Place<StatManager>("StatManager").GetComponent<StatManager>().statDataList = SceneAssets<StatData>("Stats");
+        Place<ChallengeManager>("ChallengeManager");
+        Place<WeaponManager>("WeaponManager");
+        Place<ValueManager>("ValueManager");
+        Place<AIBotGenerator>("AIBotGenerator");
         Place<PlaytimeTracker>("PlaytimeTracker");
         Place<PrivacyPolicyPopup>("PrivacyPolicyPopup");
         AudioManager audio = Place<AudioManager>("AudioManager").GetComponent<AudioManager>();
@@ -152,15 +187,34 @@ public static class GameHost
     }
 
     /// <summary>
+    /// The assets of the Boot scene in a folder of BootScene/, in the order of their names.
+    /// </summary>
+    private static List<T> SceneAssets<T>(string folder) where T : ScriptableObject
+    {
+        string path = Path.Combine(AppContext.BaseDirectory, "BootScene", folder);
+        AssetBundle assets = AssetBundle.LoadFromFile(path);
+        List<string> files = new List<string>(Directory.GetFiles(path));
+        files.Sort(StringComparer.Ordinal);
+        List<T> list = files.ConvertAll(file => (T)assets.LoadAsset(Path.GetFileName(file), typeof(T)));
+        assets.Unload(false);
+        return list;
+    }
+
+    /// <summary>
     /// A root object of the scene with the component, its fields as the scene holds them (the JSON of
     /// its fields in BootScene/, where there is one), left inactive until the whole scene is set up, so
     /// that Awake sees them, as after the engine's scene loader.
     /// </summary>
     private static GameObject Place<T>(string name) where T : Component
     {
+        return Place(name, typeof(T));
+    }
+
+    private static GameObject Place(string name, Type type)
+    {
         GameObject go = new GameObject(name);
         go.SetActive(false);
-        T component = go.AddComponent<T>();
+        Component component = go.AddComponent(type);
         string fields = Path.Combine(AppContext.BaseDirectory, "BootScene", name + ".json");
         if (File.Exists(fields))
         {
@@ -191,6 +245,14 @@ public static class GameHost
     public static bool IsWaitingForPrivacyPolicy()
     {
         return PrivacyPolicyPopup.Instance != null && PrivacyPolicyPopup.Instance.gameObject.activeInHierarchy;
+    }
+
+    /// <summary>
+    /// The message of the error popup the boot shows and waits on; null while none is shown.
+    /// </summary>
+    public static string ShownError()
+    {
+        return s_ErrorPopup != null && s_ErrorPopup.isShowing ? s_ErrorMessage.text : null;
     }
 
     public static bool IsSceneLoaded(string name)

@@ -14,7 +14,12 @@ public static class Program
         using (WebServices services = GameHost.StartServices())
         {
             GameHost.Boot();
-            bool ended = EngineLoop.RunUntil(() => GameHost.firstException != null || GameHost.IsWaitingForPrivacyPolicy() || GameHost.IsSceneLoaded("FrontEnd"), GameHost.k_maxFrames);
+            bool ended = EngineLoop.RunUntil(() => GameHost.firstException != null || GameHost.IsWaitingForPrivacyPolicy() || GameHost.ShownError() != null || GameHost.IsSceneLoaded("FrontEnd"), GameHost.k_maxFrames);
+            if (GameHost.firstException == null)
+            {
+                // The stuck-task overlay shows a step a frame after the boot announces it.
+                EngineLoop.Step();
+            }
             if (GameHost.firstError != null)
             {
                 Console.Error.WriteLine("[host] first error:\n" + GameHost.firstError);
@@ -22,6 +27,11 @@ public static class Program
             if (GameHost.firstException != null)
             {
                 Console.Error.WriteLine("[host] stopped on an unhandled exception");
+                return 1;
+            }
+            if (GameHost.ShownError() != null)
+            {
+                Console.Error.WriteLine("[host] the boot shows an error popup and waits for the player: " + GameHost.ShownError());
                 return 1;
             }
             if (!ended)

@@ -1,9 +1,5 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
-using System.Reflection;
-using GameClient.Online.DataModel;
-using GameClient.Online.Services;
 using HFXOnline.Core;
 using StubServices;
 using UnityEngine;
@@ -35,62 +31,35 @@ public class BootTests
     }
 
     [Theory]
-    [InlineData("ok", "Ok")]
-    [InlineData("DOWN_maintenance", "Down")]
-    [InlineData("must_update", "ClientUpdate")]
-    public void TheServerStatusComesFromTheEnvironment(string status, string expected)
+    [InlineData("[]", "ok", null)]
+    [InlineData("[702]", "ok", "The game is not available in your region.")]
+    [InlineData("[]", "DOWN_maintenance", "The game server is down for maintenance.")]
+    [InlineData("[]", "must_update", "A new version of the game is required.")]
+    public void TheBootStopsAtTheErrorTheServicesReport(string blockedProducts, string status, string expected)
     {
-        Assert.Equal(expected, World.Run<string, string>(ServerStatusBody, status));
+        Assert.Equal(expected, World.Run<string, string>(ShownErrorBody, blockedProducts + " " + status));
     }
 
-    private static string ServerStatusBody(string status)
+    /// <summary>
+    /// Boots with the geo-fence's blocked products and the environment's server status given, and
+    /// returns the error the boot shows before it fetches the asset bundle URL, or null.
+    /// </summary>
+    private static string ShownErrorBody(string servicesData)
     {
+        string[] blockedAndStatus = servicesData.Split(' ');
         GameHost.Configure(World.TempFolder());
         string data = World.TempFolder();
-        File.WriteAllText(Path.Combine(data, "environment.json"), "{ \"702\": { \"server_status\": \"" + status + "\" } }");
+        string hostData = Path.Combine(AppContext.BaseDirectory, "ServicesData");
+        File.WriteAllText(Path.Combine(data, "geofence.json"), "{ \"blockedProducts\": " + blockedAndStatus[0] + " }");
+        File.WriteAllText(Path.Combine(data, "environment.json"),
+            File.ReadAllText(Path.Combine(hostData, "environment.json")).Replace("\"ok\"", "\"" + blockedAndStatus[1] + "\""));
         using (WebServices services = GameHost.StartServices(data))
         {
-            EngineLoop.Start(GameHost.k_firstScene);
-            // The game's own class is internal; it is made as RestApiController makes it.
-            IGameEnvironmentService environment = (IGameEnvironmentService)Activator.CreateInstance(
-                typeof(IGameEnvironmentService).Assembly.GetType("GameClient.Online.Services.Houston.HoustonGameEnvironmentService"), true);
-            ((IServiceLifeCycle)environment).Init(new Dictionary<string, object>
-            {
-                { "productConfig", new HoustonConfig(702, "1.0", "all") },
-                { "responseCacheDir", null },
-                { "coroutineStarter", new PrivateCoroutineStarter(SingletonHost.Instance) },
-                { "callback", null },
-            });
-            Assert.True(EngineLoop.RunUntil(environment.HaveGameEnvironment, 30));
-
-            string message;
-            return environment.GetServerStatus(out message).ToString();
-        }
-    }
-
-    [Theory]
-    [InlineData("[]", false)]
-    [InlineData("[702]", true)]
-    public void TheGeoFenceBlocksOnlyOnNok(string blockedProducts, bool fenced)
-    {
-        Assert.Equal(fenced, World.Run<string, bool>(GeoFenceBody, blockedProducts));
-    }
-
-    private static bool GeoFenceBody(string blockedProducts)
-    {
-        GameHost.Configure(World.TempFolder());
-        string data = World.TempFolder();
-        File.WriteAllText(Path.Combine(data, "geofence.json"), "{ \"blockedProducts\": " + blockedProducts + " }");
-        using (WebServices services = GameHost.StartServices(data))
-        {
-            EngineLoop.Start(GameHost.k_firstScene);
-            FlowManager flow = new GameObject("FlowManager").AddComponent<FlowManager>();
-            // Only the check runs, not the boot of FlowManager.Start.
-            flow.enabled = false;
-            bool done = false;
-            CoroutineManager.Instance.StartCoroutine(Then(flow.CheckGeoFence(), () => done = true));
-            Assert.True(EngineLoop.RunUntil(() => done, 30));
-            return (bool)typeof(FlowManager).GetField("m_GeoFenced", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(flow);
+            GameHost.Boot();
+            Assert.True(EngineLoop.RunUntil(() => GameHost.firstException != null || GameHost.ShownError() != null
+                || FlowManager.HasEventBeenTriggered(FlowEvent.OnAssetBundleUrlFetched), 600));
+            Assert.Null(GameHost.firstException);
+            return GameHost.ShownError();
         }
     }
 
@@ -116,11 +85,5 @@ public class BootTests
             Assert.True(EngineLoop.RunUntil(() => FlowManager.HasEventBeenTriggered(FlowEvent.OnGameEnvironmentInitialized), 30 * 20));
             Assert.Null(GameHost.firstException);
         }
-    }
-
-    private static System.Collections.IEnumerator Then(System.Collections.IEnumerator routine, Action done)
-    {
-        yield return routine;
-        done();
     }
 }
