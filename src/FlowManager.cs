@@ -109,9 +109,9 @@ public class FlowManager : MonoBehaviour
     {
         BootFromMission = false;
         OnEvent = null;
-        // RunOnceEvents is null until some event has fired once, so this Clear throws if a reboot
-        // happens before that.
-        RunOnceEvents.Clear();
+        // Back to the state before any event has fired, which HasEventBeenTriggered and
+        // TriggerEventOnce already handle.
+        RunOnceEvents = null;
         RegisteredEntries.Clear();
         CallToActionManager.Clear();
         Inventory.OnReboot();

@@ -64,6 +64,22 @@ public class BootTests
     }
 
     [Fact]
+    public void ARebootForgetsTheEventsThatFiredOnce()
+    {
+        World.Run(RebootBody);
+    }
+
+    private static void RebootBody()
+    {
+        GameHost.Configure(World.TempFolder());
+        // A reboot before any event has fired.
+        FlowManager.OnReboot();
+        FlowManager.TriggerEventOnce(FlowEvent.OnBoot);
+        FlowManager.OnReboot();
+        Assert.False(FlowManager.HasEventBeenTriggered(FlowEvent.OnBoot));
+    }
+
+    [Fact]
     public void AFailedEnvironmentFetchIsRetried()
     {
         World.Run(RetryBody);
