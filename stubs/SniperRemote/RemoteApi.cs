@@ -499,8 +499,15 @@ namespace SniperRemote.Client
 			});
 		}
 
+		/// <summary>
+		/// The cache holds the value at once; the server's answer comes on a later frame.
+		/// </summary>
 		public static void StoreKeyValue(StoreValueRequest request, Action<StoreValueResponse> onSuccess, Action<FailResponse> onFail)
 		{
+			if (request.key != null)
+			{
+				s_cache.gameValues[request.key] = request.value;
+			}
 			Send(onFail, () =>
 			{
 				if (request.key == null)
@@ -508,7 +515,6 @@ namespace SniperRemote.Client
 					onFail(new FailResponse(400, "A key is needed."));
 					return;
 				}
-				s_cache.gameValues[request.key] = request.value;
 				onSuccess(new StoreValueResponse());
 			});
 		}
@@ -518,13 +524,8 @@ namespace SniperRemote.Client
 		/// </summary>
 		public static void RemoveMultipleKeys(RemoveMultipleKeysByPrefixRequest request, Action<RemoveMultipleKeysResponse> onSuccess, Action<FailResponse> onFail)
 		{
-			Send(onFail, () =>
+			if (request.prefix != null)
 			{
-				if (request.prefix == null)
-				{
-					onFail(new FailResponse(400, "A prefix is needed."));
-					return;
-				}
 				List<string> keys = new List<string>(s_cache.gameValues.Keys);
 				foreach (string key in keys)
 				{
@@ -532,6 +533,14 @@ namespace SniperRemote.Client
 					{
 						s_cache.gameValues.Remove(key);
 					}
+				}
+			}
+			Send(onFail, () =>
+			{
+				if (request.prefix == null)
+				{
+					onFail(new FailResponse(400, "A prefix is needed."));
+					return;
 				}
 				onSuccess(new RemoveMultipleKeysResponse());
 			});
