@@ -270,9 +270,12 @@ namespace ScriptCommand
 				{
 					if(ScriptParser.Instance.SkipNextCommand)
 					{
+						// A skipped else if that has an else of its own passes the skip on, so a
+						// true branch skips the rest of its chain.
+						IfCommand skipped=Commands[InstructionIndex] as IfCommand;
+						ScriptParser.Instance.SkipNextCommand=skipped!=null && skipped.HasElse;
 						InstructionIndex++;
-						ScriptParser.Instance.SkipNextCommand=false;
-						if(InstructionIndex>=Commands.Count)
+						if(InstructionIndex>=Commands.Count || ScriptParser.Instance.SkipNextCommand)
 						{
 							continue;
 						}

@@ -38,7 +38,7 @@ namespace ScriptCommand
         }
 
         /// <summary>
-        /// When the true branch completes, the following else or else-if block is skipped.
+        /// When the true branch completes, the rest of its else-if/else chain is skipped.
         /// </summary>
         public override void OnBlockEnd()
         {

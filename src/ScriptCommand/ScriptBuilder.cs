@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 namespace ScriptCommand
@@ -37,12 +38,17 @@ namespace ScriptCommand
 		}
 
 		/// <summary>
-		/// This leaves the list empty, so BuildScript with no knownCommands sees no commands and
-		/// gives no blocks, which sets HasError.
+		/// One instance of each keyword of the script language, by class name, so that Else is
+		/// tried before ElseIf, which reads a second token that a bare else does not have.
 		/// </summary>
 		void PopulateKnownCommands()
 		{
 			KnownCommands=new List<ScriptSyntax>();
+			foreach(Type type in typeof(ScriptSyntax).Assembly.GetTypes()
+				.Where(t => t.IsSubclassOf(typeof(ScriptSyntax)) && t!=typeof(BlockSyntax)).OrderBy(t => t.Name))
+			{
+				KnownCommands.Add(ScriptableObject.CreateInstance(type) as ScriptSyntax);
+			}
 		}
 
 		/// <summary>
