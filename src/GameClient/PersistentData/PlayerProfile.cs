@@ -208,9 +208,7 @@ namespace GameClient.PersistentData
 		public void SetSliderEnabled(bool enabled)
 		{
 			m_EnableSlider = enabled;
-			// Written under "Slider" but read back under k_EnableSliderKey ("EnableSlider"), so
-			// after a reload the stored value is not the one written here.
-			PlayerPrefs.SetString("Slider", enabled.ToString());
+			PlayerPrefs.SetString(k_EnableSliderKey, enabled.ToString());
 		}
 		
 		public void SetTouchSensitivity(float sensitivity)
