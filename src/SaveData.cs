@@ -463,15 +463,11 @@ class SaveData : ISaveData, ISingleton
 
     # region Free Player
 
-    /// <summary>
-    /// bool.Parse throws on a missing or malformed value, unlike the TryParse toggles below.
-    /// </summary>
     public bool FreePlayer
     {
         get
         {
-            string myDate = m_SavedData.GetValue(k_FreePlayer);
-            return bool.Parse(myDate);
+            return GetBool(k_FreePlayer);
         }
         set
         {
