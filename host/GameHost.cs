@@ -86,9 +86,21 @@ public static class GameHost
     /// </summary>
     public static void Boot()
     {
+        SceneManager.sceneLoaded += OnSceneLoaded;
         EngineLoop.Start(k_firstScene, typeof(CoroutineManager).Assembly);
-        CreateBootScene();
-        CreateBootFlow();
+    }
+
+    /// <summary>
+    /// Creates the Boot scene's objects each time that scene loads (at the start and on each reboot),
+    /// as the engine's scene loader does.
+    /// </summary>
+    private static void OnSceneLoaded(Scene scene, LoadSceneMode mode)
+    {
+        if (scene.name == k_firstScene)
+        {
+            CreateBootScene();
+            CreateBootFlow();
+        }
     }
 
     /// <summary>

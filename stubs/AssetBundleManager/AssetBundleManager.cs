@@ -297,6 +297,26 @@ namespace AssetBundles
             return operation;
         }
 
+        /// <summary>
+        /// The manager's state goes with its object, which FlowManager destroys to start afresh and a
+        /// reboot destroys with the singleton host: the bundles are unloaded, the downloads dropped, and
+        /// the next Initialize fetches the manifest again.
+        /// </summary>
+        private void OnDestroy()
+        {
+            UnloadAllBundlesInternal();
+            foreach (WWW download in s_DownloadingWWWs.Values)
+            {
+                download.Dispose();
+            }
+            s_DownloadingWWWs.Clear();
+            s_DownloadingErrors.Clear();
+            s_InProgressOperations.Clear();
+            DownloadProgress.Clear();
+            s_Manifest = null;
+            s_ManifestBundles.Clear();
+        }
+
         private void Update()
         {
             List<string> finished = new List<string>();
