@@ -70,7 +70,7 @@ namespace UnityEngine
                 WebAnswer response = task.Result;
                 if (response.error == null && response.responseCode >= 400)
                 {
-                    response.error = response.responseCode + " " + (HttpStatusCode)response.responseCode;
+                    response.error = response.responseCode + " " + response.reason;
                 }
                 if (m_CacheFolder != null && response.error == null && response.data != null)
                 {

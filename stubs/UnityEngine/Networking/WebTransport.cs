@@ -11,6 +11,8 @@ namespace UnityEngine.Networking
     internal sealed class WebAnswer
     {
         public long responseCode;
+        /// <summary>The status line's reason phrase, e.g. "Not Found".</summary>
+        public string reason;
         public byte[] data;
         public Dictionary<string, string> headers;
         public string error;
@@ -118,6 +120,7 @@ namespace UnityEngine.Networking
                     using (HttpResponseMessage reply = await s_Client.SendAsync(message).ConfigureAwait(false))
                     {
                         response.responseCode = (long)reply.StatusCode;
+                        response.reason = reply.ReasonPhrase;
                         foreach (KeyValuePair<string, IEnumerable<string>> header in reply.Headers)
                         {
                             response.headers[header.Key] = string.Join(", ", header.Value);
