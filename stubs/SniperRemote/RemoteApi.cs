@@ -1,4 +1,4 @@
-// Stand-in for the game server client (SniperRemote.Client.RemoteApi); the server is not rebuilt, its side is kept in this process.
+// Stand-in for the game server client (SniperRemote.Client.RemoteApi); the server is not rebuilt, its side is kept in this process, its accounts in a file in the persistent data folder.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -7,6 +7,7 @@ using System.IO;
 using System.Security.Cryptography;
 using System.Text;
 using System.Text.Json;
+using System.Text.Json.Serialization;
 using SniperRemote.Dtos;
 using SniperRemote.Dtos.KeyValueStore;
 using SniperRemote.Dtos.PlayerLoadoutStore;
@@ -19,7 +20,9 @@ namespace SniperRemote.Client
 	/// The client's calls, answered by the server's side kept here. Each request is served on a
 	/// later frame, by a coroutine on a hidden runner object: the server then changes the player's
 	/// record (cache) and calls the success or the failure callback. The server's data is read
-	/// from the folder named by SNIPER_SERVER_DATA, else "ServerData" beside the program.
+	/// from the folder named by SNIPER_SERVER_DATA, else "ServerData" beside the program; its
+	/// accounts are kept in a file in the persistent data folder, read on connecting and written
+	/// after each answer.
 	/// </summary>
 	public static class RemoteApi
 	{
@@ -27,13 +30,19 @@ namespace SniperRemote.Client
 		private const string k_ServerDataFolder = "ServerData";
 		private const string k_StorePacksName = "store_packs";
 		private const string k_CardsName = "cards";
+		private const string k_AccountsFile = "ServerAccounts.json";
 		private const int k_CloseNormal = 1000;
 		private const int k_CardStoreSize = 3;
 		private const int k_CardStoreStock = 5;
 		private const int k_CardPriceFactor = 10;
 		private const int k_RandomSeed = 1;
 
-		private static readonly JsonSerializerOptions k_JsonOptions = new JsonSerializerOptions { IncludeFields = true };
+		private static readonly JsonSerializerOptions k_JsonOptions = new JsonSerializerOptions
+		{
+			IncludeFields = true,
+			IgnoreReadOnlyProperties = true,
+			Converters = { new TableConverter() },
+		};
 
 		private static readonly Dictionary<string, Action<string>> s_initHandlers = new Dictionary<string, Action<string>>();
 		private static readonly Dictionary<string, RemoteCache> s_accounts = new Dictionary<string, RemoteCache>();
@@ -119,6 +128,7 @@ namespace SniperRemote.Client
 					initData[name] = json;
 				}
 
+				LoadAccounts();
 				RemoteCache account;
 				if (!s_accounts.TryGetValue(deviceId, out account))
 				{
@@ -723,6 +733,32 @@ namespace SniperRemote.Client
 				responsePendingEndEvent();
 			}
 			serve();
+			if (s_isConnected)
+			{
+				File.WriteAllText(AccountsPath(), JsonSerializer.Serialize(s_accounts, k_JsonOptions));
+			}
+		}
+
+		private static string AccountsPath()
+		{
+			return Path.Combine(Application.persistentDataPath, k_AccountsFile);
+		}
+
+		/// <summary>
+		/// The accounts as the server's file holds them; none before the file is first written.
+		/// </summary>
+		private static void LoadAccounts()
+		{
+			s_accounts.Clear();
+			string path = AccountsPath();
+			if (!File.Exists(path))
+			{
+				return;
+			}
+			foreach (KeyValuePair<string, RemoteCache> pair in JsonSerializer.Deserialize<Dictionary<string, RemoteCache>>(File.ReadAllText(path), k_JsonOptions))
+			{
+				s_accounts[pair.Key] = pair.Value;
+			}
 		}
 
 		private static void EndSession(PvPSubmitScoreRankDto rank)
@@ -881,6 +917,41 @@ namespace SniperRemote.Client
 				result[deck.DeckIndex, j] = j < deck.CardIndices.Length ? deck.CardIndices[j] : -1;
 			}
 			return result;
+		}
+
+		/// <summary>
+		/// A deck or gear table (RemoteCache's configurations) in the accounts file: an array of rows.
+		/// </summary>
+		private sealed class TableConverter : JsonConverter<int[,]>
+		{
+			public override int[,] Read(ref Utf8JsonReader reader, Type typeToConvert, JsonSerializerOptions options)
+			{
+				int[][] rows = JsonSerializer.Deserialize<int[][]>(ref reader, options);
+				int[,] table = new int[rows.Length, rows.Length == 0 ? 0 : rows[0].Length];
+				for (int i = 0; i < rows.Length; i++)
+				{
+					for (int j = 0; j < rows[i].Length; j++)
+					{
+						table[i, j] = rows[i][j];
+					}
+				}
+				return table;
+			}
+
+			public override void Write(Utf8JsonWriter writer, int[,] value, JsonSerializerOptions options)
+			{
+				writer.WriteStartArray();
+				for (int i = 0; i < value.GetLength(0); i++)
+				{
+					writer.WriteStartArray();
+					for (int j = 0; j < value.GetLength(1); j++)
+					{
+						writer.WriteNumberValue(value[i, j]);
+					}
+					writer.WriteEndArray();
+				}
+				writer.WriteEndArray();
+			}
 		}
 
 		/// <summary>

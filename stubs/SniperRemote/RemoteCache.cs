@@ -1,6 +1,7 @@
-// Stand-in for the game server client's cache (RemoteApi.cache): one player's record as the server keeps it in this process.
+// Stand-in for the game server client's cache (RemoteApi.cache): one player's record as the server keeps it (in this process and in its accounts file).
 using System;
 using System.Collections.Generic;
+using System.Text.Json.Serialization;
 using SniperRemote.Dtos;
 
 namespace SniperRemote.Client
@@ -50,16 +51,26 @@ namespace SniperRemote.Client
 		public string leaderboardUrlGetScore;
 
 		// Kept by the server only.
+		[JsonInclude]
 		internal string userId;
+		[JsonInclude]
 		internal int highestMedals;
+		[JsonInclude]
 		internal int medalsAtSessionBegin;
+		[JsonInclude]
 		internal int matchesWon;
+		[JsonInclude]
 		internal bool pvpSessionOpen;
-		internal readonly Dictionary<string, int> currencies = new Dictionary<string, int>();
-		internal readonly Dictionary<string, string> gameValues = new Dictionary<string, string>();
-		internal readonly Dictionary<string, int> authorisedPurchases = new Dictionary<string, int>();
+		[JsonInclude]
+		internal Dictionary<string, int> currencies = new Dictionary<string, int>();
+		[JsonInclude]
+		internal Dictionary<string, string> gameValues = new Dictionary<string, string>();
+		[JsonInclude]
+		internal Dictionary<string, int> authorisedPurchases = new Dictionary<string, int>();
+		[JsonInclude]
 		internal CardStoreDto cardStore;
 
+		[JsonConstructor]
 		internal RemoteCache(string userId)
 		{
 			this.userId = userId;
