@@ -344,7 +344,7 @@ namespace StubServices
                 entries.Add(new JsonObject
                 {
                     ["federated_id"] = player.userId,
-                    ["score"] = player.medals,
+                    ["score"] = (long)player.medals,
                     ["name"] = player.userId,
                     ["date"] = player.ServerTime.ToString("o"),
                 });
