@@ -18,15 +18,88 @@ public class BootTests
         GameHost.Configure(World.TempFolder());
         using (WebServices services = GameHost.StartServices())
         {
-            GameHost.Boot();
-            Assert.True(EngineLoop.RunUntil(() => GameHost.firstException != null || GameHost.IsWaitingForPrivacyPolicy(), GameHost.k_maxFrames));
-            Assert.Null(GameHost.firstException);
-
-            PrivacyPolicyPopup.Instance.ContinueClicked();
-            Assert.True(EngineLoop.RunUntil(() => GameHost.firstException != null || GameHost.IsSceneLoaded("FrontEnd"), GameHost.k_maxFrames));
-            Assert.Null(GameHost.firstError);
+            BootAcceptingThePrivacyPolicy();
             Assert.True(FlowManager.HasEventBeenTriggered(FlowEvent.OnSaveDataInitialized));
             Assert.False(string.IsNullOrEmpty(LoginManager.Instance.userId));
+        }
+    }
+
+    /// <summary>
+    /// Boots, accepts the privacy policy the boot waits at, and runs until FrontEnd is loaded.
+    /// </summary>
+    private static void BootAcceptingThePrivacyPolicy()
+    {
+        GameHost.Boot();
+        Assert.True(EngineLoop.RunUntil(() => GameHost.firstException != null || GameHost.IsWaitingForPrivacyPolicy(), GameHost.k_maxFrames));
+        Assert.Null(GameHost.firstException);
+
+        PrivacyPolicyPopup.Instance.ContinueClicked();
+        Assert.True(EngineLoop.RunUntil(() => GameHost.firstException != null || GameHost.IsSceneLoaded("FrontEnd"), GameHost.k_maxFrames));
+        Assert.Null(GameHost.firstError);
+    }
+
+    [Fact]
+    public void ARebootBootsToTheFrontEndAgain()
+    {
+        World.Run(RebootToFrontEndBody);
+    }
+
+    private static void RebootToFrontEndBody()
+    {
+        GameHost.Configure(World.TempFolder());
+        using (WebServices services = GameHost.StartServices())
+        {
+            BootAcceptingThePrivacyPolicy();
+            string userId = LoginManager.Instance.userId;
+
+            FlowManager.Reboot();
+            Assert.True(EngineLoop.RunUntil(() => !GameHost.IsSceneLoaded("FrontEnd"), 10));
+            Assert.True(EngineLoop.RunUntil(() => GameHost.firstException != null || GameHost.IsSceneLoaded("FrontEnd"), GameHost.k_maxFrames));
+            Assert.Null(GameHost.firstError);
+            Assert.Equal(userId, LoginManager.Instance.userId);
+        }
+    }
+
+    [Fact]
+    public void ASecondStartFindsThePlayersRecord()
+    {
+        string persistentData = World.TempFolder();
+        string userId = World.Run<string, string>(FirstStartBody, persistentData);
+        Assert.Equal(userId + " Fenwick", World.Run<string, string>(SecondStartBody, persistentData));
+    }
+
+    /// <summary>
+    /// Boots to FrontEnd accepting the privacy policy, names the player and returns the user id.
+    /// </summary>
+    private static string FirstStartBody(string persistentData)
+    {
+        GameHost.Configure(persistentData);
+        using (WebServices services = GameHost.StartServices())
+        {
+            BootAcceptingThePrivacyPolicy();
+            // The game's SaveData is internal: its name entry sets SaveData.Instance.UserName.
+            Type saveData = typeof(FlowManager).Assembly.GetType("SaveData", true);
+            saveData.GetProperty("UserName").SetValue(saveData.GetProperty("Instance").GetValue(null), "Fenwick");
+            // The server's answer comes on a later frame.
+            EngineLoop.RunUntil(() => false, 2);
+            return LoginManager.Instance.userId;
+        }
+    }
+
+    /// <summary>
+    /// Boots on the persistent data of an earlier start, which goes past the privacy policy to
+    /// FrontEnd, and returns the user id and the player's name.
+    /// </summary>
+    private static string SecondStartBody(string persistentData)
+    {
+        GameHost.Configure(persistentData);
+        using (WebServices services = GameHost.StartServices())
+        {
+            GameHost.Boot();
+            Assert.True(EngineLoop.RunUntil(() => GameHost.firstException != null || GameHost.IsWaitingForPrivacyPolicy() || GameHost.IsSceneLoaded("FrontEnd"), GameHost.k_maxFrames));
+            Assert.Null(GameHost.firstError);
+            Assert.True(GameHost.IsSceneLoaded("FrontEnd"));
+            return LoginManager.Instance.userId + " " + SocialManager.UserName;
         }
     }
 
