@@ -320,7 +320,6 @@ namespace AssetBundles
                     {
                         s_LoadedAssetBundles.Add(item.Key, new LoadedAssetBundle(bundle));
                         DownloadProgress[item.Key] = 1f;
-                        OutOfDateBundles.Remove(item.Key);
                     }
                     finished.Add(item.Key);
                 }
