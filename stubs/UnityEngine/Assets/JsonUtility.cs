@@ -4,6 +4,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 using System.Text;
 using System.Text.Json;
 
@@ -235,7 +236,7 @@ namespace UnityEngine
             }
             else
             {
-                WriteObject(writer, value ?? Activator.CreateInstance(type, true), depth + 1);
+                WriteObject(writer, value ?? NewObject(type), depth + 1);
             }
         }
 
@@ -354,7 +355,7 @@ namespace UnityEngine
             {
                 return false;
             }
-            result = current ?? Activator.CreateInstance(type, true);
+            result = current ?? NewObject(type);
             ReadObject(value, result, depth + 1);
             return true;
         }
@@ -365,7 +366,17 @@ namespace UnityEngine
             {
                 return "";
             }
-            return type.IsValueType || IsComposite(type) ? Activator.CreateInstance(type, true) : null;
+            return type.IsValueType || IsComposite(type) ? NewObject(type) : null;
+        }
+
+        /// <summary>A new object through the type's parameterless constructor; without one, as the engine makes it, with no constructor run.</summary>
+        private static object NewObject(Type type)
+        {
+            if (type.IsValueType || type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null)
+            {
+                return Activator.CreateInstance(type, true);
+            }
+            return RuntimeHelpers.GetUninitializedObject(type);
         }
     }
 }
