@@ -260,7 +260,7 @@ public class AIBotGenerator : FlowSingleton, ISingleton
         {
             tmpItem = new Inventory.Item(randomLoadout.Cards[i]);
             tmpItem.level = randomLoadout.CardLevels[i];
-            newAI.AIDeck.SetCard(tmpItem, i);
+            newAI.AIDeck.SetCard(tmpItem, i, false);
         }
         newAI.AIDeck.SetRelatedCards();
 
@@ -268,7 +268,7 @@ public class AIBotGenerator : FlowSingleton, ISingleton
         {
             tmpItem = new Inventory.Item(randomLoadout.Gear[i]);
             tmpItem.level = randomLoadout.GearLevels[i];
-            newAI.AIGear.SetCard(tmpItem, i);
+            newAI.AIGear.SetCard(tmpItem, i, false);
         }
         newAI.AIGear.SetRelatedCards();
 
