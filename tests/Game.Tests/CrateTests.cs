@@ -1,19 +1,19 @@
+using System;
+using System.IO;
 using UnityEngine;
 using Xunit;
 
 public class CrateTests
 {
-    // Crate "Test": 30 minutes to unlock, 30 gold to skip.
-    private const string k_Crates = "{\"Data\":[{\"crateName\":\"Test\",\"unlockMinutes\":30,\"unlockPrice\":30,\"cards\":[]}]}";
-
     /// <summary>
     /// Skipping the timer costs the full price before it starts, the price scaled by the time left
-    /// (rounded up) while it runs, and nothing once the crate is unlocked.
+    /// (rounded up) while it runs, and nothing once the crate is unlocked (the shipped crate_tier1:
+    /// 3 hours to unlock, 30 gold to skip).
     /// </summary>
     [Theory]
     [InlineData(-1, false, 30)]
-    [InlineData(610, false, 11)]
-    [InlineData(610, true, 0)]
+    [InlineData(3610, false, 11)]
+    [InlineData(3610, true, 0)]
     public void TheUnlockPriceFollowsTheTimeLeft(int secondsLeft, bool unlocked, int expected)
     {
         Assert.Equal(expected, World.Run<int[], int>(UnlockPrice, new[] { secondsLeft, unlocked ? 1 : 0 }));
@@ -23,12 +23,14 @@ public class CrateTests
     {
         GameHost.Configure(World.TempFolder());
         EngineLoop.Start(GameHost.k_firstScene);
-        CrateServerDataList.InitFromJson(k_Crates);
+        CrateServerDataList.InitFromJson(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "ServerData", "crates.json")));
+        // Its cards play no part in the price, and looking them up would need the card database.
+        CrateServerDataList.Instance.Data.Find(x => x.crateName == "crate_tier1").cards.Clear();
         new GameObject("TimeManager").AddComponent<TimeManager>();
         EngineLoop.Step();
         Crate crate = ScriptableObject.CreateInstance<Crate>();
-        crate.name = "Test";
-        crate.JsonName = "Test";
+        crate.name = "crate_tier1";
+        crate.JsonName = "crate_tier1";
         CrateInstance instance = new CrateInstance(crate, 1);
 
         if (setup[0] >= 0)
