@@ -796,7 +796,7 @@ namespace SniperRemote.Client
 		/// <summary>
 		/// The server's data of that name, or null when it has none.
 		/// </summary>
-		private static string ReadServerData(string name)
+		internal static string ReadServerData(string name)
 		{
 			string folder = Environment.GetEnvironmentVariable(k_ServerDataSetting);
 			if (string.IsNullOrEmpty(folder))

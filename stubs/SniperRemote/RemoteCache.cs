@@ -1,13 +1,15 @@
 // Stand-in for the game server client's cache (RemoteApi.cache): one player's record as the server keeps it in this process.
 using System;
 using System.Collections.Generic;
+using System.Text.Json;
 using SniperRemote.Dtos;
 
 namespace SniperRemote.Client
 {
 	/// <summary>
 	/// The connected player's data. The server's answers change it when they arrive, so the scripts
-	/// read what the server holds; a fresh record is a new player at tier 0 with nothing owned.
+	/// read what the server holds; a fresh record is a new player at tier 0 who owns and has
+	/// equipped only the starting rifle of the server's player data.
 	/// </summary>
 	public class RemoteCache
 	{
@@ -15,6 +17,8 @@ namespace SniperRemote.Client
 		private const int k_DeckSize = 4;
 		private const int k_GearLoadoutCount = 3;
 		private const int k_GearLoadoutSize = 3;
+		private const string k_PlayerDataName = "player";
+		private const string k_StartingRifleMember = "StartingSniperRifle";
 
 		public int xp;
 		public int tier;
@@ -63,6 +67,13 @@ namespace SniperRemote.Client
 		internal RemoteCache(string userId)
 		{
 			this.userId = userId;
+			string player = userId == null ? null : RemoteApi.ReadServerData(k_PlayerDataName);
+			JsonElement rifle;
+			if (player != null && JsonDocument.Parse(player).RootElement.TryGetProperty(k_StartingRifleMember, out rifle))
+			{
+				gunCollection[rifle.GetString()] = 0;
+				equippedGuns.EquippedSniperRifleName = rifle.GetString();
+			}
 		}
 
 		/// <summary>
