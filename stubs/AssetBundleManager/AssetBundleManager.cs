@@ -32,7 +32,7 @@ namespace AssetBundles
         /// <summary>Download progress (0 to 1) of each bundle asked for.</summary>
         public static Dictionary<string, float> DownloadProgress = new Dictionary<string, float>();
 
-        /// <summary>The manifest's bundles whose current version is not in the cache.</summary>
+        /// <summary>The manifest's bundles whose current version was not in the cache when the manifest arrived; the boot walks it by index while it downloads them.</summary>
         public static List<string> OutOfDateBundles = new List<string>();
 
         /// <summary>Set once the manifest request has ended and OutOfDateBundles is filled (empty on failure).</summary>
@@ -320,7 +320,6 @@ namespace AssetBundles
                     {
                         s_LoadedAssetBundles.Add(item.Key, new LoadedAssetBundle(bundle));
                         DownloadProgress[item.Key] = 1f;
-                        OutOfDateBundles.Remove(item.Key);
                     }
                     finished.Add(item.Key);
                 }
