@@ -1,7 +1,6 @@
 // Stand-in for the game server client's cache (RemoteApi.cache): one player's record as the server keeps it in this process.
 using System;
 using System.Collections.Generic;
-using System.Text.Json;
 using SniperRemote.Dtos;
 
 namespace SniperRemote.Client
@@ -68,8 +67,8 @@ namespace SniperRemote.Client
 		{
 			this.userId = userId;
 			string player = userId == null ? null : RemoteApi.ReadServerData(k_PlayerDataName);
-			JsonElement rifle;
-			if (player != null && JsonDocument.Parse(player).RootElement.TryGetProperty(k_StartingRifleMember, out rifle))
+			System.Text.Json.JsonElement rifle;
+			if (player != null && System.Text.Json.JsonDocument.Parse(player).RootElement.TryGetProperty(k_StartingRifleMember, out rifle))
 			{
 				gunCollection[rifle.GetString()] = 0;
 				equippedGuns.EquippedSniperRifleName = rifle.GetString();
