@@ -171,7 +171,11 @@ public static class GameHost
         Place<ChallengeManager>("ChallengeManager");
         Place<WeaponManager>("WeaponManager");
         Place<ValueManager>("ValueManager");
-        Place<AIBotGenerator>("AIBotGenerator");
+        AIBotGenerator bots = Place<AIBotGenerator>("AIBotGenerator").GetComponent<AIBotGenerator>();
+        // The template AIs of the tiers the tier database holds.
+        bots.Tier1TemplateAIs = SceneAssets<MPTrainingAI>("AIBots");
+        bots.Tier2TemplateAIs = bots.Tier1TemplateAIs;
+        bots.Tier3TemplateAIs = bots.Tier1TemplateAIs;
         Place<PlaytimeTracker>("PlaytimeTracker");
         Place<PrivacyPolicyPopup>("PrivacyPolicyPopup");
         AudioManager audio = Place<AudioManager>("AudioManager").GetComponent<AudioManager>();

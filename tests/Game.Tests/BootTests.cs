@@ -18,24 +18,10 @@ public class BootTests
         GameHost.Configure(World.TempFolder());
         using (WebServices services = GameHost.StartServices())
         {
-            BootAcceptingThePrivacyPolicy();
+            FrontEndScene.BootToFrontEnd();
             Assert.True(FlowManager.HasEventBeenTriggered(FlowEvent.OnSaveDataInitialized));
             Assert.False(string.IsNullOrEmpty(LoginManager.Instance.userId));
         }
-    }
-
-    /// <summary>
-    /// Boots, accepts the privacy policy the boot waits at, and runs until FrontEnd is loaded.
-    /// </summary>
-    private static void BootAcceptingThePrivacyPolicy()
-    {
-        GameHost.Boot();
-        Assert.True(EngineLoop.RunUntil(() => GameHost.firstException != null || GameHost.IsWaitingForPrivacyPolicy(), GameHost.k_maxFrames));
-        Assert.Null(GameHost.firstException);
-
-        PrivacyPolicyPopup.Instance.ContinueClicked();
-        Assert.True(EngineLoop.RunUntil(() => GameHost.firstException != null || GameHost.IsSceneLoaded("FrontEnd"), GameHost.k_maxFrames));
-        Assert.Null(GameHost.firstError);
     }
 
     [Fact]
@@ -49,7 +35,7 @@ public class BootTests
         GameHost.Configure(World.TempFolder());
         using (WebServices services = GameHost.StartServices())
         {
-            BootAcceptingThePrivacyPolicy();
+            FrontEndScene.BootToFrontEnd();
             string userId = LoginManager.Instance.userId;
 
             FlowManager.Reboot();
@@ -76,7 +62,7 @@ public class BootTests
         GameHost.Configure(persistentData);
         using (WebServices services = GameHost.StartServices())
         {
-            BootAcceptingThePrivacyPolicy();
+            FrontEndScene.BootToFrontEnd();
             // The game's SaveData is internal: its name entry sets SaveData.Instance.UserName.
             Type saveData = typeof(FlowManager).Assembly.GetType("SaveData", true);
             saveData.GetProperty("UserName").SetValue(saveData.GetProperty("Instance").GetValue(null), "Fenwick");

@@ -17,7 +17,7 @@ public class MissionTests
         using (WebServices services = GameHost.StartServices())
         {
             FrontEndScene.Boot(true);
-            Assert.True(EngineLoop.RunUntil(() => FrontEndManager.Instance.CurrentMenu is MainMenu, 600));
+            FrontEndScene.RunToMainMenu();
             FrontEndManager.Instance.CurrentMenu.StartTransition("SoloMissionScreen");
             Assert.True(EngineLoop.RunUntil(() => FrontEndManager.Instance.CurrentMenu is SoloMissionScreen, 60));
             // The screen shows the new player's rifle, which the server hands out.
