@@ -237,23 +237,28 @@ namespace AssetBundles
             return false;
         }
 
-        /// <summary>Drops one reference to the bundle and to each of its dependencies, unloading those left unreferenced.</summary>
+        /// <summary>
+        /// Drops one reference to the bundle and to each of its dependencies, unloading those left
+        /// unreferenced. The objects loaded from them stay, whatever unloadAllAssets says: the callers
+        /// go on using them after the unload (the training bot of MultiplayerManager.LoadBot, a crate's
+        /// sprite, the sprites SpriteDictionary keeps).
+        /// </summary>
         public static void UnloadAssetBundle(string assetBundleName, bool unloadAllAssets, bool clearDataReferences = false)
         {
             // clearDataReferences is for AssetBundleDatabase, which drops its own cached assets; the manager holds none.
-            UnloadAssetBundleInternal(assetBundleName, unloadAllAssets);
+            UnloadAssetBundleInternal(assetBundleName);
             string[] dependencies;
             if (s_Dependencies.TryGetValue(assetBundleName, out dependencies))
             {
                 foreach (string dependency in dependencies)
                 {
-                    UnloadAssetBundleInternal(dependency, unloadAllAssets);
+                    UnloadAssetBundleInternal(dependency);
                 }
                 s_Dependencies.Remove(assetBundleName);
             }
         }
 
-        private static void UnloadAssetBundleInternal(string assetBundleName, bool unloadAllAssets)
+        private static void UnloadAssetBundleInternal(string assetBundleName)
         {
             LoadedAssetBundle bundle;
             if (!s_LoadedAssetBundles.TryGetValue(assetBundleName, out bundle))
@@ -263,7 +268,7 @@ namespace AssetBundles
             if (--bundle.m_ReferencedCount == 0)
             {
                 s_LoadedAssetBundles.Remove(assetBundleName);
-                bundle.OnUnload(unloadAllAssets);
+                bundle.OnUnload(false);
             }
         }
 

@@ -11,6 +11,37 @@ public class MissionTests
         World.Run(WinPrimaryMissionBody);
     }
 
+    [Fact]
+    public void TheChosenPrimaryMissionLoadsItsLevelFromTheFrontEnd()
+    {
+        World.Run(LaunchPrimaryMissionBody);
+    }
+
+    private static void LaunchPrimaryMissionBody()
+    {
+        GameHost.Configure(World.TempFolder());
+        using (WebServices services = GameHost.StartServices())
+        {
+            FrontEndScene.Boot(true);
+            FrontEndScene.RunToMainMenu();
+            bool loaded = false;
+            FlowManager.Register(onEvent => loaded |= onEvent == FlowEvent.OnLoadMission);
+
+            // The level's scenes replace the front end, then the arms load from the avatar database
+            // that the front end's AvatarManager loaded, and the loading screen tells the mission
+            // scene's own objects (the engine's, not placed here) to start the mission.
+            MissionManager.Instance.SelectMissionPackage(MissionPackage.MissionType.Primary);
+            FrontEndManager.Instance.TryLaunchMission();
+            Assert.True(EngineLoop.RunUntil(() => GameHost.firstException != null || loaded, 300));
+
+            Assert.Null(GameHost.firstException);
+            Assert.True(GameHost.IsSceneLoaded("Region1_Map"));
+            Assert.False(GameHost.IsSceneLoaded("FrontEnd"));
+            Assert.True(ArmsManager.IsLoaded());
+            Assert.True(MissionManager.Instance.CurrentMissionStatus.StartedMission);
+        }
+    }
+
     private static void WinPrimaryMissionBody()
     {
         GameHost.Configure(World.TempFolder());
@@ -26,7 +57,7 @@ public class MissionTests
             // The primary mission's button selects its package (SoloMissionButton.Launch), the
             // loading screen's start keeps the mission's status (LoadingScreen.PressedStart), the
             // mission script sets the win and the result screen completes it. The level is not loaded:
-            // its arms wait on the avatar database.
+            // its mission scene's own objects would run the script.
             MissionManager.Instance.SelectMissionPackage(MissionPackage.MissionType.Primary);
             MissionPackage primary = MissionManager.Instance.CurrentMissionPackage;
             Assert.Equal("mission_1", MissionManager.Instance.CurrentMission.name);

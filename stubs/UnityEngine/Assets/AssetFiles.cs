@@ -13,7 +13,8 @@ namespace UnityEngine
     /// AssetBundleManifest); its "m_Script" member, when there, names the ScriptableObject class (full
     /// name), which is needed when the caller asks for a base type. A field referring to another
     /// ScriptableObject (alone, in an array or list, or inside [Serializable] classes) holds that asset
-    /// inline, as the JSON of its own fields, with its name in "m_Name". Any file stands for a piece of art (Texture2D, Sprite,
+    /// inline, as the JSON of its own fields, with its name in "m_Name"; a field referring to a piece of art holds only its
+    /// "m_Name", and gets a blank one of that name. Any file stands for a piece of art (Texture2D, Sprite,
     /// Material, GameObject prefab), which comes back blank.
     /// </summary>
     internal static class AssetFiles
@@ -151,6 +152,14 @@ namespace UnityEngine
                         if (value.ValueKind == JsonValueKind.Object)
                         {
                             field.SetValue(target, MakeScriptableObject(value.GetRawText(), ScriptType(value.GetRawText(), field.FieldType)));
+                        }
+                    }
+                    else if (typeof(Object).IsAssignableFrom(field.FieldType))
+                    {
+                        JsonElement name;
+                        if (value.ValueKind == JsonValueKind.Object && value.TryGetProperty(k_NameMember, out name) && name.ValueKind == JsonValueKind.String)
+                        {
+                            field.SetValue(target, Make(name.GetString(), name.GetString(), () => string.Empty, field.FieldType));
                         }
                     }
                     else if ((field.FieldType.IsArray || field.FieldType.IsGenericType && field.FieldType.GetGenericTypeDefinition() == typeof(List<>))
