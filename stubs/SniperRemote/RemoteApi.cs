@@ -132,7 +132,7 @@ namespace SniperRemote.Client
 				RemoteCache account;
 				if (!s_accounts.TryGetValue(deviceId, out account))
 				{
-					account = new RemoteCache(MakeUserId(deviceId));
+					account = RemoteCache.NewPlayer(MakeUserId(deviceId));
 					s_accounts[deviceId] = account;
 				}
 				SetLeaderboardUrls(account, url);
@@ -196,7 +196,7 @@ namespace SniperRemote.Client
 		{
 			Send(onFail, () =>
 			{
-				RemoteCache account = new RemoteCache(s_cache.userId);
+				RemoteCache account = RemoteCache.NewPlayer(s_cache.userId);
 				account.leaderboardUrlGetopScore = s_cache.leaderboardUrlGetopScore;
 				account.leaderboardUrlGetScore = s_cache.leaderboardUrlGetScore;
 				s_accounts[s_deviceId] = account;

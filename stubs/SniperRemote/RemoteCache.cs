@@ -9,7 +9,7 @@ namespace SniperRemote.Client
 {
 	/// <summary>
 	/// The connected player's data. The server's answers change it when they arrive, so the scripts
-	/// read what the server holds; a fresh record is a new player at tier 0 who owns and has
+	/// read what the server holds; a new player's record (NewPlayer) is at tier 0 and owns and has
 	/// equipped only the starting rifle of the server's player data.
 	/// </summary>
 	public class RemoteCache
@@ -78,13 +78,28 @@ namespace SniperRemote.Client
 		internal RemoteCache(string userId)
 		{
 			this.userId = userId;
-			string player = userId == null ? null : RemoteApi.ReadServerData(k_PlayerDataName);
-			JsonElement rifle;
-			if (player != null && JsonDocument.Parse(player).RootElement.TryGetProperty(k_StartingRifleMember, out rifle))
+		}
+
+		/// <summary>
+		/// A new player's record: it owns and has equipped the starting rifle of the server's player data.
+		/// </summary>
+		internal static RemoteCache NewPlayer(string userId)
+		{
+			RemoteCache account = new RemoteCache(userId);
+			string player = RemoteApi.ReadServerData(k_PlayerDataName);
+			if (player != null)
 			{
-				gunCollection[rifle.GetString()] = 0;
-				equippedGuns.EquippedSniperRifleName = rifle.GetString();
+				using (JsonDocument document = JsonDocument.Parse(player))
+				{
+					JsonElement rifle;
+					if (document.RootElement.TryGetProperty(k_StartingRifleMember, out rifle))
+					{
+						account.gunCollection[rifle.GetString()] = 0;
+						account.equippedGuns.EquippedSniperRifleName = rifle.GetString();
+					}
+				}
 			}
+			return account;
 		}
 
 		/// <summary>
