@@ -1,6 +1,7 @@
 // Stand-in for Unity's AssetBundle Manager sample (AssetBundleManager and its load operations), the half that src/AssetBundles/ lacks: downloads the manifest and bundles from AssetBundleURL through WWW, tracks progress and errors, loads assets and levels from the bundles.
 using System;
 using System.Collections.Generic;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
@@ -115,7 +116,7 @@ namespace AssetBundles
             return total / bundles.Count;
         }
 
-        /// <summary>The download error of the bundle or a dependency; a new load of the bundle retries it.</summary>
+        /// <summary>The download error of the bundle or a dependency; a new load of the bundle retries it, except after an error answer from the server (retry false).</summary>
         public static bool GetError(string assetBundleName, out string error, out bool retry)
         {
             retry = false;
@@ -137,7 +138,8 @@ namespace AssetBundles
             {
                 return false;
             }
-            retry = true;
+            // WWW's error for an answer from the server is its status line, e.g. "404 Not Found"; a failed connection's is not.
+            retry = !Regex.IsMatch(error, @": \d{3} ");
             return true;
         }
 

@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using AssetBundles;
+using GameClient.UI.ErrorPopup;
 using HFXOnline.Core;
 using StubServices;
 using UnityEngine;
@@ -158,6 +160,46 @@ public class BootTests
 
             File.Copy(Path.Combine(hostData, "environment.json"), Path.Combine(data, "environment.json"));
             Assert.True(EngineLoop.RunUntil(() => FlowManager.HasEventBeenTriggered(FlowEvent.OnGameEnvironmentInitialized), 30 * 20));
+            Assert.Null(GameHost.firstException);
+        }
+    }
+
+    [Fact]
+    public void TheMissingBundlePopupsRebootBootsToTheFrontEndAgain()
+    {
+        World.Run(MissingBundleRebootBody);
+    }
+
+    /// <summary>
+    /// The tier database's bundle answers 404 after the manifest has listed it: the boot shows the
+    /// missing bundle popup, whose Reboot button boots again, to FrontEnd once the bundle is served.
+    /// </summary>
+    private static void MissingBundleRebootBody()
+    {
+        GameHost.Configure(World.TempFolder());
+        string data = World.TempFolder();
+        string hostData = Path.Combine(AppContext.BaseDirectory, "ServicesData");
+        foreach (string file in Directory.GetFiles(hostData, "*", SearchOption.AllDirectories))
+        {
+            string copy = Path.Combine(data, Path.GetRelativePath(hostData, file));
+            Directory.CreateDirectory(Path.GetDirectoryName(copy));
+            File.Copy(file, copy);
+        }
+        string bundle = Path.Combine(data, "AssetBundles", "database_pvp");
+        using (WebServices services = GameHost.StartServices(data))
+        {
+            GameHost.Boot();
+            Assert.True(EngineLoop.RunUntil(() => AssetBundleManager.HashListInitialized, GameHost.k_maxFrames));
+            Directory.Move(bundle, bundle + ".away");
+            Assert.True(EngineLoop.RunUntil(() => GameHost.firstException != null || GameHost.ShownError() != null, GameHost.k_maxFrames));
+            Assert.Contains("(6001) Failed downloading bundle database_pvp: 404 Not Found", GameHost.ShownError());
+
+            Directory.Move(bundle + ".away", bundle);
+            UnityEngine.Object.FindObjectOfType<ShadowNetErrorPopup>().ButtonPressed();
+            Assert.True(EngineLoop.RunUntil(() => FlowManager.Rebooting, 10));
+            Assert.True(EngineLoop.RunUntil(() => GameHost.firstException != null || GameHost.IsWaitingForPrivacyPolicy(), GameHost.k_maxFrames));
+            PrivacyPolicyPopup.Instance.ContinueClicked();
+            Assert.True(EngineLoop.RunUntil(() => GameHost.firstException != null || GameHost.IsSceneLoaded("FrontEnd"), GameHost.k_maxFrames));
             Assert.Null(GameHost.firstException);
         }
     }
