@@ -38,9 +38,9 @@ public class PlaytimeTracker : MonoBehaviour, ISingleton {
 	{
 		// Check the pauseStatus to see if we are in the foreground
 		// or background
-		if (!pauseStatus && SaveData.Instance != null)
+		if (pauseStatus && SaveData.Instance != null)
 		{
-			//app resume
+			//app goes to the background: the time played since startTime is added
             TimeSpan PlaytimeThisSession = TimeSpan.FromSeconds(Time.realtimeSinceStartup - startTime);
             SaveData.Instance.TotalTimePlayed += PlaytimeThisSession;
 		}
