@@ -283,10 +283,11 @@ public class DebugMenu : MonoBehaviour {
 	public void LockAll() {
 		foreach (var region in MissionDatabase.Main.m_Regions) {
 			foreach (var package in region.MissionPackages) {
-				// Unlike UnlockAll, this has no null or PVP check, so a null package entry throws
-				// here.
-				SaveData.Instance.SetProgress(region, package.Type, 0);
-				package.UpdateState();
+				// Null package entries are skipped, as in UnlockAll; PVP packages are locked too.
+				if (package != null) {
+					SaveData.Instance.SetProgress(region, package.Type, 0);
+					package.UpdateState();
+				}
 			}
 		}
 	}
