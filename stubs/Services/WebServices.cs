@@ -345,7 +345,7 @@ namespace StubServices
                 {
                     ["federated_id"] = player.userId,
                     ["score"] = (long)player.medals,
-                    ["name"] = player.userId,
+                    ["name"] = player.GetGameValue("Username"),
                     ["date"] = player.ServerTime.ToString("o"),
                 });
             }
