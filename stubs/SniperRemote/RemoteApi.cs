@@ -30,6 +30,7 @@ namespace SniperRemote.Client
 		private const string k_ServerDataFolder = "ServerData";
 		private const string k_StorePacksName = "store_packs";
 		private const string k_CardsName = "cards";
+		private const string k_UsersName = "users";
 		private const string k_AccountsFile = "ServerAccounts.json";
 		private const int k_CloseNormal = 1000;
 		private const int k_CardStoreSize = 3;
@@ -843,6 +844,10 @@ namespace SniperRemote.Client
 			return File.Exists(path) ? File.ReadAllText(path) : null;
 		}
 
+		/// <summary>
+		/// The user's account, else the server's record of a player who plays elsewhere (those the
+		/// leaderboards list), or null.
+		/// </summary>
 		private static RemoteCache FindUser(string userId)
 		{
 			foreach (RemoteCache account in s_accounts.Values)
@@ -852,7 +857,8 @@ namespace SniperRemote.Client
 					return account;
 				}
 			}
-			return null;
+			string users = ReadServerData(k_UsersName);
+			return users == null ? null : Array.Find(JsonSerializer.Deserialize<RemoteCache[]>(users, k_JsonOptions), x => x.userId == userId);
 		}
 
 		private static string MakeUserId(string deviceId)
