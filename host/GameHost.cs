@@ -168,6 +168,8 @@ public static class GameHost
         Place<AssetBundleDatabase>("AssetBundleDatabase");
         Place<TimeManager>("TimeManager");
         Place<StatManager>("StatManager").GetComponent<StatManager>().statDataList = SceneAssets<StatData>("Stats");
+        // The movement settings register themselves by name as they load (MovementType.OnEnable).
+        Place<MovementRepository>("MovementRepository").GetComponent<MovementRepository>().MovementTypes = SceneAssets<MovementType>("MovementTypes");
         Place<ChallengeManager>("ChallengeManager");
         Place<WeaponManager>("WeaponManager");
         Place<ValueManager>("ValueManager");
