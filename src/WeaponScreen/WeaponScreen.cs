@@ -428,7 +428,7 @@ namespace WeaponScreen
 
             Gun.Stats stats = gun.GetStats(nextLevel);
 
-            Inventory.Item owned = Inventory.GetCard(gun.GetBluePrint());
+            Inventory.Item owned = Inventory.GetCardOrNullItem(gun.GetBluePrint());
 
             MultiplayerDatabase.ItemLevelRequirements reqs = MultiplayerDatabase.GetRequirements(gun.GetBluePrint(), m_currentGunInfo.level + 1);
 

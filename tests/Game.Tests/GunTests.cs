@@ -1,3 +1,4 @@
+using GameClient.Localization.UI;
 using GameClient.PersistentData;
 using StubServices;
 using UnityEngine;
@@ -14,6 +15,17 @@ public class GunTests
     public void AGunUpgradeTakesItsBlueprintCopiesAndCash()
     {
         Assert.Equal("sniper_basic level 1, copies 1, cash 80", World.Run<int, string>(UpgradeBody, 0));
+    }
+
+    /// <summary>
+    /// The armory's upgrade tap for the new player's rifle, of whose blueprint no copy is owned,
+    /// offers the shop's crate for the blueprint's rarity (common: the tier's first crate) and takes
+    /// nothing.
+    /// </summary>
+    [Fact]
+    public void AnUpgradeTapWithNoBlueprintCopyOffersTheRecommendedCrate()
+    {
+        Assert.Equal("TIER 1 CRATE, sniper_basic level 0, cash 100", World.Run<int, string>(UpgradeTapBody, 0));
     }
 
     private static string UpgradeBody(int unused)
@@ -35,5 +47,34 @@ public class GunTests
             return gun.name + " level " + WeaponManager.Instance.GetGunLevel(gun.name) + ", copies " + Inventory.GetCard(gun.GetBluePrintName()).count
                 + ", cash " + PlayerInventory.Instance.cash;
         }
+    }
+
+    private static string UpgradeTapBody(int unused)
+    {
+        GameHost.Configure(World.TempFolder());
+        using (WebServices services = GameHost.StartServices())
+        {
+            WeaponScreen.WeaponScreen armory = OpenArmory();
+            Gun gun = WeaponManager.Instance.equippedGun(Gun.GunType.Sniper);
+            PlayerInventory.Instance.AddCash(100);
+            EngineLoop.RunUntil(() => PlayerInventory.Instance.cash == 100, 10);
+
+            armory.PurchaseUpgrade();
+            Assert.True(EngineLoop.RunUntil(() => PopupManager.Instance.IsDisplaying(), 30));
+            var crate = (LocalizedText)FrontEndScene.Field(Object.FindObjectOfType<CrateInfoPopup>(), "m_crateName");
+            return crate.text + ", " + gun.name + " level " + WeaponManager.Instance.GetGunLevel(gun.name) + ", cash " + PlayerInventory.Instance.cash;
+        }
+    }
+
+    /// <summary>
+    /// Boots a new player to the front end's main menu and opens the armory.
+    /// </summary>
+    private static WeaponScreen.WeaponScreen OpenArmory()
+    {
+        FrontEndScene.Boot(true);
+        FrontEndScene.RunToMainMenu();
+        FrontEndManager.Instance.CurrentMenu.StartTransition("WeaponScreen");
+        Assert.True(EngineLoop.RunUntil(() => FrontEndManager.Instance.CurrentMenu is WeaponScreen.WeaponScreen, 60));
+        return (WeaponScreen.WeaponScreen)FrontEndManager.Instance.CurrentMenu;
     }
 }
