@@ -28,6 +28,26 @@ public class GunTests
         Assert.Equal("TIER 1 CRATE, sniper_basic level 0, cash 100", World.Run<int, string>(UpgradeTapBody, 0));
     }
 
+    /// <summary>
+    /// The armory's refresh shows the new player's rifle's first perk, reached at level 0 (perks
+    /// count the level from 1), with none of the one upgrade to the next perk done.
+    /// </summary>
+    [Fact]
+    public void TheArmoryShowsTheStartingRiflesFirstPerk()
+    {
+        Assert.Equal("STEADY AIM, 0 of 1", World.Run<int, string>(ArmoryPerkBody, 0));
+    }
+
+    /// <summary>
+    /// A rifle upgraded once reaches its second perk (upgradesNeeded 2): in a mission the sniper
+    /// (Sniper.ActivatePerkEffects) turns that perk's effect on, critical hits' multiplier up by half.
+    /// </summary>
+    [Fact]
+    public void AnUpgradedRiflesPerkIsOnInAMission()
+    {
+        Assert.Equal(1.5f, World.Run<int, float>(PerkInMissionBody, 0));
+    }
+
     private static string UpgradeBody(int unused)
     {
         GameHost.Configure(World.TempFolder());
@@ -35,15 +55,7 @@ public class GunTests
         {
             FrontEndScene.Boot(true);
             FrontEndScene.RunToMainMenu();
-            Gun gun = WeaponManager.Instance.equippedGun(Gun.GunType.Sniper);
-            Inventory.AddCard(MultiplayerDatabase.GetCard(gun.GetBluePrintName()), 3);
-            PlayerInventory.Instance.AddCash(100);
-            EngineLoop.RunUntil(() => PlayerInventory.Instance.cash == 100, 10);
-
-            MultiplayerDatabase.ItemLevelRequirements reqs = MultiplayerDatabase.GetRequirements(gun.GetBluePrint(), WeaponManager.Instance.GetGunLevel(gun.name) + 1);
-            PlayerInventory.Instance.UseCash(reqs.softCurrencyCost, () => WeaponManager.Instance.UpgradeGun(gun.name));
-            EngineLoop.RunUntil(() => GameHost.firstError != null || WeaponManager.Instance.GetGunLevel(gun.name) > 0, 30);
-            Assert.True(GameHost.firstError == null, GameHost.firstError);
+            Gun gun = UpgradeRifle();
             return gun.name + " level " + WeaponManager.Instance.GetGunLevel(gun.name) + ", copies " + Inventory.GetCard(gun.GetBluePrintName()).count
                 + ", cash " + PlayerInventory.Instance.cash;
         }
@@ -66,8 +78,52 @@ public class GunTests
         }
     }
 
+    private static string ArmoryPerkBody(int unused)
+    {
+        GameHost.Configure(World.TempFolder());
+        using (WebServices services = GameHost.StartServices())
+        {
+            WeaponScreen.WeaponScreen armory = OpenArmory();
+            var name = (LocalizedText)FrontEndScene.Field(armory, "m_gunPerkNameText");
+            var progress = (CountMeter)FrontEndScene.Field(armory, "m_gunPerkProgress");
+            EngineLoop.RunUntil(() => !string.IsNullOrEmpty(name.text), 60);
+            return name.text + ", " + progress.Value + " of " + progress.MaxValue;
+        }
+    }
+
+    private static float PerkInMissionBody(int unused)
+    {
+        GameHost.Configure(World.TempFolder());
+        using (WebServices services = GameHost.StartServices())
+        {
+            FrontEndScene.Boot(true);
+            FrontEndScene.RunToMainMenu();
+            UpgradeRifle();
+            // The primary mission's level replaces the front end.
+            MissionManager.Instance.SelectMissionPackage(MissionPackage.MissionType.Primary);
+            FrontEndManager.Instance.TryLaunchMission();
+            Assert.True(EngineLoop.RunUntil(() => GameHost.firstException != null || GameHost.IsSceneLoaded("Region1_Map"), 300));
+            Assert.Null(GameHost.firstException);
+
+            // The mission scene's sniper, under its main camera with the weapon camera and post
+            // effects it reads, takes the mission's gun and turns its perks on, as on
+            // FlowEvent.OnSniperInitialized.
+            GameObject camera = new GameObject("MainCamera");
+            camera.tag = "MainCamera";
+            camera.AddComponent<Camera>();
+            camera.AddComponent<PostEffects>();
+            new GameObject("Camera_Weapon").AddComponent<Camera>().transform.SetParent(camera.transform, false);
+            Sniper sniper = new GameObject("Sniper").AddComponent<Sniper>();
+            sniper.AddGun(WeaponManager.Instance.CurrentMissionGun.name, false);
+            sniper.ActivatePerkEffects();
+            return ValueManager.Instance["Critical Hit Multiplier"];
+        }
+    }
+
     /// <summary>
-    /// Boots a new player to the front end's main menu and opens the armory.
+    /// Boots a new player to the front end's main menu and opens the armory. Its gun view's spawn
+    /// of the rifle logs an exception: the rifle's prefab is a blank placeholder, with no Hlpr_Root;
+    /// the screen's refresh and buttons do not wait for it.
     /// </summary>
     private static WeaponScreen.WeaponScreen OpenArmory()
     {
@@ -76,5 +132,23 @@ public class GunTests
         FrontEndManager.Instance.CurrentMenu.StartTransition("WeaponScreen");
         Assert.True(EngineLoop.RunUntil(() => FrontEndManager.Instance.CurrentMenu is WeaponScreen.WeaponScreen, 60));
         return (WeaponScreen.WeaponScreen)FrontEndManager.Instance.CurrentMenu;
+    }
+
+    /// <summary>
+    /// Upgrades the new player's rifle once as the armory's upgrade does, with the copies and cash
+    /// it needs: the cash is paid, then the gun takes the copies and goes up a level.
+    /// </summary>
+    private static Gun UpgradeRifle()
+    {
+        Gun gun = WeaponManager.Instance.equippedGun(Gun.GunType.Sniper);
+        Inventory.AddCard(MultiplayerDatabase.GetCard(gun.GetBluePrintName()), 3);
+        PlayerInventory.Instance.AddCash(100);
+        EngineLoop.RunUntil(() => PlayerInventory.Instance.cash == 100, 10);
+
+        MultiplayerDatabase.ItemLevelRequirements reqs = MultiplayerDatabase.GetRequirements(gun.GetBluePrint(), WeaponManager.Instance.GetGunLevel(gun.name) + 1);
+        PlayerInventory.Instance.UseCash(reqs.softCurrencyCost, () => WeaponManager.Instance.UpgradeGun(gun.name));
+        EngineLoop.RunUntil(() => GameHost.firstError != null || WeaponManager.Instance.GetGunLevel(gun.name) > 0, 30);
+        Assert.True(GameHost.firstError == null, GameHost.firstError);
+        return gun;
     }
 }
