@@ -25,10 +25,10 @@ public class MovementTests
             // The mission scene's managers and a path of three waypoints, 4 m apart.
             GameObject scene = new GameObject("Mission");
             scene.SetActive(false);
-            ScriptManager scripts = Child(scene, "ScriptManager").AddComponent<ScriptManager>();
+            ScriptManager scripts = FrontEndScene.Child(scene, "ScriptManager").AddComponent<ScriptManager>();
             scripts.GameScriptTemplate = ScriptableObject.CreateInstance<GameScript>();
-            Child(scene, "SpawnerManager").AddComponent<SpawnerManager>();
-            Child(scene, "WaypointManager").AddComponent<WaypointManager>();
+            FrontEndScene.Child(scene, "SpawnerManager").AddComponent<SpawnerManager>();
+            FrontEndScene.Child(scene, "WaypointManager").AddComponent<WaypointManager>();
             WaypointData a = Waypoint(scene, "WP_A", Vector3.zero);
             WaypointData b = Waypoint(scene, "WP_B", new Vector3(0f, 0f, 4f));
             WaypointData c = Waypoint(scene, "WP_C", new Vector3(4f, 0f, 4f));
@@ -61,15 +61,8 @@ public class MovementTests
 
     private static WaypointData Waypoint(GameObject scene, string name, Vector3 position)
     {
-        GameObject waypoint = Child(scene, name);
+        GameObject waypoint = FrontEndScene.Child(scene, name);
         waypoint.transform.position = position;
         return waypoint.AddComponent<WaypointData>();
-    }
-
-    private static GameObject Child(GameObject parent, string name)
-    {
-        GameObject go = new GameObject(name);
-        go.transform.SetParent(parent.transform, false);
-        return go;
     }
 }
