@@ -761,9 +761,12 @@ public class AlertnessController : IOComponent
                 continue;
             }
 
-            // Every non-sniper key must still be spawned. Tick's pruning of unfound keys keeps
-            // this lookup valid.
-            InteractiveObject obj = ScriptManager.Instance.SpawnedInstances[a.Key];
+            // Keys whose target is no longer spawned are skipped, since pruning may not have run yet.
+            InteractiveObject obj;
+            if (!ScriptManager.Instance.SpawnedInstances.TryGetValue(a.Key, out obj))
+            {
+                continue;
+            }
 
             if (obj.Hostile != Owner.Hostile && a.Value.cover != Cover2.Value.Full)
             {
