@@ -14,7 +14,7 @@ public class AndroidPermission : AndroidJavaProxy
     private AndroidJavaObject m_PermissionsJavaObject;
     private Permission m_Permission;
 
-    private bool m_RequestCompleted;
+    private volatile bool m_RequestCompleted;
     private bool m_PermissionGranted;
 
     private string m_InitialRationale = "This App requires read and write access to your device's storage in order to set up game progress saving. Without access to the device's storage, the game cannot be played.";
@@ -35,8 +35,8 @@ public class AndroidPermission : AndroidJavaProxy
     /// </summary>
     public void onComplete(bool isPermissionRequestAccepted)
     {
-        m_RequestCompleted = true;
         m_PermissionGranted = isPermissionRequestAccepted;
+        m_RequestCompleted = true;
     }
 
     public void RequestPermission()
