@@ -60,7 +60,7 @@ public class AnimationClipOverrides : IOComponent
 
     public override void OnUnSpawn()
     {
-        if(AnimationClipOverridesManager.Instance != null)
+        if(AnimationClipOverridesManager.Instance != null && m_OverrideController != null)
         {
 		    for (int i = 0; i < clipOverrides.Length; i++) 
 		    {
