@@ -300,8 +300,9 @@ namespace AssetBundles
         {
             
             // Copied first because UnloadBundle removes entries from DataBundles, and changing a
-            // dictionary while iterating its Keys throws.
-            List<string> _bundles = new List<string>(DataBundles.Keys);
+            // dictionary while iterating its Values throws. A bundle is named once per cached
+            // asset, as each asset load took one reference to it.
+            List<string> _bundles = new List<string>(DataBundles.Values);
 
             for (int i = 0; i < _bundles.Count; i++)
             {
