@@ -62,7 +62,7 @@ public class AudioChannel
 
     public float Volume {
         // 0 = -80dB, 1 = 0dB
-        get { return 1 - (volume.Value / -80f); }
+        get { return 1 - Mathf.Sqrt(Mathf.Max(0f, volume.Value / -80f)); }
         set {
             // Squared ease toward 0 dB: 0 gives -80 dB, 0.5 gives -20 dB, and 1 gives 0 dB.
             volume.Value = Mathf.Lerp(-80f, 0f, 1- ((1-value)*(1-value)));
