@@ -421,7 +421,7 @@ public class AudioManager : MonoBehaviour, ISingleton {
         if (m_SoundPool.Count == 0)
         {
             // Only allocates new objects while the total stays under the configured pool size.
-            if (m_allSounds.Count == m_SoundPoolSize)
+            if (m_allSounds.Count >= m_SoundPoolSize)
             {
                 // Nothing we can do here, sounds all playing
             }
