@@ -200,7 +200,7 @@ public class AvatarManager : MonoBehaviour, ISingleton
 
         m_snapCam = GetComponentInChildren<SnapshotCam>();
 
-        SingletonList.Add(Instance);
+        SingletonList.Add(this);
 
         SetCamera();
 
@@ -1187,7 +1187,7 @@ public class AvatarManager : MonoBehaviour, ISingleton
                 m_avatarData.ethnicity = Ethnicity.Generic;
             }
 
-
+            m_avatarChanged = true;
             SpawnAvatar();
         }
     }
@@ -1562,7 +1562,7 @@ public class AvatarManager : MonoBehaviour, ISingleton
     /// <summary>
     /// Part stepping runs through one list and then the other. With 3 ethnic and 2 generic parts,
     /// stepping +1 from ethnic index 2 moves to generic index 0. Stepping -1 from generic index 0
-    /// moves to ethnic index 1, because the last generic index is taken as the new index.
+    /// moves to ethnic index 2, the last index of the list it moves into.
     /// </summary>
     void UpdateIndex(AvatarBodyPart[] ethnicityParts, AvatarBodyPart[] genericParts, ref int partIndex, ref int liveryIndex, int increment, int liveryIncrement, ref bool isGenericPart)
     {
@@ -1602,7 +1602,7 @@ public class AvatarManager : MonoBehaviour, ISingleton
                 if (visitEth)
                 {
                     isGenericPart = !isGenericPart;
-                    newInd = genericParts.Length - 1;
+                    newInd = isGenericPart ? genericParts.Length - 1 : ethnicityParts.Length - 1;
                 }
                 else
                 {
