@@ -139,6 +139,7 @@ public class AvatarTransitionManager : MonoBehaviour
         if (state == AvatarTransitionState.Stay)
         {
             state = AvatarTransitionState.LerpOut;
+            timer = Time.time;
 
             if (use_New)
             {
@@ -160,7 +161,7 @@ public class AvatarTransitionManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Unlike Finish, this also restarts the timer, so the timed exit phases measure from this
+    /// Like Finish, this restarts the timer, so the timed exit phases measure from this
     /// point.
     /// </summary>
     private void AutoFinish()
