@@ -316,7 +316,7 @@ public class BlobShadowMapRenderer : MonoBehaviour, ISingleton
     {
         SingletonList.Remove(m_Instance);
         m_Instance = null;
-        m_ShadowMesh = null;
+        CleanupMesh();
     }
     
     /// <summary>
