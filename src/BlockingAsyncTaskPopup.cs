@@ -195,6 +195,7 @@ public class BlockingAsyncTaskPopup : MonoBehaviour, ISingleton
             }
             else if (m_BlockingTaskCount <= 0 && !m_RecoveryInProgress && !m_ReponsePending)
             {
+                m_Message.gameObject.SetActive(false);
                 return ToInactive();
             }
             return null;
