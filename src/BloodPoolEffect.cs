@@ -78,7 +78,7 @@ public class BloodPoolEffect
 
 	public void TriggerEffect (BodyRegion region)
 	{
-		if (region != null) {
+		if (region != null && m_RegionBones != null) {
 			// A region without a found bone falls back to Body. This throws if the Body bone was
 			// not found either.
 			if (!m_RegionBones.TryGetValue(region.regionColor, out m_ParentBone)) {
