@@ -83,7 +83,10 @@ public class BulletHoleManager : MonoBehaviour, ISingleton
         // first Update.
         for (int i = 0; i < m_BulletHoles.Length; ++i)
         {
-            m_BulletHoles[i].Tick();
+            if (m_BulletHoles[i] != null)
+            {
+                m_BulletHoles[i].Tick();
+            }
         }
     }
 
@@ -92,12 +95,15 @@ public class BulletHoleManager : MonoBehaviour, ISingleton
         // With a pool size of zero, or before Start, the hit is dropped without a decal.
         if (m_BulletHoles != null && m_BulletHoles.Length > 0)
         {
-            // The decal faces into the surface, against its normal.
-            Quaternion decalRotation = Quaternion.LookRotation(-normal);
-            m_BulletHoles[m_BulletHoleIndex].root.transform.position = hitPos;
-            m_BulletHoles[m_BulletHoleIndex].root.transform.localRotation = decalRotation;
-            m_BulletHoles[m_BulletHoleIndex].root.SetActive(true);
-            m_BulletHoles[m_BulletHoleIndex].Trigger();
+            if (m_BulletHoles[m_BulletHoleIndex] != null)
+            {
+                // The decal faces into the surface, against its normal.
+                Quaternion decalRotation = Quaternion.LookRotation(-normal);
+                m_BulletHoles[m_BulletHoleIndex].root.transform.position = hitPos;
+                m_BulletHoles[m_BulletHoleIndex].root.transform.localRotation = decalRotation;
+                m_BulletHoles[m_BulletHoleIndex].root.SetActive(true);
+                m_BulletHoles[m_BulletHoleIndex].Trigger();
+            }
             // Wraps round: with 10 slots, the eleventh hit reuses slot 0.
             m_BulletHoleIndex = (m_BulletHoleIndex + 1) % m_BulletHoles.Length;
         }
@@ -105,8 +111,8 @@ public class BulletHoleManager : MonoBehaviour, ISingleton
 
     private void GetEffects()
     {
-        // Slots stay null when the shared pool has no free effect, and Tick and ApplyBulletHole do
-        // not skip nulls.
+        // Slots stay null when the shared pool has no free effect, and Tick and ApplyBulletHole
+        // skip them.
         m_BulletHoles = new ParticleEffect[bulletHolePoolSize];
         var settings = GetEffectSettings();
         MaterialPropertyBlock propertyBlock = new MaterialPropertyBlock();
