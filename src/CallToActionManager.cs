@@ -66,7 +66,7 @@ public static class CallToActionManager
 
 	/// <summary>
 	/// Re-registering a name only swaps the condition and keeps the seen flag, so state restored by
-	/// Load survives; the aggregate list is joined only on first registration.
+	/// Load survives; the named aggregate list is joined whenever one is given.
 	/// </summary>
 	public static void RegisterAlert(string name, AlertMarker.AlertUpdate alert, string aggregateListName = "" )
 	{
@@ -84,7 +84,7 @@ public static class CallToActionManager
 
 		item.alert = alert;
 
-		if(newAlert && string.IsNullOrEmpty(aggregateListName) == false)
+		if(string.IsNullOrEmpty(aggregateListName) == false)
 		{
 			Dictionary<string, Alert> container = null;
 			if(s_aggregateLists.TryGetValue(aggregateListName, out container) == false)
