@@ -19,6 +19,7 @@ public class CameraClone : MonoBehaviour
 
 		// Falls back to the main camera of whichever camera collection is active.
 		if (tCam == null) tCam = CameraManager.Instance.main;
+		if (tCam == null) return;
 		thisCamera.fieldOfView = tCam.fieldOfView;
 	}
 }
