@@ -97,7 +97,10 @@ public class CameraManager : ISingleton
 
     ~CameraManager()
     {
-        Destroy();
+        if (s_Instance == this)
+        {
+            Destroy();
+        }
     }
 
     public void AddCamera(CameraCollection collection)
