@@ -16,6 +16,8 @@ public class CardImage : MonoBehaviour
 
     private Coroutine cardLoad;
 
+    private Card m_loadingCard;
+
     public Color color
     {
         get
@@ -38,6 +40,7 @@ public class CardImage : MonoBehaviour
 
     public void SetCard(Card card)
     {
+        m_loadingCard = null;
         if (card != null)
         {
             m_backingImage.sprite = MultiplayerDatabase.GetCardBackingImage(card.ServerData.Rarity);
@@ -51,6 +54,7 @@ public class CardImage : MonoBehaviour
                 {
                     StopCoroutine(cardLoad);
                 }
+                m_loadingCard = card;
                 cardLoad = CoroutineStarter.Launch(LoadCardCoroutine(card));
             }
         }
@@ -77,6 +81,7 @@ public class CardImage : MonoBehaviour
                 {
                     StopCoroutine(cardLoad);
                 }
+                m_loadingCard = bluePrint;
                 cardLoad = CoroutineStarter.Launch(LoadCardCoroutine(bluePrint));
             }
         }
@@ -90,6 +95,11 @@ public class CardImage : MonoBehaviour
     private IEnumerator LoadCardCoroutine(Card card)
     {
         yield return card.LoadDeploymentPicture();
+        if (m_loadingCard != card)
+        {
+            yield break;
+        }
+        m_loadingCard = null;
         // Cleared before assigning so a later SetCard does not try to stop a finished coroutine.
         cardLoad = null;
         // The backing is set again because the shown card may have changed while loading.
