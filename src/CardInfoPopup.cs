@@ -217,8 +217,8 @@ public class CardInfoPopup : PopupWindow
         {
             num = currentItem.level;
             // A levelCap of zero or less means no cap; the upgrade block hides only once the level
-            // exceeds the cap.
-            bool flag2 = currentContext.card.levelCap > 0 && currentItem.level > currentContext.card.levelCap;
+            // reaches the cap.
+            bool flag2 = currentContext.card.levelCap > 0 && currentItem.level >= currentContext.card.levelCap;
             MultiplayerDatabase.ItemLevelRequirements requirements = MultiplayerDatabase.GetRequirements(currentItem);
             if (requirements != null && !flag2)
             {
