@@ -89,6 +89,7 @@ public class ChallengeManager : FlowSingleton, ISingleton
         {
             this.challengeSubData = new Dictionary<string, ChallengeManager.ChallengeSummarySubData>(3);
             this.startingProgress = startingValue;
+            this.finalProgress = this.startingProgress;
             this.threshold = thresholdValue;
             this.complete = false;
             this.progressMade = false;
@@ -431,11 +432,11 @@ public class ChallengeManager : FlowSingleton, ISingleton
             {
                 StatManager.Instance["HatTrickWin"].count++;
             }
-            if (missionStatus.EnemyPlayerInfo.basesDestroyed == 0)
+            if (missionStatus.EnemyPlayerInfo.basesDestroyed == 0 && missionStatus.LocalPlayerInfo.basesDestroyed > missionStatus.EnemyPlayerInfo.basesDestroyed)
             {
                 StatManager.Instance["ShutOutWin"].count++;
             }
-            if (!missionStatus.LocalPlayerInfo.wasShot)
+            if (!missionStatus.LocalPlayerInfo.wasShot && missionStatus.LocalPlayerInfo.basesDestroyed > missionStatus.EnemyPlayerInfo.basesDestroyed)
             {
                 StatManager.Instance["FlawlessVictory"].count++;
             }
