@@ -75,6 +75,7 @@ public class ChoiceDisplay : MonoBehaviour
 
 		// A negative startingChoice means use the serialized default, which is not bounds-checked.
 		startingChoice = startingChoice >= 0 ? startingChoice : m_defaultChoice;
+		m_currentChoice = startingChoice;
 		SetSelected(startingChoice, true);
 
 		if (m_onSelect != null)
