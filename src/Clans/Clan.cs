@@ -309,7 +309,7 @@ namespace Clans
 				// A 200 response goes to successCallback. Any other code is wrapped in an Error
 				// and goes to errorCallback.
 				request.Send((responseCode, response) => {
-					bool clanSaved = true;
+					bool clanSaved = false;
 					if (responseCode == 200)
 					{
 						JSONNode data = JSON.Parse(response);
@@ -1113,11 +1113,11 @@ namespace Clans
             if (accessToken == null || successCallback == null || message == null || errorCallback == null)
                 return;
             
-            // The message goes inside a JSON string without escaping. additionalJSON must already
-            // be valid JSON. For example, "hi" with {"k":1} gives {"message":"hi",
-            // "extra":{"k":1}}.
+            // The message goes inside a JSON string with quotes and backslashes escaped.
+            // additionalJSON must already be valid JSON. For example, "hi" with {"k":1} gives
+            // {"message":"hi", "extra":{"k":1}}.
             string messageString = "{\"message\":\"";
-            messageString += message + "\"";
+            messageString += message.Replace("\\", "\\\\").Replace("\"", "\\\"") + "\"";
             if (additionalJSON != null)
             {
                 messageString += ", \"extra\":" + additionalJSON;
@@ -1306,12 +1306,14 @@ namespace Clans
                             this.federatedId = data["federatedId"].Value;
                         if (data["description"] != null)
                             this.description = data["description"].Value;
-                        // Any visibility other than "private", including "auto_accept", becomes
-                        // Public here, unlike in Join.
+                        // Any visibility other than "private" or "auto_accept" becomes
+                        // Public here, as in Join.
                         if (data["visibility"] != null)
                         {
                             if (data["visibility"] == "private")
                                 this.visibility = Visibility.Private;
+                            else if (data["visibility"] == "auto_accept")
+                                this.visibility = Visibility.Auto_Accept;
                             else
                                 this.visibility = Visibility.Public;
                         }
