@@ -106,6 +106,7 @@ namespace Clans
 
                     case ClanManager.Environment.LIVE:
                         _env = string.Empty;
+                        _baseUrl = CLAN_BASE_URL_LIVE;
                         break;
 
                     case ClanManager.Environment.QA:
