@@ -95,11 +95,10 @@ public class CountMeter : MonoBehaviour {
                 }
             }
 
-            // Removes dots from index value upward; each removal shifts the list, so j and the
-            // count change together and the loop stops once j reaches the shrinking count.
-            // Example: 5 dots, value 2 removes two dots, then j is 4 and the count is 3, so it
-            // breaks.
-            for (int i = dots.Count, j = value; j < i; ++j) {
+            // Removes the dot at index value repeatedly; each removal shifts the next dot into
+            // that slot, so j stays put while i counts down to value.
+            // Example: 5 dots, value 2 removes three dots, leaving two.
+            for (int i = dots.Count, j = value; j < i; --i) {
                 if (j < dots.Count) {
                     if (dots[j] != null) {
                         Dot dot = dots[j];
