@@ -71,23 +71,23 @@ public class CrateInfoPopup : PopupWindow {
 
         m_cashCount.text = string.Format("x{0:N0}-{1:N0}", crate.ServerData.cashDrops.x, crate.ServerData.cashDrops.y);
         m_cardCount.text = string.Format("x{0}", crate.ServerData.totalCards);
-        // Only modifiers above 1 count as a guarantee; at exactly 1 the line stays hidden, so
-        // every shown count takes the plural form.
-        bool containsRare = crate.ServerData.rareModifiers.x > 1f;
+        // Modifiers of 1 or more count as a guarantee; a count of exactly 1 takes the singular
+        // form.
+        bool containsRare = crate.ServerData.rareModifiers.x >= 1f;
         m_guarenteedRares.root.SetActive(containsRare);
         if (containsRare) {
             float count = crate.ServerData.rareModifiers.x;
             m_guarenteedRares.text.text = string.Format("x{0:N0} RARE{1}", count, count > 1f ? "S" : string.Empty);
         }
 
-        bool containsEpic = crate.ServerData.epicModifiers.x > 1f;
+        bool containsEpic = crate.ServerData.epicModifiers.x >= 1f;
         m_guarenteedEpics.root.SetActive(containsEpic);
         if (containsEpic) {
             float count = crate.ServerData.epicModifiers.x;
             m_guarenteedEpics.text.text = string.Format("x{0:N0} EPIC{1}", count, count > 1f ? "S" : string.Empty);
         }
 
-        bool containsLegendary = crate.ServerData.legendaryModifiers.x > 1f;
+        bool containsLegendary = crate.ServerData.legendaryModifiers.x >= 1f;
         m_guarenteedLegendaries.root.SetActive(containsLegendary);
         if (containsLegendary) {
             float count = crate.ServerData.legendaryModifiers.x;

@@ -51,9 +51,9 @@ public class CrateSummary : MonoBehaviour
 		}
 		m_cashCount.text = string.Format("{0:N0}-{1:N0}", crate.ServerData.cashDrops.x, crate.ServerData.cashDrops.y);
 		m_cardCount.text = crate.ServerData.totalCards.ToString("0");
-		// A guarantee row appears only when the modifier's x is above 1, so the singular form is
-		// never reached here.
-		bool flag = crate.ServerData.rareModifiers.x > 1f;
+		// A guarantee row appears when the modifier's x is 1 or more; a count of exactly 1 takes
+		// the singular form.
+		bool flag = crate.ServerData.rareModifiers.x >= 1f;
 		m_guarenteedRares.root.SetActive(flag);
 		float num;
 		if (flag)
@@ -61,7 +61,7 @@ public class CrateSummary : MonoBehaviour
 			num = crate.ServerData.rareModifiers.x;
 			m_guarenteedRares.text.text = string.Format("At least {0:N0} RARE{1}", num, (!(num > 1f)) ? string.Empty : "S");
 		}
-		bool flag2 = crate.ServerData.epicModifiers.x > 1f;
+		bool flag2 = crate.ServerData.epicModifiers.x >= 1f;
 		m_guarenteedEpics.root.SetActive(flag2);
 		float num2;
 		if (flag2)
@@ -69,7 +69,7 @@ public class CrateSummary : MonoBehaviour
 			num2 = crate.ServerData.epicModifiers.x;
 			m_guarenteedEpics.text.text = string.Format("At least {0:N0} EPIC{1}", num2, (!(num2 > 1f)) ? string.Empty : "S");
 		}
-		bool flag3 = crate.ServerData.legendaryModifiers.x > 1f;
+		bool flag3 = crate.ServerData.legendaryModifiers.x >= 1f;
 		m_guarenteedLegendaries.root.SetActive(flag3);
 		float num3;
 		if (flag3)
