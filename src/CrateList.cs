@@ -34,7 +34,7 @@ public class CrateList
         {
             // Leftover progress toward c. The modulo only matters when progress is past the last
             // threshold. Example: 25 left against 10 needed gives 5.
-            c.progress = progress % c.progressNeeded;
+            c.progress = progress > c.progressNeeded ? progress % c.progressNeeded : progress;
         }
 
         return c;
