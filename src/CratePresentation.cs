@@ -536,7 +536,6 @@ public class CratePresentation : FrontEndMenu
 				this.m_progressBar.value = 1f;
 			}
 		}
-		this.fixTally = new Action(this.FixNormalTally);
 	}
 
 	private void SetRarityText()
