@@ -45,7 +45,7 @@ public partial class CubemapUtils
             m = Mathf.Ceil(m*255.0f) / 255.0f;
 
             // Example: a largest channel of 4 gives m 0.5 and a scale of 0.25, so 4 becomes 1.
-            float m2 = 1.0f/(m*8.0f);
+            float m2 = m > 0.0f ? 1.0f/(m*8.0f) : 0.0f;
 
             ret[i].r = buffer[i].r * m2;
             ret[i].g = buffer[i].g * m2;
