@@ -161,10 +161,11 @@ public class DeckBuildingScreen : FrontEndMenu
                 // calls SetDeck.
                 SelectedDeck(MultiplayerProfile.Instance.currentGearLoadoutIndex);
                 ApplyFilter(CardDisplaySortMode.Rarity);
-                //  NOTE: if you decide to level up any item, make sure
+                //  NOTE: if you decide to level up an equipped item, make sure
                 //  it is re-equipped at its new level
                 cardContext.OnLeveledUpCard += (card) =>
                 {
+                    if (!MultiplayerProfile.Instance.currentGearLoadout.Contains(card.baseCard)) return;
                     var node = (card.baseCard as GearCard);
                     node.OnUnequip();
                     node.OnEquip(card.level);
