@@ -187,7 +187,8 @@ public class DefensiveNavwebHelper : NavwebHelper
 		}
 		if (list2.Count == list.Count / 2)
 		{
-			return list[GetRandomPointNonAdjacentPreferred(ConvertWaypointsToPoints((Random.Range(0, 1) != 0) ? list3 : list2))];
+			List<string> list4 = (Random.Range(0, 1) != 0 || list2.Count == 0) ? list3 : list2;
+			return list4[GetRandomPointNonAdjacentPreferred(ConvertWaypointsToPoints(list4))];
 		}
 		if (list2.Count > list3.Count)
 		{
