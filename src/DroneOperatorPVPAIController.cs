@@ -45,9 +45,9 @@ public class DroneOperatorPVPAIController : MPBaseAIController
 		SpawnWP = waypoint;
 		base.OnSpawn(angle, waypoint);
 
-		// Base waypoints and base objects are looked up once per controller; later spawns reuse
-		// them.
-		if(navPointInfo == null)
+		// Base waypoints and base objects are looked up again only when the pooled controller
+		// spawns for the other team; later spawns on the same team reuse them.
+		if(navPointInfo != (Team == 0 ? MultiplayerMissionData.Instance.BlueDefensiveNavInfo : MultiplayerMissionData.Instance.RedDefensiveNavInfo))
 		{
 			navPointInfo = Team == 0 ? MultiplayerMissionData.Instance.BlueDefensiveNavInfo : MultiplayerMissionData.Instance.RedDefensiveNavInfo;
 			MainBasePoints = new List<string>();
@@ -64,6 +64,7 @@ public class DroneOperatorPVPAIController : MPBaseAIController
 		}
 
 		RelatedDronesName = new List<string>();
+		CurrentBase = null;
 		FirstDroneSpawned = false;
 		IsRegistered = false;
 		workStatus = true;
@@ -158,6 +159,7 @@ public class DroneOperatorPVPAIController : MPBaseAIController
 				SetState(new MPMoveState(this, "Run"));
 				MyState = MPBaseAIController.State.GoingToDestination;
 				
+				FirstDroneSpawned = true;
 				workStatus = true;
 			}
 		}
@@ -272,12 +274,16 @@ public class DroneOperatorPVPAIController : MPBaseAIController
 			CurrentBase = MainBase;
 			CurrentBaseWP = MainBasePoints;
 			
-			// GetTransferPoints returns null when every waypoint is taken, and the Split on the
-			// next line needs a non-null value.
-			DestinationWP = GetTransferPoints(CurrentBaseWP);
-			MandatoryWaypoint = DestinationWP.Split(',');
-			SetState(new MPMoveState(this, "Run"));
-			MyState = MPBaseAIController.State.GoingToDestination;
+			// GetTransferPoints returns null when every waypoint is taken; the operator then keeps
+			// its current destination.
+			string transferWP = GetTransferPoints(CurrentBaseWP);
+			if(transferWP != null)
+			{
+				DestinationWP = transferWP;
+				MandatoryWaypoint = DestinationWP.Split(',');
+				SetState(new MPMoveState(this, "Run"));
+				MyState = MPBaseAIController.State.GoingToDestination;
+			}
 		}
 	}
 
