@@ -104,7 +104,7 @@ public class EconomyDatabase : ScriptableObject {
     public void GetBundlesForPrice(int price, out SoftCurrencyBundle bundleA, out SoftCurrencyBundle bundleB)
     {
         var bundles = ServerData.softCurrencyBundles;
-        int i = 0;
+        int i = 1;
         // The loop stops at Count-2, so the second-to-last bundle is the furthest result; bundles
         // are assumed to be in ascending amount order.
         for (; i < bundles.Count-2; i++)
@@ -114,7 +114,7 @@ public class EconomyDatabase : ScriptableObject {
                 break;
             }
         }
-        // If the first bundle already exceeds the price, i is 0 and the index -1 throws.
+        // If the first bundle already exceeds the price, the first two bundles are returned.
         bundleA = bundles[i - 1];
         bundleB = bundles[i];
 
