@@ -59,6 +59,7 @@ public class EngineerAIController : MPBaseAIController
 		RefEngineerHP = Owner.HitPoints;
 		InterruptTimeLeft = 0;
 		lane = MultiplayerMission.SingletonInstance.SpawnLane;
+		CurrentBase = null;
 		IsInitialized = false;
 		IsRegistered = false;
 		InterruptState = false;
@@ -104,6 +105,7 @@ public class EngineerAIController : MPBaseAIController
 			SpawnedBase.GetComponent<MPBase>().TriggerShield(TimedImmune);
 			// Ceiling for every friendly base becomes HitPoints times MaxBaseHPFactor, e.g. factor
 			// 1.5 on 1000 HP gives 500 shield HP.
+			GetEngineerData();
 			SetShieldForFriendlyBases();
 		}
 
@@ -111,7 +113,7 @@ public class EngineerAIController : MPBaseAIController
 		FindBaseToFix();
 		CheckInterruptState();
 
-		// Repair is skipped while the interrupt delay is still counting down after moving.
+		// Repair is skipped while the interrupt delay is still counting down after moving or being hurt.
 		if(!InterruptState)
 			FixBase();
 
@@ -203,7 +205,8 @@ public class EngineerAIController : MPBaseAIController
 	
 	private void PrepareWP()
 	{
-		if(navPointInfo == null)
+		// Rebuilt only when the pooled controller spawns for the other team.
+		if(navPointInfo != (Team == 0 ? MultiplayerMissionData.Instance.BlueDefensiveNavInfo : MultiplayerMissionData.Instance.RedDefensiveNavInfo))
 		{
 			navPointInfo = Team == 0 ? MultiplayerMissionData.Instance.BlueDefensiveNavInfo : MultiplayerMissionData.Instance.RedDefensiveNavInfo;
 			MainBasePoints = new List<string>();
@@ -275,9 +278,9 @@ public class EngineerAIController : MPBaseAIController
 
 	private void CheckInterruptState()
 	{
-		// Any movement restarts the repair timer and blocks repair for TimedInterruptDelay seconds
-		// after it stops.
-		if(Owner.PathController.IsMoving())
+		// Any movement or HP loss restarts the repair timer and blocks repair for TimedInterruptDelay
+		// seconds after it stops.
+		if(Owner.PathController.IsMoving() || Owner.CurrentHitPoints < RefEngineerHP)
 		{
 			RefEngineerHP = Owner.CurrentHitPoints;
 			RepairTimeLeft = TimedHPDelay;
@@ -360,11 +363,12 @@ public class EngineerAIController : MPBaseAIController
 	{
 		if(targetBase != null && targetBaseWP != null)
 		{
+			string transferWP = GetTransferPoints(targetBaseWP);
+			if(transferWP == null)
+				return;
 			CurrentBase = targetBase;
 			
-			DestinationWP = GetTransferPoints(targetBaseWP);
-			// Throws when GetTransferPoints finds every waypoint at the target base taken and
-			// returns null.
+			DestinationWP = transferWP;
 			MandatoryWaypoint = DestinationWP.Split(',');
 			SetState(new MPMoveState(this, DefaultMovementType));
 			MyState = MPBaseAIController.State.GoingToDestination;
