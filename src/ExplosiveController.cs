@@ -133,7 +133,7 @@ public class ExplosiveController : IOComponent
 		}
 		// A killing blow is detected before the damage is applied, by comparing the damage with
 		// the remaining hit points.
-		if (damage >= Owner.HitPoints && (ExplodeWhen == ExplodeBehaviors.Killshot || ExplodeWhen == ExplodeBehaviors.Both))
+		if (damage >= Owner.CurrentHitPoints && (ExplodeWhen == ExplodeBehaviors.Killshot || ExplodeWhen == ExplodeBehaviors.Both))
 		{
 			Explode();
 		}
@@ -143,7 +143,7 @@ public class ExplosiveController : IOComponent
 	{
 		base.OnDeath();
 		m_OnDeath = true;
-		if (ExplodeWhen == ExplodeBehaviors.Death || ExplodeWhen == ExplodeBehaviors.Both)
+		if (!m_triggered && (ExplodeWhen == ExplodeBehaviors.Death || ExplodeWhen == ExplodeBehaviors.Both))
 		{
 			Explode();
 		}
