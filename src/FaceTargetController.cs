@@ -104,7 +104,7 @@ public class FaceTargetController : IOComponent
             }
 
 			// Without a path controller the queue runs on time alone.
-			if( m_PathController == null || KnownWaypoints.Contains( m_PathController.CurrentWaypoint.Name ) )
+			if( m_PathController == null || KnownWaypoints.Contains( QueuedTargets[0].waypoint ) )
             {
 				m_Timer += ScriptManager.Instance.DeltaTime;
 
