@@ -175,6 +175,7 @@ public class FrontEndGunView : MonoBehaviour, ISingleton
 		// Stops any spawn or swap coroutine first, so it cannot create a gun after the gun has
 		// been hidden.
 		StopAllCoroutines();
+		spawningGun = null;
 
 		if (m_ActiveGun)
 		{
@@ -313,11 +314,29 @@ public class FrontEndGunView : MonoBehaviour, ISingleton
 
 		gun.LoadCustomizationData();
 
-		// Polls once per frame until the bundle is in the database. No failure path ends this
-		// loop, so a bundle that never loads keeps LoadingAssets true.
+		// Polls once per frame until the bundle is in the database. On a download error the
+		// error dialog is shown; a retry keeps polling, any other choice reboots the flow.
 		while (!AssetBundles.AssetBundleDatabase.Instance.IsLoaded(gun.Bundle, gun.BundleDatabaseKey))
 		{
 			yield return 0;
+
+			string error;
+			bool retry;
+			if (AssetBundles.AssetBundleManager.GetError(gun.Bundle, out error, out retry))
+			{
+				yield return FlowManager.ShowDownloadError(error);
+				if (retry)
+				{
+					gun.LoadCustomizationData();
+				}
+				else
+				{
+					LoadingAssets = false;
+					StopAllCoroutines();
+					FlowManager.Reboot();
+					yield break;
+				}
+			}
 		}
 
 		LoadingAssets = false;
