@@ -1336,8 +1336,8 @@ public class FrontEndOnboarding : FlowSingleton
 
 		// Hiding slides from the normal position to normal plus offset; showing slides the reverse
 		// way.
-		Vector2 basepos = backButtonNormalPosition + (showing ? Vector2.zero : m_headerBackButton.offset);
-		Vector2 offset = backButtonNormalPosition + (showing ? m_headerBackButton.offset : Vector2.zero);
+		Vector2 basepos = backButtonNormalPosition + (showing ? m_headerBackButton.offset : Vector2.zero);
+		Vector2 offset = backButtonNormalPosition + (showing ? Vector2.zero : m_headerBackButton.offset);
 
 		CanvasGroup cg = m_headerBackButton.root.GetComponent<CanvasGroup> ();
 		// Alpha is set at the start of the slide, so a hiding button is invisible for the whole
