@@ -70,6 +70,7 @@ namespace GameClient.UI.ErrorPopup
 			string text = LocalizationSelector.stringTable[value];
 			// Falls back to showing the numeric id when the string table has no text.
 			m_buttonCaption.text = text ?? value.ToString();
+			m_button.interactable = true;
 			m_Panel.SetActive(true);
 		}
 
