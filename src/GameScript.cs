@@ -185,9 +185,9 @@ public partial class GameScript : ScriptableObject
 		// Set HP for enemies based on Mission Tier
 		if (obj.Hostile)
 		{
-			// SetHitPoints multiplies by HPMultiplier again, so hostile HP ends up base *
-			// multiplier * multiplier (e.g. 100 with multiplier 1.5 gives 225).
-			SetHitPoints(obj.Name, obj.HitPoints * MissionManager.Instance.CurrentMission.ServerData.HPMultiplier);
+			// SetHitPoints applies the HPMultiplier to the loaded hit points, also on a pooled
+			// object's reuse (e.g. 100 with multiplier 1.5 gives 150).
+			SetHitPoints(obj.Name, obj.BaseHitPoints);
 		}
 
 		obj.OnSpawn(spawnAngle, spawnWaypoint);
@@ -1288,7 +1288,7 @@ public partial class GameScript : ScriptableObject
 			if (name == "Squad")
 			{
 				waiting = false;
-				// Each squaddie overwrites waiting, so only the last non-null squaddie decides.
+				// Any non-null squaddie still moving keeps waiting true.
 				foreach (Squaddie squaddie in Squad.Instance.Squaddies)
 				{
 					if (squaddie != null)
@@ -1297,12 +1297,12 @@ public partial class GameScript : ScriptableObject
 						AIController ai = squaddie.AIController;
 						if (ai.Waypoints.Count == 0)
 						{
-							waiting = pc.InTransit();
+							waiting |= pc.InTransit();
 						}
 						else
 						{
 							string[] waypoints = (ai.Waypoints[ai.Waypoints.Count - 1].Waypoints);
-							waiting = pc.CurrentWaypoint.Name != waypoints[waypoints.Length - 1];
+							waiting |= pc.CurrentWaypoint.Name != waypoints[waypoints.Length - 1];
 						}
 					}
 				}

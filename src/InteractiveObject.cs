@@ -25,6 +25,8 @@ public class InteractiveObject : MonoBehaviour
     public AIArchetype Archetype;
     [Tooltip("Damage it can sustain before dying. NPC fight uses a percentage, so it's only relevent for player damage.")]
     public float HitPoints;
+    [NonSerialized]
+    public float BaseHitPoints; // HitPoints as loaded, before the mission's HP multiplier
     [Tooltip("Exposed for debug. Don't change value.")]
     public float CurrentHitPoints; // exposed for debug. Don't change value.
 
@@ -125,6 +127,7 @@ public class InteractiveObject : MonoBehaviour
         }
 
         CurrentHitPoints = LocalHitPoints = HitPoints;
+        BaseHitPoints = HitPoints;
         
         Components = new List<IOComponent>(components);
         for (int n = 0; n < Components.Count; n++)
