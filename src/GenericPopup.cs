@@ -164,7 +164,7 @@ public class GenericPopup : PopupWindow
     }
 
     /// <summary>
-    /// Only alpha is reset; button listeners stay until the next Show replaces them.
+    /// Alpha is reset and button listeners are cleared so hidden buttons do nothing.
     /// </summary>
     public override void Hide()
     {
@@ -172,6 +172,11 @@ public class GenericPopup : PopupWindow
         cancelButtonCanvasGroup.alpha = 0;
         backButtonCanvasGroup.alpha = 0;
         continueButtonCanvasGroup.alpha = 0;
+
+        OKbutton.onClick.RemoveAllListeners();
+        cancelButton.onClick.RemoveAllListeners();
+        backButton.onClick.RemoveAllListeners();
+        continueButton.onClick.RemoveAllListeners();
     }
 
     private void PlaySound()
