@@ -445,13 +445,14 @@ public class GoldenBullet : MonoBehaviour, ISingleton
                     {
                         info.BulletModel.GetComponentInChildren<MeshRenderer>().enabled = false;
                         info.BulletDistance = info.FullDistance;
-                        // When the bullet arrives, every target it did not register is killed
+                        // When the main bullet arrives, every target not yet registered is killed
                         // anyway, so every target dies.
                         for (int j = 0; j < HitTarget.Length; ++j)
                         {
-                            if (!HitTarget[j])
+                            if (i == 0 && !HitTarget[j])
                             {
                                 Targets[j].Hit(Targets[j].CurrentHitPoints, null, shootRay, string.Empty, false, false, true);
+                                HitTarget[j] = true;
                             }
                         }
                     }
