@@ -59,9 +59,9 @@ public class GunData
         {
             get
             {
-                // Unlike Gun.Stats.DPS, this multiplies by FireRate instead of dividing by it.
+                // Like Gun.Stats.DPS, this divides Damage by FireRate.
                 // Both versions must be changed together if either formula changes.
-                return FireRate * Damage;
+                return Damage / FireRate;
             }
         }
 
