@@ -30,7 +30,7 @@ public class GunSheenAnimation : MonoBehaviour
 		// written.
 		if (initialized)
 		{
-			AssignValue();
+			EvaluateSlide();
 		}
 	}
 
