@@ -293,6 +293,7 @@ public class HumanoidTargetController : TargetController, IEffectsUser
 
                 if (m_SkinnedMeshRenderers.Length > 0)
                 {
+                    Material[] oldMaterials = m_InstanceMaterials;
                     m_InstanceMaterials = new Material[m_SkinnedMeshRenderers.Length];
                     for (int i = 0; i < m_SkinnedMeshRenderers.Length; ++i)
                     {
@@ -304,6 +305,14 @@ public class HumanoidTargetController : TargetController, IEffectsUser
                             m_InstanceMaterials[i].hideFlags = HideFlags.DontSave; // Material cannot be destroyed immediately
                             m_InstanceMaterials[i].SetTexture("_SplaterTex", m_SplatterTexture);
                             m_SkinnedMeshRenderers[i].material = m_InstanceMaterials[i];
+                        }
+                    }
+                    if (oldMaterials != null)
+                    {
+                        for (int j = 0; j < oldMaterials.Length; ++j)
+                        {
+                            if (oldMaterials[j] != null)
+                                Destroy(oldMaterials[j]);
                         }
                     }
                 }
@@ -460,8 +469,8 @@ public class HumanoidTargetController : TargetController, IEffectsUser
 		var obj = HeadObject;
 		float HeadHeight = 0;
 
-		// Only the owner's height is scaled by 0.95, not the difference.
-		HeadHeight = obj.transform.position.y - Owner.transform.position.y * .95f;
+		// The height difference between head and owner is scaled by 0.95.
+		HeadHeight = (obj.transform.position.y - Owner.transform.position.y) * .95f;
 		
 		// Three sample points: head centre, then left at two thirds and right at one third of that
 		// height.
