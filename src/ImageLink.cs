@@ -57,7 +57,7 @@ public static class ImageLink
     {
         if (AssetBundleDatabase.Instance != null)
         {
-            Texture2D pic = (Texture2D)AssetBundleDatabase.Instance.Get(assetBundle, link);
+            Texture2D pic = AssetBundleDatabase.Instance.Get(assetBundle, link) as Texture2D;
             if (pic != null)
             {
                 Rect rect;
