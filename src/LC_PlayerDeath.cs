@@ -22,10 +22,13 @@ public class LC_PlayerDeath : LoseCondition
     }
     else {
       InteractiveObject target = Sniper.Instance.GetComponent<InteractiveObject>();
-      // With Timeout at zero or below the timer never starts counting, so this condition never
-      // fires.
-      if (target.CurrentHitPoints <= 0.0f)
+      // With Timeout at zero or below the timer never starts counting, so the base is
+      // evaluated at once.
+      if (target.CurrentHitPoints <= 0.0f) {
         m_Timer = Timeout;
+        if (m_Timer <= 0.0f)
+          return base.Evaluate();
+      }
     }
 
     return false;
