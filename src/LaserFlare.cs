@@ -198,7 +198,7 @@ public class LaserFlare : MonoBehaviour
                 Laser l = m_Lasers[i];
                 // Each laser after the removed one moves down one slot, so its style is copied
                 // onto the flare one index lower.
-                if (found)
+                if (found && i - 1 < m_Flares.Count)
                 {
                     // full remap of flares, index - 1, because we remove 1 index later
                     m_Flares[i - 1].ChangeStyle(l.laserConfig.flareStyle);
