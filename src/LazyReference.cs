@@ -47,9 +47,13 @@ public class LazyReference<T> : LazyReferenceBase
     {
         if (_value != null)
         {
-            // UnloadAsset frees only the asset data; clearing _value lets the next Value access
-            // reload it.
-            Resources.UnloadAsset(_value);
+            // UnloadAsset frees only the asset data; game objects and components cannot be passed
+            // to it and are freed by Resources.UnloadUnusedAssets once unreferenced. Clearing
+            // _value lets the next Value access reload it.
+            if (!(_value is GameObject) && !(_value is Component))
+            {
+                Resources.UnloadAsset(_value);
+            }
 
             _value = null;
         }
