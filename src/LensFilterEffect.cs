@@ -16,6 +16,7 @@ public class LensFilterEffect : PerkEffect
     protected override void OnActivate(bool isEnemy, float[] values)
     {
         multiplier = values[0];
+        effectChance = values[1];
 
         ValueManager.Instance.AddModifier(GetValueKey(isEnemy), modifierKey, ModifierBehaviorGetter);
     }
@@ -27,8 +28,7 @@ public class LensFilterEffect : PerkEffect
 
     private float ModifierBehaviorGetter(float pct)
     {
-        // effectChance is never assigned here, so it stays at its field default unless set
-        // elsewhere.
+        // effectChance is assigned from the perk values on activation.
         if (RollChance(effectChance))
         {
             // On a successful roll, 0.5 halves the glint value, e.g. 2 becomes 1.
