@@ -56,9 +56,8 @@ public class LogisticExpertAIController : MPBaseAIController
 	public override void OnSpawn(float angle, string waypoint)
 	{
 		base.OnSpawn (angle, waypoint);
-		// Waypoint lists are built only on the first spawn and reused after that, so the team must
-		// not change between spawns.
-		if (this.navPointInfo == null)
+		// Waypoint lists are built again only when the pooled unit spawns for the other team.
+		if (this.navPointInfo != ((base.Team != 0) ? MultiplayerMissionData.Instance.RedDefensiveNavInfo : MultiplayerMissionData.Instance.BlueDefensiveNavInfo))
 		{
 			// Team 0 reads the blue nav info and any other team reads red; the same split picks
 			// the base names below.
@@ -71,6 +70,7 @@ public class LogisticExpertAIController : MPBaseAIController
 			this.MiddleBasePoints.AddRange (this.navPointInfo.MiddleBaseWaypoints);
 		}
 		this.PrepareVFX ();
+		this.CurrentBase = null;
 		this.IsRegistered = false;
 		this.IsInitialized = false;
 		this.FirstDPGained = false;
@@ -178,9 +178,9 @@ public class LogisticExpertAIController : MPBaseAIController
 		{
 			this.CurrentBase = ((base.Team != 0) ? ScriptManager.Instance.SpawnedInstances ["Red_Main_Base"] : ScriptManager.Instance.SpawnedInstances ["Blue_Main_Base"]);
 			base.MyState = MPBaseAIController.State.GoingToDestination;
-			// GetTransferPoints returns null when every main-base point is taken, and the Split on
-			// the next line would then throw.
-			this.DestinationWP = this.GetTransferPoints (this.MainBasePoints);
+			// GetTransferPoints returns null when every main-base point is taken, so a shared
+			// main-base point is picked instead.
+			this.DestinationWP = this.GetTransferPoints (this.MainBasePoints) ?? this.MainBasePoints [UnityEngine.Random.Range (0, this.MainBasePoints.Count)];
 			this.MandatoryWaypoint = this.DestinationWP.Split (new char[]
 			{
 				','
