@@ -20,7 +20,7 @@ public class MPBaseTargetController : TargetController
         // RayCollisionPoint(0), 1.5 units.
         var targetCenter = new GameObject();
         targetCenter.transform.SetParent(Owner.transform, false);
-        targetCenter.transform.position = new Vector3(targetCenter.transform.position.x, RayCollisionPoint(0).y, targetCenter.transform.position.z);
+        targetCenter.transform.position = new Vector3(targetCenter.transform.position.x, Owner.transform.position.y + RayCollisionPoint(0).y, targetCenter.transform.position.z);
         TargetTransform = targetCenter.transform;
     }
 
