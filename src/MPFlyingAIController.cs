@@ -170,8 +170,7 @@ public class MPFlyingAIController : MPBaseAIController
 
 					Owner.CombatController.ResetInitialAim();
 
-					// An empty vantage list skips path retargeting, though UpdateFacingTarget
-					// still indexes the list.
+					// An empty vantage list skips path retargeting and vantage facing.
 					if (vantagePoints.Count > 0)
 					{
 						SetTargetWaypoint(vantagePoints[targetVantagePoint]);
@@ -286,6 +285,11 @@ public class MPFlyingAIController : MPBaseAIController
 			faceTargetingController.SetFacingTarget(shootState.Target);
 			previousFaceTarget = shootState.Target;
 
+			return;
+		}
+
+		if (vantagePoints.Count == 0)
+		{
 			return;
 		}
 
