@@ -164,6 +164,9 @@ public class MPTargetPriority : TargetPriority
                             if (neighbours.Length > bestClusterSize)
                             {
                                 bestClusterSize = neighbours.Length;
+                                bestPriority = GetTagPriority(candidate);
+                                closestRange = (candidate.transform.position - Owner.transform.position).sqrMagnitude;
+                                bestCover = keyValuePair.Value.cover;
                                 bestTarget = candidate;
                             }
                             else if (neighbours.Length == bestClusterSize)

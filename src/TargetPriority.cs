@@ -206,6 +206,8 @@ public class TargetPriority : IOComponent
                             if (cluster.Length > bestClusterSize)
                             {
                                 bestClusterSize = cluster.Length;
+                                closestRange = (io.transform.position - Owner.transform.position).sqrMagnitude;
+                                bestCover = entry.Value.cover;
                                 bestCluster = io;
                             }
                             // use the cover and distance checks as "tie breaker" for same sized clusters
