@@ -595,7 +595,7 @@ public class MPTrainingController : IOComponent
 		while (wellValue <= randomPick)
 		{
 			wellValue += betterCards[which].Value;
-			if (wellValue >= totalValue)
+			if (wellValue > randomPick || wellValue >= totalValue)
 			{
 				break;
 			}
