@@ -19,7 +19,7 @@ public class MPWaypointData : WaypointData
 	{
 		// Applies only when WaypointColor is white. No blue cover tints the gizmo blue, no red
 		// cover tints it red, and neither gives magenta.
-		Color Color = Color.white;
+		Color Color = WaypointColor;
 
 		if( WaypointColor == Color.white )
 		{
