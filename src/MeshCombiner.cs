@@ -161,7 +161,8 @@ public static class MeshCombiner
             
             if (tangents != null)
             {
-                tangents[idx] = albetMeshRot * tangents[idx];
+                Vector3 rotatedTangent = albetMeshRot * (Vector3)tangents[idx];
+                tangents[idx] = new Vector4( rotatedTangent.x, rotatedTangent.y, rotatedTangent.z, tangents[idx].w );
             }
         }
 
@@ -184,7 +185,10 @@ public static class MeshCombiner
 			combinedMesh.uv2.AddRange(UV2s);
 		}
 
-		// Colors are validated but never appended, so combinedMesh.colors stays empty.
+		if ( colors != null ) {
+			combinedMesh.colors.AddRange(colors);
+		}
+
 		if ( boneWeights != null ) {
 			combinedMesh.bnWeights.AddRange(boneWeights);
 		}
