@@ -100,6 +100,7 @@ public class MeshCropper : MonoBehaviour
 
 			Mesh newMesh = new Mesh();
 			newMesh.CombineMeshes(m_ToCombine);
+			newMesh.RecalculateNormals();
 			newMesh.name = meshName;
 
 			GameObject newGameObject = new GameObject();
@@ -175,7 +176,8 @@ public class MeshCropper : MonoBehaviour
 			List<Vector2> uvs = new List<Vector2>(m_AddedVertices.Count);
 			for (int i = 0; i < m_AddedVertices.Count; i++)
 			{
-				uvs.Add(new Vector2((m_AddedVertices[i].x - m_BoundsMin.x) / areaSize.x, (m_AddedVertices[i].y - m_BoundsMin.y) / areaSize.y));
+				Vector3 worldPos = transform.TransformPoint(m_AddedVertices[i]);
+				uvs.Add(new Vector2((worldPos.x - m_BoundsMin.x) / areaSize.x, (worldPos.y - m_BoundsMin.y) / areaSize.y));
 			}
 			newMesh.SetUVs(0, uvs);
 		}

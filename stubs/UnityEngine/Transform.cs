@@ -275,6 +275,11 @@ namespace UnityEngine
             }
         }
 
+        public Vector3 TransformPoint(Vector3 position)
+        {
+            return LocalToWorldPoint(position);
+        }
+
         private Vector3 LocalToWorldPoint(Vector3 point)
         {
             for (Transform t = this; (object)t != null; t = t.m_Parent)

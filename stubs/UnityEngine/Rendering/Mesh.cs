@@ -124,6 +124,25 @@ namespace UnityEngine
             bounds = new Bounds((min + max) * 0.5f, max - min);
         }
 
+        /// <summary>Each vertex's normal: the normalized sum of the normals of the triangles that use it.</summary>
+        public void RecalculateNormals()
+        {
+            Vector3[] sums = new Vector3[m_Vertices.Length];
+            int[] all = triangles;
+            for (int i = 0; i + 2 < all.Length; i += 3)
+            {
+                Vector3 face = Vector3.Cross(m_Vertices[all[i + 1]] - m_Vertices[all[i]], m_Vertices[all[i + 2]] - m_Vertices[all[i]]);
+                sums[all[i]] += face;
+                sums[all[i + 1]] += face;
+                sums[all[i + 2]] += face;
+            }
+            for (int i = 0; i < sums.Length; i++)
+            {
+                sums[i] = sums[i].normalized;
+            }
+            m_Normals = sums;
+        }
+
         public void SetVertices(List<Vector3> inVertices)
         {
             m_Vertices = inVertices.ToArray();
