@@ -125,8 +125,8 @@ public class MissionData : ScriptableObject
 	{ 
 		get
 		{
-			// Only null falls back to the region image; an empty string is returned as it is.
-			if (m_HandlerImageLink != null)
+			// A null or empty link falls back to the region image.
+			if (!string.IsNullOrEmpty(m_HandlerImageLink))
 				return m_HandlerImageLink;
 			else
 				return Package.Region.HandlerImageLink;
