@@ -117,6 +117,12 @@ public class MissionPackage : ScriptableObject
             this.Missions[i].MissionID = i;
             this.Missions[i].Package = this;
         }
+
+        for (int i = 0; i < this.RepeatingMissions.Count; i++)
+        {
+            if (this.RepeatingMissions[i] != null)
+                this.RepeatingMissions[i].Package = this;
+        }
     }
 
 	public void OnSuccess()
