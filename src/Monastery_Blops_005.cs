@@ -216,7 +216,9 @@ using UnityEngine;
 							if ( IsAlive("Enemy03") )
 							{
 								GameScript.Unspawn( "Enemy03" );
-								// Moves Truck01, which is not spawned anywhere in this mission.
+								// Spawns Truck01 and moves it off with the target.
+								Spawn( "Truck01", "PanelVan_A", AIArchetype.Scripted, "WPRoad_0018", 90 );
+								StartEngine( "Truck01", "PickupTruck" );
 								AddLocation( "Truck01", "WPRoad_0027" );
 
 								EnableCombat( "Squaddie1", true );
