@@ -6,7 +6,6 @@ public class Monastery_Blops_008 : DesignLib
 	//monitors the countdown and the tower explosion
   public IEnumerator SubScript ()
   {
-    SetBool ("UnderCountdown", false);
     while (true)
     {
       // The mission fails only while a countdown is flagged and the clock has stopped. The flag is
