@@ -46,6 +46,7 @@ public class Monastery_Drone_04 : DesignLib
         this.SetBulletTrailController("Player");
         this.Spawn("Target01", "TargetHelper", AIArchetype.Scripted, "PDLP_009", 160f, "PDLP_009", 160f, "Drone", AIController.PathingType.Once, true, false);
         this.ActivateTransform("ZoomSlider", false);//Offscreen
+        while (!this.IsResourceReady("Male_Enemy_Basic_A")){yield return 0;}
         this.SetClock(45f, false);
         this.SetBool("UnderCountdown", true);
         this.QueueNewTarget("Player", "PDWP_009", 0f, "Target01", 1f);
@@ -70,8 +71,6 @@ public class Monastery_Drone_04 : DesignLib
         this.CanTargetPlayer("Enemy03", true);
         this.SetDamage("Enemy03", 0.01f);
         while (!this.Wait(0.5f)){yield return 0;}
-        // Only the third enemy of this wave waits on the resource check, so the earlier spawns
-        // rely on the asset already being loaded.
         while(!this.IsResourceReady("Male_Enemy_Basic_A")){yield return 0;}
         this.Spawn("Enemy01", "Male_Enemy_Basic_A", AIArchetype.Fighter, "WPG_0096", 90f, "WPG_0018", 0f, "Hurry", AIController.PathingType.Once, true, true);
         this.CanTargetPlayer("Enemy01", true);

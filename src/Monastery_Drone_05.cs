@@ -52,6 +52,7 @@ public class Monastery_Drone_05 : DesignLib
         this.SetBulletTrailController("Player");
         this.Spawn("Target01", "TargetHelper", AIArchetype.Scripted, "PDLP_012a", 160f, "PDLP_012a", 160f, "Drone", AIController.PathingType.Once, true, false);
         this.ActivateTransform("ZoomSlider", false);//Offscreen
+        while (!this.IsResourceReady("Male_Enemy_Basic_A")){yield return 0;}
         // The clock starts only after all start-up loading, so loading time never counts against
         // the 45 seconds.
         this.SetClock(45f, false);
@@ -77,7 +78,7 @@ public class Monastery_Drone_05 : DesignLib
         this.SetDamage("Enemy03", 0.01f);
         while (!this.Wait(0.5f)){ yield return 0;}
         
-        // Only the third spawn of this wave waits on the resource check.
+        // This resource check already passed before the clock started, so it returns at once.
         while(!this.IsResourceReady("Male_Enemy_Basic_A")){yield return 0;}
         this.Spawn("Enemy01", "Male_Enemy_Basic_A", AIArchetype.Fighter, "WPG_0967", 90f, "WPG_0615", 0f, "Hurry", AIController.PathingType.Once, true, false);
         this.CanTargetPlayer("Enemy01", true);
