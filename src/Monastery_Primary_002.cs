@@ -50,9 +50,9 @@ public class Monastery_Primary_002 : DesignLib
 		SetAIProof("Enemy05",true);
 		SetFastAlert("Enemy05");
 
-		while (!IsResourceReady("Male_Enemy_Basic_C")) yield return 0; 
+		while (!IsResourceReady("Male_Enemy_Lieutenant_A")) yield return 0; 
 
-		// The wait just above checks Male_Enemy_Basic_C, but this spawns Male_Enemy_Lieutenant_A.
+		// The wait just above checks Male_Enemy_Lieutenant_A, the resource this spawns.
 		Spawn("Enemy06","Male_Enemy_Lieutenant_A",AIArchetype.Watcher_Runner,"WPG_0967",60f,false);
 		SetAlertWaypoint("Enemy06","WPG_0723",0f,"Hurry",false);
 
