@@ -151,6 +151,7 @@ public class Monastery_Primary_006 : DesignLib
 			
 		// Allow the Heavy to be attacked
 		SetAIProof("Heavy01", false);
+		EnableCombat("Squaddie1", true);
 		// Squaddie damage drops from 0.085 to 0.002 while the heavy is fought, so the minigun
 		// cannot finish the mission by itself.
 		SetDamage("Squaddie1", 0.002f);
