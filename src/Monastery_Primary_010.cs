@@ -12,9 +12,9 @@ public class Monastery_Primary_010 : DesignLib
 		{
 			foreach (string enemy in GameScript.ForEachEnemy("Enemy01, Enemy02, Enemy05"))
 			{
-				// RunOnce is negated here, unlike file 013, so the text fires when RunOnce returns
-				// false.
-				if (Exists(enemy) && this.IsMarked(enemy) && !this.RunOnce("Message1"))
+				// RunOnce is not negated here, as in file 013, so the text fires when RunOnce returns
+				// true.
+				if (Exists(enemy) && this.IsMarked(enemy) && this.RunOnce("Message1"))
 				{
 					this.SetTutorialText("$[132:No radios today, but as soon as you start shooting they'll make a run for it.]", 6f, 0);
 				}
