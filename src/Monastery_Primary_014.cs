@@ -13,8 +13,8 @@ public class Monastery_Primary_014:DesignLib {
 	/// </summary>
 	private IEnumerator SubScript()
 	{
-		// The loop never exits, so the subscript lives as long as the mission does.
-		while (true)
+		// The loop exits once the sync shot sets KillSubscript.
+		while (!GetBool("KillSubscript"))
 		{
 			TurnCrazyOnAlert("Enemy03, Enemy05, Enemy07", 0);
 			yield return 0;
@@ -270,6 +270,11 @@ public class Monastery_Primary_014:DesignLib {
 
         // The sniper appears only after the squad has settled at WPG_0031 and WPG_0038, and combat
         // starts 2 s later so it can finish its run first.
+        while (!IsResourceReady("Male_Enemy_Sniper_A"))
+        {
+            yield return 0;
+        }
+
         Spawn("Enemy08", "Male_Enemy_Sniper_A", AIArchetype.Scripted, "WPR_0059", 0, "WPR_0069",
             0, "Run", AIController.PathingType.Once, true, false);
 
@@ -351,6 +356,7 @@ public class Monastery_Primary_014:DesignLib {
         if (StartSyncShot("Squaddie1, Squaddie2", "Enemy03, Enemy05, Enemy07"))
         {
 			// Makes Enemy 3,5,7 non crazy
+			SetBool("KillSubscript", true);
 			DisableCrazyOnAlert(0);
 			
             SetTutorialText("$[163:Ok, mark these last three and we'll down them together.]", 6, 0);
