@@ -11,9 +11,8 @@ public class Monastery_Primary_021 : DesignLib
      * Subscript.
      */
     private IEnumerator SubScript() {
-        // Re-applies the alert reaction every frame. It has no exit, so it runs for the whole
-        // mission.
-        while (true) {
+        // Re-applies the alert reaction every frame. It exits once a sync shot starts.
+        while (!GetBool("KillSubscript")) {
             TurnCrazyOnAlert("Enemy01, Enemy02", 0);
             TurnCrazyOnAlert("Enemy03, Enemy04", 0);
             yield return 0; 
@@ -129,6 +128,7 @@ public class Monastery_Primary_021 : DesignLib
         // The squadmate starts moving while the second pair spawns and walks to its marks.
         AddLocation("Squaddie1", "WPG_0180", "Run", 0.0f, false, false, 0.0f);
         Spawn("Enemy03", "Male_Enemy_Basic_A", AIArchetype.Watcher_Agressive, "WPG_0001", 180.0f, false);
+        while (!IsResourceReady("Male_Enemy_Basic_C")) { yield return 0; }
         Spawn("Enemy04", "Male_Enemy_Basic_C", AIArchetype.Watcher_Agressive, "WPG_0010", 0.0f, false);
         SetStupid("Enemy03");
         SetStupid("Enemy04");
