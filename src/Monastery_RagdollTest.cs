@@ -86,7 +86,7 @@ public class Monastery_RagdollTest : DesignLib
         
         if(!DisabledIndicies.Contains(14)) {
             Spawn("Enemy014", "Male_Enemy_TurretOperator", AIArchetype.Scripted, "WPG_0347");
-            spawnInfo.Add("Enemy014", "Male_Enemy_Basic_C");
+            spawnInfo.Add("Enemy014", "Male_Enemy_TurretOperator");
             
             // The turret is only needed, and only loaded, when its operator is enabled.
             while(!IsResourceReady("Gun_Turret_A"))
