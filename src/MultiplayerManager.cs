@@ -389,7 +389,7 @@ public class MultiplayerManager : MonoBehaviour, ISingleton
 
 			deckIndex = 1;
 			MultiplayerProfile.Instance.gearLoadouts[deckIndex].Clear();
-			for (int i = 0; i < loadout.AIDeck.Count(); i++)
+			for (int i = 0; i < loadout.AIGear.Count(); i++)
 			{
 				MultiplayerProfile.Instance.gearLoadouts[deckIndex].SetCard(loadout.AIGear[i], i);
 			}
@@ -2076,7 +2076,7 @@ public class MultiplayerManager : MonoBehaviour, ISingleton
         if (CustomData == null)
         {
             CustomData = new byte[dataSize];
-            ReceivedPackets = new bool[dataSize / chunkSize + 1];
+            ReceivedPackets = new bool[(dataSize + chunkSize - 1) / chunkSize];
         }
         if (dataSize != CustomData.Length
             || chunkID >= ReceivedPackets.Length
@@ -2087,7 +2087,7 @@ public class MultiplayerManager : MonoBehaviour, ISingleton
         }
         ReceivedPackets[chunkID] = true;
         data.CopyTo(CustomData, chunkID * chunkSize);
-        if (chunkID == dataSize / chunkSize)
+        if (chunkID == ReceivedPackets.Length - 1)
         {
             List<int> missing = new List<int>();
             for (int i = 0; i < ReceivedPackets.Length; i++)
