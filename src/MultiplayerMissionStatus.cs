@@ -503,10 +503,10 @@ public class MultiplayerMissionStatus : MissionStatus
         {
             if ( !MultiplayerManager.TrainingMode )
             {
-                // The won flag compares against the manager's Team, not localPlayerID, and both
-                // calls pass the same flag.
-                trophies[ 0 ] = TierDatabase.Main.MedalsEarned( LocalPlayerInfo.trophies, EnemyPlayerInfo.trophies, LocalPlayerInfo.tier, winnerIndex == MultiplayerManager.Instance.Team );
-                trophies[ 1 ] = TierDatabase.Main.MedalsEarned( EnemyPlayerInfo.trophies, LocalPlayerInfo.trophies, EnemyPlayerInfo.tier, winnerIndex == MultiplayerManager.Instance.Team );
+                // Each result goes in its side's playerInfo slot. The won flag compares against the
+                // manager's Team, not localPlayerID; the enemy call passes the opposite flag.
+                trophies[ localPlayerID ] = TierDatabase.Main.MedalsEarned( LocalPlayerInfo.trophies, EnemyPlayerInfo.trophies, LocalPlayerInfo.tier, winnerIndex == MultiplayerManager.Instance.Team );
+                trophies[ 1 - localPlayerID ] = TierDatabase.Main.MedalsEarned( EnemyPlayerInfo.trophies, LocalPlayerInfo.trophies, EnemyPlayerInfo.tier, winnerIndex != MultiplayerManager.Instance.Team );
                 // A loser still in tier 1 or below never loses medals; a negative result is
                 // clamped to 0.
                 if ( trophies[ 1 - winnerIndex ] < 0 && playerInfo[1 - winnerIndex].tier <= 1 )
