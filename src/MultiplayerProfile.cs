@@ -485,10 +485,9 @@ public class MultiplayerProfile : ISingleton
    }
    public CrateInstance GetUnlockedDelayedCrate()
    {
-      // Slots can have gaps, because opening a crate sets its slot to null. The loop stops at the
-      // number of filled slots, so it looks only at the first delayedCrateCount slots, not every
-      // slot.
-      for (int i = 0; i < delayedCrateCount; i++)
+      // Slots can have gaps, because opening a crate sets its slot to null. The loop looks at
+      // every slot, not only the first delayedCrateCount slots.
+      for (int i = 0; i < delayedCrates.Length; i++)
       {
          CrateInstance ci = delayedCrates[i];
          if (ci != null && !ci.Locked) return ci;
@@ -832,7 +831,7 @@ public class MultiplayerProfile : ISingleton
 
          if (count > 0) // Awarding
          {
-            HighestMedals = Mathf.Max(Medals, now);
+            HighestMedals = Mathf.Max(HighestMedals, now);
 
             // The tier goes up once for each next-tier threshold the new total meets, and stops at
             // the top tier. From tier 3 with thresholds of 400 and 600 for tiers 4 and 5, a total
