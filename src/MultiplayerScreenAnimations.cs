@@ -69,8 +69,11 @@ public class MultiplayerScreenAnimations : FrontEndAnimationSequence
 		// Puts the meter back to its live count if the sequence is aborted midway.
 		var crateContent = crateSlotContents[currentCrateSlotIndex];
         crateContent.SetActive(true);
-		baseCountMeter.GetCount = oldBaseMeterCount;
-        baseCountMeter.UpdateValue();
+		if(oldBaseMeterCount != null)
+		{
+			baseCountMeter.GetCount = oldBaseMeterCount;
+			baseCountMeter.UpdateValue();
+		}
 	}
 
 	public void NormalEntryAnimations()
