@@ -115,7 +115,7 @@ public class NoiseMesh : MonoBehaviour {
        
 		for (int i = 0; i < L; i++) {
 			Vector3 target = m_Vertices [i].targetPosition;
-			Vector3 finalTarget = m_Vertices [i].targetPosition;
+			Vector3 finalTarget = m_Vertices [i].currentPosition;
 
 			// Progress from 0 to 1 over the vertex duration, clamped below.
 			float pct = (time - m_Vertices [i].timer) / m_Vertices [i].duration;
@@ -126,8 +126,7 @@ public class NoiseMesh : MonoBehaviour {
 				changedTarget = true;
 			}
 
-			// Target and finalTarget hold the same value, so this always yields the target and the
-			// vertex jumps without blending.
+			// Blends from the current position towards the target, reaching it when pct is 1.
 			m_Vertices [i].currentPosition = new Vector3 {
 				x = finalTarget.x + pct * (target.x - finalTarget.x),
 				y = finalTarget.y + pct * (target.y - finalTarget.y),
