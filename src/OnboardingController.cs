@@ -27,6 +27,7 @@ public class OnboardingController : MonoBehaviour, ISingleton {
     private RectTransform m_CurrentTargetOriginalParent;
     private int m_CurrentTargetOriginalChildIndex;
     private TargetRect m_CurrentTarget;
+    private EventTrigger m_CurrentAdvanceTrigger;
 
     [SerializeField]
     public TargetRect[] targets;
@@ -276,6 +277,11 @@ public class OnboardingController : MonoBehaviour, ISingleton {
             _instance.line1.gameObject.SetActive(false);
         }
 
+        if(_instance.m_CurrentAdvanceTrigger != null) {
+            Destroy(_instance.m_CurrentAdvanceTrigger);
+            _instance.m_CurrentAdvanceTrigger = null;
+        }
+
         if(_instance.m_CurrentTarget != null) {
             _instance.m_CurrentTarget.GlowOn = false;
             // Puts the highlighted element back under its saved parent and sibling index.
@@ -372,7 +378,7 @@ public class OnboardingController : MonoBehaviour, ISingleton {
         public void Init() {
             if(glowGraphicsRoot != null) {
                 // Glow needs Init to run first, or the GlowOn setter hits a null array.
-                glowGraphics = glowGraphicsRoot.GetComponentsInChildren(typeof(Graphic)) as Graphic[];
+                glowGraphics = glowGraphicsRoot.GetComponentsInChildren<Graphic>();
             }
         }
     }
@@ -496,6 +502,7 @@ public class OnboardingController : MonoBehaviour, ISingleton {
         // A new EventTrigger is added on each highlight. It advances once and then destroys
         // itself.
         EventTrigger trigger = childObject.gameObject.AddComponent<EventTrigger>();
+        m_CurrentAdvanceTrigger = trigger;
         EventTrigger.Entry entry = new EventTrigger.Entry();
         entry.eventID = element.triggerType;
         entry.callback.AddListener((BaseEventData _) => {
@@ -525,8 +532,8 @@ public class OnboardingController : MonoBehaviour, ISingleton {
             Destroy(this);
             return;
         }
-        SingletonList.Add(_instance);
         _instance = this;
+        SingletonList.Add(_instance);
 
 		for (int i = 0; i < targets.Length; ++i)
         {
