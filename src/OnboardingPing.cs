@@ -45,8 +45,12 @@ public class OnboardingPing : MonoBehaviour
 		else
 		{
 			// turn off effect, we are disabled
-			if( disableOnNullTarget == true )
-				ToggleEffect( false );
+			if( disableOnNullTarget == true && m_EffectActive )
+			{
+				m_EffectActive = false;
+
+				UpdateState( );
+			}
 		}
 	}
 
