@@ -153,6 +153,8 @@ public class OptionsMenu : FrontEndMenu {
 	public void ResetDefaults()
 	{
 		InitializeSaveData();
+		LoadSettings();
+		UpdateControls();
 	}
 
 	public void ResetSave()
