@@ -70,20 +70,20 @@ public class PVPUnitTest : MonoBehaviour
 			MultiplayerProfile.Deck deck = MultiplayerManager.Instance.missionStatus.EnemyPlayerInfo.deck;
 			for(int i = 0; i < MultiplayerProfile.Deck.TroopDeckSize; i++)
 			{
-				// The null check guards only AssignButton; the level lines below still read
-				// deck[i] and would throw on an empty slot.
+				// The null check guards only AssignButton; the level lines below check for an
+				// empty slot on their own.
 				if (deck[i] != null)
 				{
 					TugOWar.Instance.AssignButton(deck[i], RedButtons, i);
 				}
 
-				RedButtons[i].CostLabel.text = deck[i].level.ToString();
+				RedButtons[i].CostLabel.text = deck[i] != null ? deck[i].level.ToString() : string.Empty;
 				RedButtons[i].AutoSpawnIcon.gameObject.SetActive(false);
 				RedButtons[i].MaxLabel.text = string.Empty;
 				RedButtons[i].CostLabel.transform.parent.FindChild("Deploy").gameObject.SetActive(false);
 
 				//Hide Buttons
-				TugOWar.Instance.DeploymentButtons[i].CostLabel.text = MultiplayerManager.Instance.missionStatus.LocalPlayerInfo.deck[i].level.ToString();
+				TugOWar.Instance.DeploymentButtons[i].CostLabel.text = MultiplayerManager.Instance.missionStatus.LocalPlayerInfo.deck[i] != null ? MultiplayerManager.Instance.missionStatus.LocalPlayerInfo.deck[i].level.ToString() : string.Empty;
                 TugOWar.Instance.DeploymentButtons[i].AutoSpawnIcon.gameObject.SetActive(false);
                 TugOWar.Instance.DeploymentButtons[i].MaxLabel.text = string.Empty;
                 TugOWar.Instance.DeploymentButtons[i].CostLabel.transform.parent.FindChild("Deploy").gameObject.SetActive(false);
