@@ -217,7 +217,7 @@ public class PathController : IOComponent
 
             // Any claim with the destination as its target, or any single-waypoint claim on it,
             // makes it busy whatever the hostility.
-            if ( segment.Matches( destination, null ))
+            if ( segment.Matches( null, destination ))
                 return obj;
 
             // Only living characters on the other side block by distance. A waypoint of their
@@ -401,12 +401,11 @@ public class PathController : IOComponent
         if ( this.MovementData == null )
         {
             // With no movement type the character coasts to a stop at 10 units per second squared.
-            // The return value is true once fully stopped, the reverse of the normal path, which
-            // returns true while moving.
+            // The return value is true while still moving, as on the normal path.
             this.m_CurrentSpeed = Math.Max( this.m_CurrentSpeed - 10 * ScriptManager.Instance.DeltaTime, 0 );
             this.UpdateWalkAnimator();
 
-            return this.m_CurrentSpeed == 0;
+            return this.m_CurrentSpeed > 0;
         }
 
         {
@@ -1107,10 +1106,11 @@ public class PathController : IOComponent
         int temp;
         int count;
         PhotonHelper.Extract(out count);
+        this.Path.Clear();
         for (int i = 0; i < count; i++)
         {
             PhotonHelper.Extract(out temp);
-            // Appends to the existing Path without clearing it first. Each CRC must exist in the
+            // Replaces the existing Path with the received one. Each CRC must exist in the
             // graph, or this lookup throws.
             this.Path.Add(WaypointManager.Instance.Graph[temp]);
         }
