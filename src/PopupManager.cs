@@ -199,12 +199,12 @@ public class PopupManager : MonoBehaviour, ISingleton
 
     public void TappedBackground()
     {
+        WindowCallback tapHandler = onTapBackground;
         Hide();
-        // Hide has already cleared onTapBackground, so this callback does not run when a popup was
-        // showing.
-        if (currentPopup != null && onTapBackground != null)
+        // Hide clears onTapBackground, so the handler is taken before hiding.
+        if (currentPopup != null && tapHandler != null)
         {
-            onTapBackground(currentPopup);
+            tapHandler(currentPopup);
             onTapBackground = null;
         }
     }
