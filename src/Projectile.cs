@@ -22,6 +22,7 @@ public class Projectile : Prop
     private float m_DeathTimer;
     private float m_DeathDelay = 2.0f;
     private ExplosiveController m_ExplosiveController;
+    private Transform m_LauncherParent;
 
     protected override void Tick()
     {
@@ -121,7 +122,7 @@ public class Projectile : Prop
 
     public void Reload()
     {
-        transform.SetParent(transform, false);
+        transform.SetParent(m_LauncherParent != null ? m_LauncherParent : transform.parent, false);
         transform.localPosition = Vector3.zero;
         transform.localRotation = Quaternion.identity;
         ToggleTrailParticles(false);
@@ -140,6 +141,7 @@ public class Projectile : Prop
         m_SourcePosition = transform.position;
         m_TargetPosition = targetPosition;
 
+        if (transform.parent != null) m_LauncherParent = transform.parent;
         transform.SetParent(null, true);
         m_FlightTimer = 0.0f;
         totalFlightTime = (m_TargetPosition - m_SourcePosition).magnitude / speed;
@@ -214,6 +216,7 @@ public class Projectile : Prop
         gameObject.SetActive(true);
         ToggleTrailParticles(true);
 
+        if (transform.parent != null) m_LauncherParent = transform.parent;
         transform.SetParent(null, true);
         totalFlightTime = (m_TargetPosition - m_SourcePosition).magnitude / speed;
         m_Armed = true;
