@@ -294,6 +294,7 @@ public class RagDollManager : MonoBehaviour
 				if (IsInLayerMask(cols[i].gameObject, obstacles))
 				{
 					m_obstacles.Add(cols[i]);
+					cols[i].enabled = false;
 				}
 			}
 		}
