@@ -39,6 +39,7 @@ public class RagDollPerformanceTest : MonoBehaviour
 		// is made.
 		if (m_myPrefabs)
 		{
+			m_myPrefabs.SetActive(false);
 			Destroy(m_myPrefabs);
 		}
 		
