@@ -44,7 +44,7 @@ public class RagDollSinker : MonoBehaviour
 
 		for (int i=0,count = transform.childCount; i<count; i++)
 		{
-			transform.GetChild(i).parent = swaper.garbage.transform;
+			transform.GetChild(0).parent = swaper.garbage.transform;
 		}
 
 		gameObject.SetActive (false); 
