@@ -668,7 +668,7 @@ public class RagDollSwaper : FlowSingleton, ISingleton
 			m_evaluateTime = false;
 
 			// In the editor with a test group it stays enabled so the Space key keeps working.
-			if (! Application.isEditor || ! testGrp)
+			if ((! Application.isEditor || ! testGrp) && (requests == null || requests.Count == 0))
 			{
 				enabled = false;
 			}
