@@ -228,7 +228,8 @@ public class RagdollController : IOComponent
             int i;
             for (i = 0; i < m_Data.Count; ++i)
             {
-                m_Data[i].collision.enabled = false;
+                if (m_Data[i].collision != null)
+                    m_Data[i].collision.enabled = false;
                 m_Data[i].rigidBody.useGravity = false;
             }
             Vector3 move = new Vector3(0f, -ScriptManager.Instance.DeltaTime * MeltSpeed, 0f);
@@ -277,7 +278,7 @@ public class RagdollController : IOComponent
         {
             if (m_Data[i].collision != null)
             {
-                Vector3 intersection = m_Data[i].collision.ClosestPointOnBounds(bulletImpact);
+                Vector3 intersection = m_Data[i].collision.ClosestPointOnBounds(impactPoint);
                 float distSqrd = (intersection - impactPoint).sqrMagnitude;
                 if (distSqrd < minCollisionDistanceSqrd)
                 {
@@ -431,7 +432,8 @@ public class RagdollController : IOComponent
 
         for (int i = 0; i < m_Data.Count; ++i)
         {
-            m_Data[i].collision.enabled = true;
+            if (m_Data[i].collision != null)
+                m_Data[i].collision.enabled = true;
             m_Data[i].rigidBody.useGravity = true;
             // Restores a normal sleep threshold, undoing the forced sleep.
             m_Data[i].rigidBody.sleepThreshold = 0.005f;
