@@ -14,7 +14,7 @@ internal class RunAwayState : AIState
 	{
 		Owner = _Owner;
 		m_PathController = Owner.Owner.PathController;
-		string escapeWaypoint = SelectEscapePoint();
+		string escapeWaypoint = ((Object)m_PathController != (Object)null) ? SelectEscapePoint() : string.Empty;
 		// With no reachable escape point the soldier stays put, and Tick ends the state as soon as
 		// the path controller is not in transit.
 		if ((Object)m_PathController != (Object)null && escapeWaypoint != string.Empty)
