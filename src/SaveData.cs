@@ -234,13 +234,13 @@ class SaveData : ISaveData, ISingleton
     }
     
     /// <summary>
-    /// Missing or unparsable values read as 0; parsing uses the current culture, unlike
+    /// Missing or unparsable values read as 0; parsing uses the invariant culture, like
     /// TryParseFloat.
     /// </summary>
     public float GetFloat(string name)
     {
         float val;
-        if (float.TryParse(Instance.GetData(name), out val))
+        if (TryParseFloat(Instance.GetData(name), out val))
             return val;
         return 0;
     }
