@@ -14,9 +14,9 @@ public class SaveFile : IKeyValueStore, IPersistentData
 	{
 		string value = string.Empty;
 		string text = File.ReadAllText(SavePath());
-		// Plain substring match, so a key that ends another key's name (for example "Volume"
-		// inside "MusicVolume") can match the wrong entry.
-		int num = text.IndexOf(flag + "=");
+		// The key must start the text or follow a ';' or whitespace, so "Volume" does not match
+		// inside "MusicVolume".
+		int num = FindKey(text, flag);
 		if (num >= 0)
 		{
 			int num2 = text.IndexOf("=", num) + 1;
@@ -29,7 +29,7 @@ public class SaveFile : IKeyValueStore, IPersistentData
 	public void SetValue(string flag, string value)
 	{
 		string text = File.ReadAllText(SavePath());
-		int num = text.IndexOf(flag + "=");
+		int num = FindKey(text, flag);
 		if (num >= 0)
 		{
 			int num2 = text.IndexOf("=", num) + 1;
@@ -45,6 +45,17 @@ public class SaveFile : IKeyValueStore, IPersistentData
 			text = text + flag + "=" + value + ";";
 		}
 		File.WriteAllText(SavePath(), text);
+	}
+
+	private static int FindKey(string text, string flag)
+	{
+		string token = flag + "=";
+		int num = text.IndexOf(token);
+		while (num > 0 && text[num - 1] != ';' && !char.IsWhiteSpace(text[num - 1]))
+		{
+			num = text.IndexOf(token, num + 1);
+		}
+		return num;
 	}
 
 	public bool ProfileExists()
