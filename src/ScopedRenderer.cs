@@ -125,7 +125,10 @@ public class ScopedRenderer : MonoBehaviour
         
         muzzleFlashController.Uninitialize();
         
-        // Clone references are dropped here; a fresh set is created on the next Initialize.
+        // Clones are destroyed here; a fresh set is created on the next Initialize.
+        Destroy(reticule.materialClone);
+        Destroy(reticuleGlint.materialClone);
+        Destroy(muzzleFlash.materialClone);
         reticule.materialClone = null;
         reticuleGlint.materialClone = null;
         muzzleFlash.materialClone = null;
