@@ -225,9 +225,9 @@ namespace ScriptCommand
         }
 
 		/// <summary>
-		/// Evaluates left to right with no precedence, so "a||b&amp;&amp;c" acts as
-		/// "(a||b)&amp;&amp;c". Stopping early skips the commands not yet run, and it still applies
-		/// Negative.
+		/// Evaluates left to right with &amp;&amp; binding tighter than ||, so "a&amp;&amp;b||c" acts
+		/// as "(a&amp;&amp;b)||c" and "a||b&amp;&amp;c" as "a||(b&amp;&amp;c)". Skipped operands' commands
+		/// are not run, and stopping early still applies Negative.
 		/// </summary>
 		public bool Evaluate()
 		{
@@ -254,7 +254,7 @@ namespace ScriptCommand
 			{
                 if (Operators[i - 1] == ArgumentOperator.And && !finalResult)
 				{
-					return (Negative ? true : false);
+					continue;
 				}
 				
 				//OR
