@@ -80,7 +80,7 @@ namespace ScriptCommand
 						// A nested body belongs to the command just before it when that command is
 						// an empty block, such as "if(x){...}". Otherwise the body is wrapped in
 						// an added "if(true)" block.
-						CommandBlock cb=(Commands[Commands.Count-1] as CommandBlock);
+						CommandBlock cb=(Commands.Count>0 ? Commands[Commands.Count-1] as CommandBlock : null);
 						if(cb is CommandBlock && cb.Commands.Count==0)
 						{
 							cb.CreateBlock(recursive);
