@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Collections.Generic;
 using System.Collections;
 using System;
+using System.Globalization;
 
 /// <summary>
 /// Timed assault mission driven by spawn definitions, waves and player moves, taken either from
@@ -297,10 +298,10 @@ public class AssaultMission : DesignLib
                 {
                     // The trailing f of C# float literals is stripped before parsing. This would
                     // also remove any f inside the number text.
-                    float minFightDuration = float.Parse(split[4].Replace( "f", string.Empty));
-                    float maxFightDuration = float.Parse(split[5].Replace("f", string.Empty));
-                    float minCoverDuration = float.Parse(split[6].Replace("f", string.Empty));
-                    float maxCoverDuration = float.Parse(split[7].Replace("f", string.Empty));
+                    float minFightDuration = float.Parse(split[4].Replace( "f", string.Empty), CultureInfo.InvariantCulture);
+                    float maxFightDuration = float.Parse(split[5].Replace("f", string.Empty), CultureInfo.InvariantCulture);
+                    float minCoverDuration = float.Parse(split[6].Replace("f", string.Empty), CultureInfo.InvariantCulture);
+                    float maxCoverDuration = float.Parse(split[7].Replace("f", string.Empty), CultureInfo.InvariantCulture);
                     string moveType = split[8];
                     if (split.Length == 9)
                     {
@@ -401,7 +402,7 @@ public class AssaultMission : DesignLib
                 string wave = missionText.Substring(start, end - start);
 
                 string[] waveSplit = wave.Split(spltArray);
-                float waveDelay = float.Parse(waveSplit[0].Split(new char[] { '(' })[1].Replace("f", string.Empty));
+                float waveDelay = float.Parse(waveSplit[0].Split(new char[] { '(' })[1].Replace("f", string.Empty), CultureInfo.InvariantCulture);
                 int moveIndex = int.Parse(waveSplit[1]);
                 List<SpawnInstance> spawnInstances = new List<SpawnInstance>();
 
@@ -411,7 +412,7 @@ public class AssaultMission : DesignLib
                     // Stops at the first token without a parenthesis, which ends the list of spawn
                     // pairs.
                     if (pIndex < 0) { break; }
-                    float spawnTimer = float.Parse(waveSplit[i].Substring(pIndex + 1).Replace("f", string.Empty));
+                    float spawnTimer = float.Parse(waveSplit[i].Substring(pIndex + 1).Replace("f", string.Empty), CultureInfo.InvariantCulture);
                     string spawnName = waveSplit[i + 1].Trim(array);
                     spawnInstances.Add(new SpawnInstance(spawnTimer, spawnName));
                 }
@@ -450,11 +451,11 @@ public class AssaultMission : DesignLib
                 string[] split = alloc.Split(new char[] { ',' });
 
                 int moveIndex = int.Parse(split[0]);
-                float time = float.Parse(split[1].Replace("f", string.Empty));
+                float time = float.Parse(split[1].Replace("f", string.Empty), CultureInfo.InvariantCulture);
                 string waypoint = split[2];
                 string nextClamp = split[3];
                 string movementType = split[4];
-                float angle = float.Parse(split[5].Replace("f", string.Empty));
+                float angle = float.Parse(split[5].Replace("f", string.Empty), CultureInfo.InvariantCulture);
                 bool crouch = bool.Parse(split[6]);
                 if (!test)
                 {
@@ -495,11 +496,11 @@ public class AssaultMission : DesignLib
                 string resource = split[1];
                 int pIndex = split[2].IndexOf('(');
 
-                float x = float.Parse(split[2].Substring(pIndex + 1).Replace("f", string.Empty));
-                float y = float.Parse(split[3].Replace("f", string.Empty));
-                float z = float.Parse(split[4].Replace("f", string.Empty).Trim(new char[] { ')' }));
-                float yRot = float.Parse(split[5].Replace("f", string.Empty));
-                float xRot = float.Parse(split[6].Replace("f", string.Empty));
+                float x = float.Parse(split[2].Substring(pIndex + 1).Replace("f", string.Empty), CultureInfo.InvariantCulture);
+                float y = float.Parse(split[3].Replace("f", string.Empty), CultureInfo.InvariantCulture);
+                float z = float.Parse(split[4].Replace("f", string.Empty).Trim(new char[] { ')' }), CultureInfo.InvariantCulture);
+                float yRot = float.Parse(split[5].Replace("f", string.Empty), CultureInfo.InvariantCulture);
+                float xRot = float.Parse(split[6].Replace("f", string.Empty), CultureInfo.InvariantCulture);
                 if (!test)
                 {
                     SpawnProp(name, resource, new Vector3(x, y, z), yRot, xRot);

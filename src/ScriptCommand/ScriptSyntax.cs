@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
+using System.Globalization;
 
 namespace ScriptCommand
 {
@@ -204,9 +205,8 @@ namespace ScriptCommand
             {
                 // The trailing 'f' of a C#-style literal is stripped, so 2.5f parses as 2.5.
                 textValue = textValue.Trim(new char[] { 'f' });
-                // This parse uses the current culture, so the decimal separator it expects depends
-                // on the system culture.
-                success = float.TryParse(textValue, out value);
+                // This parse uses the invariant culture, so the decimal separator is always '.'.
+                success = float.TryParse(textValue, NumberStyles.Float, CultureInfo.InvariantCulture, out value);
             }
             return success;
         }
@@ -225,9 +225,9 @@ namespace ScriptCommand
                 string[] parts = textValue.Substring(textValue.IndexOf('(') + 1).Split(',');
                 float x = 0f, y = 0f, z = 0f;
                 success = parts.Length == 3
-                    && float.TryParse(parts[0].Trim(new char[] { ' ', 'f' }), out x)
-                    && float.TryParse(parts[1].Trim(new char[] { ' ', 'f' }), out y)
-                    && float.TryParse(parts[2].Trim(new char[] { ' ', 'f' }), out z);
+                    && float.TryParse(parts[0].Trim(new char[] { ' ', 'f' }), NumberStyles.Float, CultureInfo.InvariantCulture, out x)
+                    && float.TryParse(parts[1].Trim(new char[] { ' ', 'f' }), NumberStyles.Float, CultureInfo.InvariantCulture, out y)
+                    && float.TryParse(parts[2].Trim(new char[] { ' ', 'f' }), NumberStyles.Float, CultureInfo.InvariantCulture, out z);
                 value = new Vector3(x, y, z);
             }
             return success;
