@@ -26,9 +26,8 @@ public class ScrollyDropdown : Dropdown
 		var root = base.CreateDropdownList(template);
 
 		Rect viewport = scrollRect.viewport.rect;
-		// The viewport is never shorter than maxHeight; a taller current viewport keeps its
-		// height.
-		viewport.height = Mathf.Max(viewport.height, maxHeight);
+		// The viewport starts at maxHeight; it is fitted to the list once the list is built.
+		viewport.height = maxHeight;
 		scrollRect.viewport.sizeDelta = new Vector2(template.GetComponent<RectTransform>().sizeDelta.x, viewport.height);
 		
 		scrollRect.gameObject.SetActive(true);
@@ -51,6 +50,7 @@ public class ScrollyDropdown : Dropdown
 		dropdown.transform.SetParent(scrollRect.transform, false);
 		scrollRect.content = dropdown.transform as RectTransform;
 		scrollRect.content.pivot = Vector2.up;
+		scrollRect.viewport.sizeDelta = new Vector2(scrollRect.viewport.sizeDelta.x, Mathf.Min(scrollRect.content.rect.height, maxHeight));
 
 		return base.CreateBlocker(rootCanvas);
 	}
