@@ -83,7 +83,7 @@ public class ShieldBearerAI : MPBaseAIController
 					{
 						// Enemies already aimed at another shield bearer are left alone, so two
 						// bearers do not swap one target back and forth.
-						if (!(interactiveObject.CombatController.PreviousTarget != null) || !(interactiveObject.CombatController.PreviousTarget.AIController is ShieldBearerAI))
+						if (!(interactiveObject.CombatController.PreviousTarget != null) || interactiveObject.CombatController.PreviousTarget == base.Owner || !(interactiveObject.CombatController.PreviousTarget.AIController is ShieldBearerAI))
 						{
 							if (interactiveObject.CombatController.PreviousTarget != base.Owner && (interactiveObject.transform.position - base.transform.position).sqrMagnitude <= this.SqrRange)
 							{
@@ -93,7 +93,7 @@ public class ShieldBearerAI : MPBaseAIController
 									interactiveObject.AIController.SetState (new ShootEnemyState (interactiveObject.AIController, base.Owner));
 								}
 							}
-							else if (interactiveObject.CombatController.PreviousTarget == base.Owner)
+							else if (interactiveObject.CombatController.PreviousTarget == base.Owner && (interactiveObject.transform.position - base.transform.position).sqrMagnitude > this.SqrRange)
 							{
 								interactiveObject.CombatController.PreviousTarget = null;
 							}
