@@ -62,10 +62,10 @@ public class SkinnedCollisionHelper : MonoBehaviour
 					m_MeshInfo.InputBindposes = mesh.bindposes;
 					m_MeshInfo.InputBoneWeights = mesh.boneWeights;
 
-					// A null uv2 is replaced with one zero uv per vertex, so Raycast can index
+					// A null or empty uv2 is replaced with one zero uv per vertex, so Raycast can index
 					// MeshUvs by vertex and such hits get a zero texcoord.
 					Vector2[] uvs = mesh.uv2;
-					if (uvs == null)
+					if (uvs == null || uvs.Length == 0)
 					{
 						uvs = new Vector2[m_MeshInfo.InputVertices.Length];
 					}
