@@ -90,13 +90,18 @@ public class Sloggle : UIButton
                 bool imagePosition;
 
                 // Touch
-                TouchIndex = Math.Min(TouchIndex, Input.touchCount - 1);
+                Vector2 pointerPosition = Input.mousePosition;
+                if (Input.touchCount > 0)
+                {
+                    TouchIndex = Math.Max(0, Math.Min(TouchIndex, Input.touchCount - 1));
+                    pointerPosition = Input.GetTouch(TouchIndex).position;
+                }
                 // Vertical mode turns on when the touch is below the control's centre; otherwise
                 // the horizontal test below replaces this with left of centre.
-                imagePosition = Input.GetTouch(TouchIndex).position.y < rectTransform.position.y;
+                imagePosition = pointerPosition.y < rectTransform.position.y;
 
                 if (!Vertical)
-                    imagePosition = Input.GetTouch(TouchIndex).position.x < rectTransform.position.x;
+                    imagePosition = pointerPosition.x < rectTransform.position.x;
 
                 // Only calls Toggle on a change, so holding still does not flip the state every
                 // frame.
