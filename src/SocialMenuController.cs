@@ -114,7 +114,10 @@ public class SocialMenuController : MonoBehaviour
             foreach (UnityEngine.SocialPlatforms.IUserProfile friend in m_SocialFriends)
             {
                 int index = m_SocialMenu.SpawnFriendsListElement(friend.userName);
-                LoadProfilePic(friend.image, index);
+                if (friend.image != null)
+                {
+                    LoadProfilePic(friend.image, index);
+                }
             }
         }
     }
