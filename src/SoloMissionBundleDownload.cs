@@ -36,7 +36,7 @@ public class SoloMissionBundleDownload : MonoBehaviour
 		if(DownloadLabel != null)
 			DownloadLabel.gameObject.SetActive(false);
 
-	    if (!string.IsNullOrEmpty(mission.Bundle))
+	    if (null != mission && !string.IsNullOrEmpty(mission.Bundle))
 	    {
 	        if (missionType == MissionPackage.MissionType.PVP || MissionManager.Instance.CurrentRegionIndex == GetLastUnlockedRegion())
 	        {
@@ -81,6 +81,8 @@ public class SoloMissionBundleDownload : MonoBehaviour
 	
 	public void Update()
 	{
+        if (null == mission) return;
+
         if (!string.IsNullOrEmpty(mission.Bundle) && IsMissionDownloaded())
         {
             if (DownloadBar.gameObject.activeInHierarchy)
