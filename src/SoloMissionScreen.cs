@@ -185,6 +185,7 @@ public class SoloMissionScreen : FrontEndMenu
 			missionButtons[i].Refresh();
 		}
 
+		BlackOpsButton.Hidden = false;
 		BlackOpsButton.Refresh();
 
 		bool blackOpsAvailable = MissionManager.Instance.IsBlackOpsCrateAvailable(MissionManager.Instance.CurrentRegion);
