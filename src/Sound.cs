@@ -250,6 +250,8 @@ public class Sound : MonoBehaviour
 			{
 				while (!released)
 					yield return 1;
+
+				released = false;
 			}
 		}
 
@@ -460,6 +462,8 @@ public class Sound : MonoBehaviour
 		source.loop = false;
 		source.spatialBlend = 0.0f;
 		source.priority = AudioManager.DefaultPriority;
+		source.volume = 1f;
+		source.mute = false;
 		sound.SetChannel(AudioManager.DefaultChannel);
 		if (sound.blend != null)
 		{
