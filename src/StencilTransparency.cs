@@ -169,7 +169,7 @@ public class StencilTransparency : MonoBehaviour
             for (int index = 0; index < m_TransparentGameObjects.Length; ++index)
             {
                 var gameObject = m_TransparentGameObjects[index];
-                if (gameObject.isEnabled)
+                if (gameObject.isEnabled && gameObject.renderer != null)
                 {
                     // Disabled renderers are left out of the buffer, which is why a change in
                     // their state forces a rebuild.
