@@ -134,7 +134,7 @@ public class StoreCurrencyPanel : StorePanel
                 m_trade.id.ToString(), 
                 m_trade.productId, 
                 m_dataContext.GetProductInfo(m_trade.productId).currencyCode, 
-                m_dataContext.GetProductInfo(m_trade.productId).ToString(), 
+                m_dataContext.GetProductInfo(m_trade.productId).price.ToString(System.Globalization.CultureInfo.InvariantCulture), 
                 "none");
 
             AnalyticsManager.valueStore.storeItemPurchased = true;
