@@ -202,6 +202,7 @@ public class SyncShot : MonoBehaviour, ISingleton
 		// Shooting wrong target
 		for(int i=0;i<Targets.Count;i++){
 			if(Targets[i].CurrentHitPoints!= Targets[i].HitPoints){
+				CancelInvoke("CountdownAudio");
 				CountdownText.SetTemplateText("$[50:FAILED]");
 				ShowTimer = DisplayTime;
 				return SyncShot.Result.Fail;
@@ -262,6 +263,7 @@ public class SyncShot : MonoBehaviour, ISingleton
 
 		if(CanSyncShot){
 			ShowTimer = 0;
+			countdown = CountdownTimer;
 			Started = true;
 			State = Result.Marking;
 
