@@ -93,9 +93,9 @@ public class TalkController : IOComponent
 						// Squared distances avoid a square root; a range of 3 compares against 9.
 						if ((target.transform.position - transform.position).sqrMagnitude <= TalkRange * TalkRange)
 						{
-							// Either side being free of immunity is enough, so a character still
-							// immune can be pulled into a new conversation.
-							if (m_TalkImmunity <= 0.0f || tc.m_TalkImmunity <= 0.0f)
+							// Both sides must be free of immunity, so a character still
+							// immune cannot be pulled into a new conversation.
+							if (m_TalkImmunity <= 0.0f && tc.m_TalkImmunity <= 0.0f)
 							{
 								if(tc.OnlyTalkIfStopped)
 								{
