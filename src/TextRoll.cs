@@ -120,6 +120,7 @@ public class TextRoll : BaseMeshEffect
                 i += 1f;
             }
             lineFill = 1f;
+            yield return 0;
         }
         while (testMe);
         yield return 0;
