@@ -76,8 +76,8 @@ public class TierScreen : FrontEndMenu
 
         float viewHeight = scrollRect.viewport.rect.height;
         Vector2 contentSize = content.sizeDelta;
-        // Content is the viewport height times (tiers - 1), so each scroll step moves one pane.
-        contentSize.y = viewHeight * (maxTier - 1);
+        // Content is the viewport height times the tier count, so each scroll step moves one pane.
+        contentSize.y = viewHeight * maxTier;
         content.sizeDelta = contentSize;
 
         // With a single tier this divides by zero and the step becomes infinite.
