@@ -272,9 +272,9 @@ public class TimeManager : FlowSingleton, ISingleton
     public bool StartTimer(string name, TimeSpan duration, bool overrideOldTimer = true, bool autoRestart = false)
     {
         Timer timer = GetTimer(name);
-        if(timer != null && timer.running)
+        if(timer != null)
         {
-            if(!overrideOldTimer)
+            if(timer.running && !overrideOldTimer)
             {
                 return false;
             }
@@ -400,10 +400,7 @@ public class TimeManager : FlowSingleton, ISingleton
         if(m_Timers.TryGetValue(name, out old))
         {
             m_Timers.Remove(name);
-            if(old.running)
-            {
-                m_RunningTimers.Remove(old);
-            }
+            m_RunningTimers.Remove(old);
         }
 
         // Zeroing the saved duration means a later load finds the timer already ended.
@@ -502,7 +499,11 @@ public class TimeManager : FlowSingleton, ISingleton
                     }
                     else
                     {
-                        m_Timers.Remove(t.key);
+                        // A timer restarted under the same key since then stays.
+                        if(GetTimer(t.key) == t)
+                        {
+                            m_Timers.Remove(t.key);
+                        }
                         m_RunningTimers.Remove(t);
                     }
                 };
@@ -547,10 +548,10 @@ public class TimeManager : FlowSingleton, ISingleton
         UpdateTimeState(true);
     
         string timerdata = SaveData.Instance.GetData(k_SavedTimersKey);
-        // No saved list means no timers to restore and the loaded callbacks stay queued.
+        // No saved list means no timers to restore.
         if(timerdata == null) 
         {
-            return; 
+            timerdata = string.Empty; 
         }
 
         var timers = timerdata.Split(',');
@@ -631,7 +632,8 @@ public class TimeManager : FlowSingleton, ISingleton
             {
                 start = start,
                 duration = duration,
-                key = key
+                key = key,
+                autoRestart = key == saveKey && savePeriodically && periodicSaveMinutes > 0
             };
 
             // Timers that ended while the game was closed are kept aside for late callbacks
