@@ -501,7 +501,7 @@ public class TugOWar : MonoBehaviour, ISingleton
             }
         }
 
-        if(MultiplayerManager.Instance != null)
+        if(MultiplayerManager.Instance != null && PlayerAI != null)
         {
             // The bar never drops below 5% of max health while the player still has any hit
             // points, so a nearly dead player stays visible. For example, with HitPoints 200 and
@@ -558,7 +558,8 @@ public class TugOWar : MonoBehaviour, ISingleton
             }
         }
 
-        DeploymentCount.text = MultiplayerMission.SingletonInstance.GetSpawnedUnits(MultiplayerManager.Instance.Team, false).Count + " / " + MultiplayerMissionData.Instance.MaxDeployment;
+        if (MultiplayerManager.Instance != null)
+            DeploymentCount.text = MultiplayerMission.SingletonInstance.GetSpawnedUnits(MultiplayerManager.Instance.Team, false).Count + " / " + MultiplayerMissionData.Instance.MaxDeployment;
 
         if (MPMessageFeed != null)
         {
@@ -1201,7 +1202,8 @@ public class TugOWar : MonoBehaviour, ISingleton
             for (int i = 0; i < CooldownTimers.Count; i++)
             {
                 CooldownTimers[i] -= time;
-                TargetCooldowns[i] -= time;
+                if (CooldownTimers[i] > 0.0f)
+                    TargetCooldowns[i] -= time;
             }
 
             var deadSniper = MultiplayerManager.Instance.GetPlayerInstance(-1);
