@@ -43,7 +43,7 @@ public class TurretAIController : AIController
 			UnityEngine.Vector3 operatorAngles = Operator.transform.eulerAngles;
 			// Nothing advances until the operator's yaw is within 0.001 degrees of the turret's,
 			// set through TargetAngle in SetOperator.
-			if (System.Math.Abs(operatorAngles.y - m_Turret.transform.eulerAngles.y) <= 0.001f)
+			if (System.Math.Abs(UnityEngine.Mathf.DeltaAngle(operatorAngles.y, m_Turret.transform.eulerAngles.y)) <= 0.001f)
 			{
 				if (m_AttachedTurret == 0)
 				{

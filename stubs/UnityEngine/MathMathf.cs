@@ -150,6 +150,13 @@ namespace UnityEngine
             return Clamp(t - (float)Math.Floor(t / length) * length, 0f, length);
         }
 
+        /// <summary>The shortest signed difference in degrees from current to target, in [-180, 180].</summary>
+        public static float DeltaAngle(float current, float target)
+        {
+            float delta = Repeat(target - current, 360f);
+            return delta > 180f ? delta - 360f : delta;
+        }
+
         /// <summary>Moves t back and forth between 0 and length.</summary>
         public static float PingPong(float t, float length)
         {
