@@ -203,7 +203,7 @@ static class Utils
 			pos = strip.IndexOf ( "/*");
 			if ( pos >= 0 )
 			{
-				end = strip.IndexOf ( "*/" );
+				end = strip.IndexOf ( "*/", pos + 2 );
 				if ( end >= 0 )
 				{
 					strip = strip.Substring ( 0, pos ) + strip.Substring ( end + 2 );
