@@ -19,14 +19,14 @@ public class DesignLib : GameScript
 	
 	public void DisableCrazyOnAlert(int index = 0)
 	{
-		// This re-arms the latch so the group can trigger again. It throws if index was never
+		// This sets the latch so the group no longer triggers. It throws if index was never
 		// reached by Init or TurnCrazyOnAlert.
-		EnemyAlert[index] = false;
+		EnemyAlert[index] = true;
 	}
 	/// <summary>
-	/// Each index is a separate one-shot latch for one enemy group. Once it fires, later calls with
-	/// that index return false until DisableCrazyOnAlert resets it, so the omniscient boost is not
-	/// stacked again.
+	/// Each index is a separate one-shot latch for one enemy group. Once it fires, or once
+	/// DisableCrazyOnAlert sets it, later calls with that index return false, so the omniscient
+	/// boost is not stacked again.
 	/// </summary>
 	public bool TurnCrazyOnAlert(string enemiesString, int index = 0)
 	{

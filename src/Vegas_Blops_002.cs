@@ -200,7 +200,7 @@ public class Vegas_Blops_002 : DesignLib
         if (StartSyncShot("Squad01", "Enemy05, Enemy06"))
         {
             AllowMarking(true);
-            DisableCrazyOnAlert(0);
+            DisableCrazyOnAlert(2);
             SetBool("KillSubscript", true);
 
             SetHitPoints("Enemy05", 1.0f);
@@ -304,7 +304,7 @@ public class Vegas_Blops_002 : DesignLib
         if (StartSyncShot("Squad01, Squad02", "Enemy03, Enemy04, Enemy07"))
         {
             AllowMarking(true);
-            DisableCrazyOnAlert(0);
+            DisableCrazyOnAlert(1);
             SetBool("KillSubscript", true);
 
             SetHitPoints("Enemy03", 1.0f);
