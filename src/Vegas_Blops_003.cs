@@ -185,7 +185,7 @@ public class Vegas_Blops_003 : DesignLib
             AddLocation("Squad01", "BO_0084", "Sprint", 0.0f, false, true, 180.0f);
 
             // wait for Silvio's detail to arrive
-            while (!Wait(3.0f, 0))
+            while (true)
             {
                 // if he's close, surrender him
                 if (IsWithinRange("Squad02", "Silvio", 3.0f))
