@@ -34,6 +34,7 @@ public class Vegas_Drone_01 : DesignLib
 		AllowFinalBullet(false);
 		while (!IsResourceReady("Drone_Squad_FirstPerson")) { yield return 0; }
 		while (!IsResourceReady("TargetHelper")) { yield return 0; }
+		while (!IsResourceReady("Male_Enemy_Basic_A")) { yield return 0; }
 
 		// Enemy01 and Enemy02 are placed before the drone arrives, but they cannot shoot the
 		// player until CanTargetPlayer is turned on after the fly-in.
@@ -63,6 +64,7 @@ public class Vegas_Drone_01 : DesignLib
 		CanTargetPlayer("Enemy02", true);
 		while (!Wait(1f, 0)) { yield return 0; }
 
+		while (!IsResourceReady("Female_Enemy_Basic_A")) { yield return 0; }
 		Spawn("Enemy03", "Female_Enemy_Basic_A", AIArchetype.Fighter, "WB_0012", 90f, "WB_0011", -90f, "Run", AIController.PathingType.Once, true, false);
 		CanTargetPlayer("Enemy03", true);
 		while (!Wait(2.5f, 0)) { yield return 0; }
