@@ -58,6 +58,10 @@ public class Vegas_Drone_04 : DesignLib
 		{
 			yield return 0;
 		}
+		while (!this.IsResourceReady("Female_Enemy_Basic_A"))
+		{
+			yield return 0;
+		}
 		// The clock is set before the flag, so the watcher never pairs a set flag with a clock
 		// that has not been started.
 		this.SetClock(45.0f, false);
