@@ -96,8 +96,8 @@ public class Vegas_Primary_021 : DesignLib {
         //Spawn Character
         Spawn("Enemy03", "Male_Enemy_Basic_A", AIArchetype.Watcher_Agressive, "WG_0230", 0.0f, 
             "WG_0399", -45.0f, "Hurry", AIController.PathingType.Once, false, true);
-        // Enemy03's path ends at WG_0399, but its cover fighting uses WG_0397, Enemy02's path end.
-        SetCoverFighting("Enemy03", "WG_0397", -45.0f, 5f, CombatController.CoverPosition.Hunker, -45.0f, 3f, CombatController.CoverPosition.Left);
+        // Enemy03's path ends at WG_0399, and its cover fighting uses the same point.
+        SetCoverFighting("Enemy03", "WG_0399", -45.0f, 5f, CombatController.CoverPosition.Hunker, -45.0f, 3f, CombatController.CoverPosition.Left);
 
         //Wait Looping
         while (!Wait(0.75f)) {
