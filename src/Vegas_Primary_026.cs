@@ -70,9 +70,8 @@ public class Vegas_Primary_026 : DesignLib
 			yield return 0;
 		}
 		this.AddLocation("Squad04", "BO_0184", "Hurry", 0f, false, false, 0f);
-		// The wait ends when exactly one enemy is left, not zero. If the count drops past 1
-		// between frames, this loop never ends.
-		while (!this.EnemyCountEquals(1))
+		// The wait ends when one enemy or none is left.
+		while (!this.EnemyCountEquals(1) && !this.EnemyCountEquals(0))
 		{
 			yield return 0;
 		}
@@ -82,8 +81,8 @@ public class Vegas_Primary_026 : DesignLib
 		{
 			yield return 0;
 		}
-		// The camera is given the resource name "PVE_Base", not the spawned name "Base".
-		this.SetVictoryCamera("PVE_Base", 3.5f, 0.5f, 1f, 5f, 0.75f);
+		// The camera is given the spawned name "Base".
+		this.SetVictoryCamera("Base", 3.5f, 0.5f, 1f, 5f, 0.75f);
 		while (!this.Wait(2f, 0))
 		{
 			yield return 0;
