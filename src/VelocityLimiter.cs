@@ -85,6 +85,9 @@ public class VelocityLimiter : MonoBehaviour {
 
 		m_VState = VelocityState.FullVelocity;
 		m_timer = Time.time;
+		if (initialized) {
+			maxVelocity = m_iniMaxVelocity;
+		}
 		
 		// A random start offset spreads the first ground raycasts of several ragdolls over half a
 		// second.
@@ -842,7 +845,7 @@ public class VelocityLimiter : MonoBehaviour {
 		if(m_VState != VelocityState.Off)
 		{
 			
-			if(m_body && DistanceFromGround(m_body.transform.position) > 1 && Time.time < maxTimer)
+			if(m_body && Time.time < maxTimer && DistanceFromGround(m_body.transform.position) > 1)
 			{					
 				ResetVelocity();
 			}
