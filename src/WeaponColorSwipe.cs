@@ -117,7 +117,11 @@ public class WeaponColorSwipe : MonoBehaviour
 			m_ColorSwipeMaterial.SetFloat("_Rotation", m_SwipeRotation);
 
 			// Apply material.
-			Graphics.Blit(dest, m_ColorSwipeMaterial);
+			Graphics.Blit(src, dest, m_ColorSwipeMaterial);
 	    }
+		else
+		{
+			Graphics.Blit(src, dest);
+		}
 	}
 }
