@@ -291,10 +291,10 @@ public class WeaponManager : FlowSingleton, ISingleton
                     Blueprint gunBP = gunInfo.gun.GetBluePrint();
                     Inventory.Item item = Inventory.GetCard(gunBP);
 
-                    // Unlike the sniper counter, this assumes requirements are never null for the
-                    // next level.
+                    // Like the sniper counter, null requirements for the next level count as no
+                    // upgrade.
                     if (gunInfo.gun.Type == Gun.GunType.Assault && gunInfo.gun.Tier <= SniperRemote.Client.RemoteApi.cache.highestTier && gunInfo.owned &&
-                        item != null && (item.count >= MultiplayerDatabase.GetRequirements(item.baseCard, gunInfo.level + 1).cardsNeeded))
+                        item != null && HasCardsForNextLevel(item, gunInfo.level))
                     {
                         numAssaultRifles++;
                     }
@@ -314,7 +314,7 @@ public class WeaponManager : FlowSingleton, ISingleton
                     Inventory.Item item = Inventory.GetCard(gunBP);
 
                     if (gunInfo.gun.Type == Gun.GunType.Shotgun && gunInfo.gun.Tier <= SniperRemote.Client.RemoteApi.cache.highestTier && gunInfo.owned &&
-                        item != null && (item.count >= MultiplayerDatabase.GetRequirements(item.baseCard, gunInfo.level + 1).cardsNeeded))
+                        item != null && HasCardsForNextLevel(item, gunInfo.level))
                     {
                         numShotguns++;
                     }
@@ -346,6 +346,12 @@ public class WeaponManager : FlowSingleton, ISingleton
                 }
             }
         };
+    }
+
+    private static bool HasCardsForNextLevel(Inventory.Item item, int level)
+    {
+        MultiplayerDatabase.ItemLevelRequirements requirements = MultiplayerDatabase.GetRequirements(item.baseCard, level + 1);
+        return requirements != null && item.count >= requirements.cardsNeeded;
     }
 
     protected override void OnDestroy()
@@ -494,6 +500,11 @@ public class WeaponManager : FlowSingleton, ISingleton
         int newLevel = info.level;
 
         Inventory.Item card = Inventory.GetCard(info.gun.GetBluePrint());
+        if (card == null)
+        {
+            return false;
+        }
+
         MultiplayerDatabase.ItemLevelRequirements upgradeRequirements = MultiplayerDatabase.GetRequirements(card.baseCard, info.level + 1);
 
         if ((newLevel < info.gun.MaxLevel) && upgradeRequirements.cardsNeeded <= card.count &&
