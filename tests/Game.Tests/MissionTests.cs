@@ -17,6 +17,49 @@ public class MissionTests
         World.Run(LaunchPrimaryMissionBody);
     }
 
+    /// <summary>
+    /// The player dies in the first primary mission: its lose conditions, set up as its script
+    /// starts (GameScript.Init) and tested each frame as ScriptManager tests them, end the mission
+    /// with the message of the first that holds, the death's (the sniper, given no gun, is out of
+    /// ammo too). The mission data leaves the death condition's wait after death at 0, which must
+    /// end the mission at once, not never.
+    /// </summary>
+    [Fact]
+    public void ThePlayersDeathLosesThePrimaryMission()
+    {
+        Assert.Equal("You died!", World.Run<int, string>(PlayerDeathBody, 0));
+    }
+
+    private static string PlayerDeathBody(int unused)
+    {
+        GameHost.Configure(World.TempFolder());
+        using (WebServices services = GameHost.StartServices())
+        {
+            FrontEndScene.BootToFrontEnd();
+            MissionManager.Instance.SelectMissionPackage(MissionPackage.MissionType.Primary);
+            MissionData mission = MissionManager.Instance.CurrentMission;
+            Assert.Equal("mission_1", mission.name);
+
+            // The mission scene's golden bullet and sniper, under its main camera with the weapon
+            // camera and post effects it reads; the sniper has no hit points left.
+            GameObject camera = new GameObject("MainCamera");
+            camera.tag = "MainCamera";
+            camera.AddComponent<Camera>();
+            camera.AddComponent<PostEffects>();
+            new GameObject("Camera_Weapon").AddComponent<Camera>().transform.SetParent(camera.transform, false);
+            new GameObject("GoldenBullet").AddComponent<GoldenBullet>();
+            GameObject player = new GameObject("Sniper");
+            player.AddComponent<InteractiveObject>();
+            player.AddComponent<Sniper>();
+
+            mission.MissionScript.Init();
+            string message = null;
+            EngineLoop.RunUntil(() => GameHost.firstException != null || (message = mission.TestLoseConditions()) != null, 30);
+            Assert.Null(GameHost.firstException);
+            return message;
+        }
+    }
+
     private static void LaunchPrimaryMissionBody()
     {
         GameHost.Configure(World.TempFolder());
