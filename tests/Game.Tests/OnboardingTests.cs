@@ -1,3 +1,4 @@
+using GameClient.PersistentData;
 using StubServices;
 using UnityEngine;
 using Xunit;
@@ -48,6 +49,44 @@ public class OnboardingTests
             Assert.True(EngineLoop.RunUntil(() => GameHost.firstError != null || MultiplayerManager.Instance.decks.Length == 2, 300));
             Assert.Null(GameHost.firstError);
             return launched + ", deck " + deck + ", bot " + MultiplayerManager.Instance.Bot.name + " named " + MultiplayerManager.Instance.missionStatus.EnemyPlayerInfo.name;
+        }
+    }
+
+    /// <summary>
+    /// A player whose fourth training match has given its crate (the onboarding's last step saved)
+    /// gets the "ONBOARDING COMPLETE" popup on the PVP screen; tapping its background closes it and
+    /// runs its continue action, which ends the onboarding, rather than closing it and leaving the
+    /// onboarding unfinished.
+    /// </summary>
+    [Fact]
+    public void TappingTheBackgroundOfTheOnboardingCompletePopupEndsTheOnboarding()
+    {
+        Assert.Equal("ONBOARDING COMPLETE, then step End", World.Run<int, string>(CompleteBody, 0));
+    }
+
+    private static string CompleteBody(int unused)
+    {
+        GameHost.Configure(World.TempFolder());
+        using (WebServices services = GameHost.StartServices())
+        {
+            FrontEndScene.BootToFrontEnd();
+            ISaveData saveData = (ISaveData)typeof(FlowManager).Assembly.GetType("SaveData").GetProperty("Instance").GetValue(null);
+            saveData.SetInt("OnboardingProgress", (int)FrontEndOnboarding.OnboardingStep.FinishedOnboarding);
+            FrontEndScene.Place(false);
+            EngineLoop.Step();
+
+            // The PVP screen's OnboardingTrigger, on showing the screen.
+            FrontEndOnboarding.Instance.SetTrigger(FrontEndOnboarding.TriggerType.EnteredPvpScreen);
+            GenericPopup popup = null;
+            Assert.True(EngineLoop.RunUntil(() => GameHost.firstError != null || (popup = Object.FindObjectOfType<GenericPopup>()) != null, 300));
+            Assert.Null(GameHost.firstError);
+            string title = popup.titleText.text;
+
+            PopupManager.Instance.TappedBackground();
+            EngineLoop.RunUntil(() => GameHost.firstError != null, 120);
+            Assert.Null(GameHost.firstError);
+            FrontEndOnboarding.OnboardingStep step = (FrontEndOnboarding.OnboardingStep)FrontEndOnboarding.Instance.DEBUG__GetOnboardingProgress();
+            return title + ", then step " + step;
         }
     }
 }
