@@ -108,11 +108,7 @@ public class GunTests
             // The mission scene's sniper, under its main camera with the weapon camera and post
             // effects it reads, takes the mission's gun and turns its perks on, as on
             // FlowEvent.OnSniperInitialized.
-            GameObject camera = new GameObject("MainCamera");
-            camera.tag = "MainCamera";
-            camera.AddComponent<Camera>();
-            camera.AddComponent<PostEffects>();
-            new GameObject("Camera_Weapon").AddComponent<Camera>().transform.SetParent(camera.transform, false);
+            FrontEndScene.PlaceMissionCamera();
             Sniper sniper = new GameObject("Sniper").AddComponent<Sniper>();
             sniper.AddGun(WeaponManager.Instance.CurrentMissionGun.name, false);
             sniper.ActivatePerkEffects();

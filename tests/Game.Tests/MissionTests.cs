@@ -42,11 +42,7 @@ public class MissionTests
 
             // The mission scene's golden bullet and sniper, under its main camera with the weapon
             // camera and post effects it reads; the sniper has no hit points left.
-            GameObject camera = new GameObject("MainCamera");
-            camera.tag = "MainCamera";
-            camera.AddComponent<Camera>();
-            camera.AddComponent<PostEffects>();
-            new GameObject("Camera_Weapon").AddComponent<Camera>().transform.SetParent(camera.transform, false);
+            FrontEndScene.PlaceMissionCamera();
             new GameObject("GoldenBullet").AddComponent<GoldenBullet>();
             GameObject player = new GameObject("Sniper");
             player.AddComponent<InteractiveObject>();

@@ -1,4 +1,3 @@
-using GameClient.PersistentData;
 using StubServices;
 using UnityEngine;
 using Xunit;
@@ -70,8 +69,7 @@ public class OnboardingTests
         using (WebServices services = GameHost.StartServices())
         {
             FrontEndScene.BootToFrontEnd();
-            ISaveData saveData = (ISaveData)typeof(FlowManager).Assembly.GetType("SaveData").GetProperty("Instance").GetValue(null);
-            saveData.SetInt("OnboardingProgress", (int)FrontEndOnboarding.OnboardingStep.FinishedOnboarding);
+            FrontEndScene.SaveOnboardingProgress(FrontEndOnboarding.OnboardingStep.FinishedOnboarding);
             FrontEndScene.Place(false);
             EngineLoop.Step();
 
