@@ -264,6 +264,10 @@ public class WeaponPostEffect : MonoBehaviour
 
             RenderTexture.ReleaseTemporary(maskedTexture);
         }
+        else
+        {
+            Graphics.Blit(src, dest);
+        }
     }
 
 }
