@@ -78,6 +78,11 @@ public class WeaponRotationControl : MonoBehaviour, ISingleton
 
     public void Destroy()
     {
+        if (Instance != this)
+        {
+            return;
+        }
+
         SingletonList.Remove(Instance);
         Instance = null;
     }
