@@ -241,8 +241,9 @@ namespace WeaponScreen
 			Gun toShow = WeaponManager.Instance.equippedGun((Gun.GunType)g);
 			if (null == toShow) {
 				// With no equipped gun of that type, the current model index is reused in the new
-				// type's list.
-				toShow = WeaponManager.Instance.GetGunsOfType((Gun.GunType)g)[m_CurrentGunIndex];
+				// type's list when it is in range there, else the first model is used.
+				List<Gun> typeGuns = WeaponManager.Instance.GetGunsOfType((Gun.GunType)g);
+				toShow = typeGuns[m_CurrentGunIndex < typeGuns.Count ? m_CurrentGunIndex : 0];
 			}
 			
 			SelectGun(toShow);
@@ -285,7 +286,10 @@ namespace WeaponScreen
 					m_CurrentGunTypeIndex = i;
 					m_CurrentGunType = m_WeaponTypeChoices[i];
 					SelectEquippedGunOfType(m_CurrentGunType.type);
-					m_CurrentGun = WeaponManager.Instance.GetGunsOfType(m_CurrentGunType.type)[m_CurrentGunIndex];
+					List<Gun> typeGuns = WeaponManager.Instance.GetGunsOfType(m_CurrentGunType.type);
+					if (m_CurrentGunIndex >= typeGuns.Count)
+						m_CurrentGunIndex = 0;
+					m_CurrentGun = typeGuns[m_CurrentGunIndex];
 					
 					yield return FrontEndGunView.Instance.SwapGuns(m_CurrentGun.name, step * m_WeaponSpawnOffsetDistance * Vector3.up);
 				}
