@@ -238,14 +238,14 @@ namespace WeaponScreen
         }
 
         /// <summary>
-        /// This overload starts a new refresh without stopping one already running, so two
-        /// refreshes can overlap.
+        /// This overload selects the gun and then refreshes through RefreshStats(), which stops
+        /// a refresh already running.
         /// </summary>
         public void RefreshStats(Gun gun)
         {
             m_currentGunInfo = WeaponManager.Instance.GetInfo(gun.name);
 
-            StartCoroutine(_RefreshStats());
+            RefreshStats();
         }
 
         private Coroutine refreshCoroutine;
