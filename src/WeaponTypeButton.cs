@@ -11,10 +11,12 @@ public class WeaponTypeButton : MonoBehaviour
 	public delegate void ButtonPressEvent( WeaponTypeButton b );
 
 	/// <summary>
-	/// Static, so every instance shares one highlight; each instance subscribes in Awake and is
-	/// never removed.
+	/// Static, so every instance shares one highlight; each instance subscribes in Awake and
+	/// unsubscribes in OnDestroy.
 	/// </summary>
 	private static event ButtonPressEvent OnChooseHighlight;
+
+	private ButtonPressEvent m_HighlightHandler;
 
 	public static WeaponTypeButton Current
 	{
@@ -29,12 +31,18 @@ public class WeaponTypeButton : MonoBehaviour
 		// Add this to the ChooseHighlight event, and ensure that
 		// when it's called, the button is active only if the
 		// if the button instance that called it was "this"
-		OnChooseHighlight += delegate (WeaponTypeButton b)
+		m_HighlightHandler = delegate (WeaponTypeButton b)
 		{
 			Highlighted = b == this;
 		};
+		OnChooseHighlight += m_HighlightHandler;
 
 		Highlighted = Current == this;
+	}
+
+	void OnDestroy()
+	{
+		OnChooseHighlight -= m_HighlightHandler;
 	}
 
 	public void OnChoose()
