@@ -99,7 +99,7 @@ public class ZoomSliderKnob : UIButton
         // Percent 0 places the knob at the top and 1 at the bottom, matching the value reported by
         // SetPosition.
         float positionY = Mathf.Lerp(MaxAnchor, MinAnchor, percent);
-        SetPosition(positionY);
+        SetPosition(positionY - KnobRect.rect.height * 0.5f);
     }
 
     private float UpdateLastPosition()
