@@ -48,6 +48,17 @@ public class GunTests
         Assert.Equal(1.5f, World.Run<int, float>(PerkInMissionBody, 0));
     }
 
+    /// <summary>
+    /// The armory's jump to the assault rifles (WeaponPicker.ScrollToWeaponType) from the second
+    /// sniper rifle, with no assault rifle equipped, shows the first assault rifle: the sniper
+    /// rifle's place is past the one assault rifle.
+    /// </summary>
+    [Fact]
+    public void AJumpToAGunTypeWithFewerModelsShowsItsFirstModel()
+    {
+        Assert.Equal("sniper_advanced, then assault_basic", World.Run<int, string>(TypeJumpBody, 0));
+    }
+
     private static string UpgradeBody(int unused)
     {
         GameHost.Configure(World.TempFolder());
@@ -88,6 +99,19 @@ public class GunTests
             var progress = (CountMeter)FrontEndScene.Field(armory, "m_gunPerkProgress");
             EngineLoop.RunUntil(() => !string.IsNullOrEmpty(name.text), 60);
             return name.text + ", " + progress.Value + " of " + progress.MaxValue;
+        }
+    }
+
+    private static string TypeJumpBody(int unused)
+    {
+        GameHost.Configure(World.TempFolder());
+        using (WebServices services = GameHost.StartServices())
+        {
+            var picker = (WeaponScreen.WeaponPicker)FrontEndScene.Field(OpenArmory(), "m_WeaponPicker");
+            picker.ScrollHorz(1);
+            string before = picker.CurrentGun.name;
+            picker.ScrollToWeaponType((int)Gun.GunType.Assault);
+            return before + ", then " + picker.CurrentGun.name;
         }
     }
 
