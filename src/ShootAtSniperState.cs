@@ -51,12 +51,12 @@ internal class ShootAtSniperState : AIState
 		// PlayerSnipingController on the owner, which must be present.
 		ControllerInit = delegate
 		{
-			m_SweepsLeft = ((Component)Owner).GetComponent<PlayerSnipingController>().LaserSweepCount;
-			m_SweepAcceleration = ((Component)Owner).GetComponent<PlayerSnipingController>().LaserSweepSpeed;
-			m_AimSpeed = ((Component)Owner).GetComponent<PlayerSnipingController>().LaserAimSpeed;
-			m_Radius = ((Component)Owner).GetComponent<PlayerSnipingController>().LaserSweepSpread;
-			m_RadiusReduction = ((Component)Owner).GetComponent<PlayerSnipingController>().SweepRadiusReduction;
-			m_ExitAngleMinMax = ((Component)Owner).GetComponent<PlayerSnipingController>().ExitAngleMinMax;
+			m_SweepsLeft = Owner.GetComponent<PlayerSnipingController>().LaserSweepCount;
+			m_SweepAcceleration = Owner.GetComponent<PlayerSnipingController>().LaserSweepSpeed;
+			m_AimSpeed = Owner.GetComponent<PlayerSnipingController>().LaserAimSpeed;
+			m_Radius = Owner.GetComponent<PlayerSnipingController>().LaserSweepSpread;
+			m_RadiusReduction = Owner.GetComponent<PlayerSnipingController>().SweepRadiusReduction;
+			m_ExitAngleMinMax = Owner.GetComponent<PlayerSnipingController>().ExitAngleMinMax;
 		};
 		CommonInit(_Owner);
 		IEffectsUser effectsUser = Owner.Owner.TargetController as IEffectsUser;
@@ -69,9 +69,9 @@ internal class ShootAtSniperState : AIState
 	private void CommonInit(AIController _Owner)
 	{
 		Owner = _Owner;
-		Debug.Log((object)(Owner.Owner.Name + " -> ShootAtSniper State"));
+		Debug.Log(Owner.Owner.Name + " -> ShootAtSniper State");
 		IsAlertState = true;
-		m_Character = (object)Owner.Owner as Character;
+		m_Character = Owner.Owner as Character;
 		m_MuzzleTransform = null;
 		IEffectsUser effectsUser = Owner.Owner.TargetController as IEffectsUser;
 		if (effectsUser != null)
@@ -82,16 +82,16 @@ internal class ShootAtSniperState : AIState
 				m_MuzzleTransform = muzzleTransforms[0];
 			}
 		}
-		if ((Object)m_MuzzleTransform == (Object)null)
+		if (m_MuzzleTransform == null)
 		{
-			m_MuzzleTransform = Utils.RecursiveFind(((Component)Owner).gameObject.transform, "Hlpr_MuzzleFlash");
+			m_MuzzleTransform = Utils.RecursiveFind(Owner.gameObject.transform, "Hlpr_MuzzleFlash");
 		}
-		m_ClipTransform = Utils.RecursiveFind(((Component)Owner).gameObject.transform, "Hlpr_Clip");
-		if ((Object)Owner.Owner.PathController != (Object)null)
+		m_ClipTransform = Utils.RecursiveFind(Owner.gameObject.transform, "Hlpr_Clip");
+		if (Owner.Owner.PathController != null)
 		{
 			Owner.Owner.PathController.ClearTargetWaypoint();
 			// Faces the camera at once so the aim delta starts near zero.
-			Owner.Owner.PathController.TargetAngle = Utils.GetAngleToPosition(((Component)Owner).transform.position, CameraManager.Instance.transform.position);
+			Owner.Owner.PathController.TargetAngle = Utils.GetAngleToPosition(Owner.transform.position, CameraManager.Instance.transform.position);
 		}
 		Owner.Owner.SetAnimatorValue("Shooting", true);
 		m_AimTimerReset = 1f;
@@ -104,11 +104,11 @@ internal class ShootAtSniperState : AIState
 		{
 			ControllerInit();
 		}
-		if ((Object)MultiplayerManager.Instance != (Object)null)
+		if (MultiplayerManager.Instance != null)
 		{
 			// In multiplayer the target is the sniper of the team chosen by Team: 0 gives
 			// BlueSniper, anything else RedSniper.
-			m_PlayerAIController = ((Component)ScriptManager.Instance.SpawnedInstances[(MultiplayerManager.Instance.Team != 0) ? "RedSniper" : "BlueSniper"]).GetComponent<MPPlayerAIController>();
+			m_PlayerAIController = ScriptManager.Instance.SpawnedInstances[(MultiplayerManager.Instance.Team != 0) ? "RedSniper" : "BlueSniper"].GetComponent<MPPlayerAIController>();
 			// The vantage index is stored so a move by the player cancels the shot.
 			m_PlayerVantageIndex = m_PlayerAIController.CurrentVantageIndex;
 		}
@@ -183,12 +183,12 @@ internal class ShootAtSniperState : AIState
 	{
 		// Stops aiming without leaving the state while the golden bullet view or mission summary
 		// is up.
-		if (((Component)GoldenBullet.Instance).gameObject.activeInHierarchy || ((Component)UIManager.Instance.MissionSummary).gameObject.activeInHierarchy)
+		if (GoldenBullet.Instance.gameObject.activeInHierarchy || UIManager.Instance.MissionSummary.gameObject.activeInHierarchy)
 		{
 			m_Character.ToggleLaser(false);
 			return true;
 		}
-		if ((Object)m_PlayerAIController != (Object)null)
+		if (m_PlayerAIController != null)
 		{
 			string sReason = null;
 			if (m_PlayerAIController.IsRespawning())
@@ -211,9 +211,9 @@ internal class ShootAtSniperState : AIState
 		}
 		// The cover result is overwritten below by CanTarget, so only those checks decide
 		// visibility.
-		bool targetHidden = Cover2.Calculate(m_ClipTransform.position, ((Component)Camera.main).transform.position, false, false, null) == Cover2.Value.Full;
+		bool targetHidden = Cover2.Calculate(m_ClipTransform.position, Camera.main.transform.position, false, false, null) == Cover2.Value.Full;
 		bool canTarget = !targetHidden;
-		if ((Object)m_PlayerAIController != (Object)null)
+		if (m_PlayerAIController != null)
 		{
 			canTarget = m_PlayerAIController.CanTarget();
 		}
@@ -306,11 +306,11 @@ internal class ShootAtSniperState : AIState
 		float minAngle = -45f;
 		float maxAngle = -minAngle;
 		float verticalScale = 2f;
-		Vector3 position = m_ClipTransform.position;
+		Vector3 clipPosition = m_ClipTransform.position;
 		Vector3 focalPoint = m_FocalPoint;
-		float angleToPosition = Utils.GetAngleToPosition(((Component)Owner).transform.position, focalPoint);
-		float y = ((Component)Owner).transform.rotation.eulerAngles.y;
-		float angleDelta = angleToPosition - y;
+		float angleToPosition = Utils.GetAngleToPosition(Owner.transform.position, focalPoint);
+		float facingAngle = Owner.transform.rotation.eulerAngles.y;
+		float angleDelta = angleToPosition - facingAngle;
 		// Wraps the heading delta to -180..180 so the shorter way is turned.
 		if (Math.Abs(angleDelta) > 180f)
 		{
@@ -327,7 +327,7 @@ internal class ShootAtSniperState : AIState
 		// focal point, so the arms do not run out of range.
 		if (angleDelta < minAngle || angleDelta > maxAngle)
 		{
-			float newAngle = y;
+			float newAngle = facingAngle;
 			if (angleDelta < 0f)
 			{
 				newAngle -= (maxAngle - minAngle) * 0.75f;
@@ -351,12 +351,12 @@ internal class ShootAtSniperState : AIState
 		animatorFloat = Math.Min(animatorFloat, 1f);
 		animatorFloat = Math.Max(animatorFloat, -1f);
 		Owner.Owner.SetAnimatorValue("LateralAimPercentage", animatorFloat);
-		Vector3 toFocal = focalPoint - position;
+		Vector3 toFocal = focalPoint - clipPosition;
 		float height = toFocal.y;
 		Vector2 flat = new Vector2(toFocal.x, toFocal.z);
-		float magnitude = flat.magnitude;
+		float flatDistance = flat.magnitude;
 		// The height to distance ratio goes into Sin as if it were an angle, then is doubled.
-		float sine = Mathf.Sin(height / magnitude);
+		float sine = Mathf.Sin(height / flatDistance);
 		float verticalAim = sine * verticalScale;
 		Owner.Owner.SetAnimatorValue("VerticalAimPercentage", verticalAim);
 		Owner.Owner.SetAnimatorValue("Shooting", true);
@@ -372,14 +372,14 @@ internal class ShootAtSniperState : AIState
 			effectsUser.effects.TriggerMuzzleFlashEffect();
 		}
 		float damageMultiplier = ValueManager.Instance["Sniper Headshot Damage Taken Multiplier"];
-		if ((Object)MultiplayerManager.Instance != (Object)null)
+		if (MultiplayerManager.Instance != null)
 		{
 			// The multiplayer damage is sent scaled by 100.
 			MultiplayerManager.Instance.NPCShotPlayer(MultiplayerManager.Instance.Team, Owner.Owner.Name, m_MuzzleTransform.position, m_FocalPoint, damageMultiplier * Owner.Owner.CombatController.Damage * 100f, true);
 		}
 		else
 		{
-			((Component)Sniper.Instance).GetComponent<PlayerTargetController>().OnSniperHit(damageMultiplier * Owner.Owner.CombatController.Damage, string.Empty, default(Ray));
+			Sniper.Instance.GetComponent<PlayerTargetController>().OnSniperHit(damageMultiplier * Owner.Owner.CombatController.Damage, string.Empty, default(Ray));
 		}
 		// Timers are reset before PostShot changes the state.
 		m_InitialAimTimer = m_AimTimerReset;
