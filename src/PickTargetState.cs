@@ -19,9 +19,9 @@ internal class PickTargetState : AIState
 		// lowers it again.
 		Owner.Owner.AlertnessController.AlertnessLevel = 100f;
 
-		if ((object)Owner.Owner is Character)
+		if (Owner.Owner is Character)
 		{
-			((object)Owner.Owner as Character).StopLeaning();
+			(Owner.Owner as Character).StopLeaning();
 		}
 		cc = Owner.Owner.CombatController;
 	}
@@ -41,30 +41,30 @@ internal class PickTargetState : AIState
 
 	private bool PickTarget()
 	{
-		InteractiveObject interactiveObject = null;
-		TargetPriority = ((Component)Owner).GetComponent<TargetPriority>();
+		InteractiveObject target = null;
+		TargetPriority = Owner.GetComponent<TargetPriority>();
 		// Without a TargetPriority component no choice is made and the timer is never set, so
 		// picking is retried every tick.
-		if ((Object)TargetPriority != (Object)null)
+		if (TargetPriority != null)
 		{
-			interactiveObject = TargetPriority.PickTarget();
-			if ((Object)interactiveObject != (Object)null)
+			target = TargetPriority.PickTarget();
+			if (target != null)
 			{
 				// The player sniper gets the laser sweep state only when this soldier has a
 				// PlayerSnipingController; otherwise it is shot like any enemy.
-				if ((Object)interactiveObject == (Object)((Component)Sniper.Instance).GetComponent<InteractiveObject>() && (Object)((Component)Owner).GetComponent<PlayerSnipingController>() != (Object)null)
+				if (target == Sniper.Instance.GetComponent<InteractiveObject>() && Owner.GetComponent<PlayerSnipingController>() != null)
 				{
 					Owner.SetState(new ShootAtSniperState(Owner));
 				}
 				else
 				{
-					Owner.SetState(new ShootEnemyState(Owner, interactiveObject));
+					Owner.SetState(new ShootEnemyState(Owner, target));
 				}
 				return true;
 			}
 			// Flanking, suppression, advancing and patrol are single player only; in multiplayer
 			// the soldier just waits for a target.
-			if ((Object)MultiplayerManager.Instance == (Object)null)
+			if (MultiplayerManager.Instance == null)
 			{
 				if (CheckForFlanking())
 				{
@@ -80,7 +80,7 @@ internal class PickTargetState : AIState
 				}
 				GoPatrol();
 			}
-			if ((Object)interactiveObject == (Object)null)
+			if (target == null)
 			{
 				MarkForReassessment();
 			}
@@ -92,10 +92,10 @@ internal class PickTargetState : AIState
 	{
 		// Flanks only when the previous target is still alive and targetable and someone other
 		// than this soldier last hit it.
-		if (cc.HasOffenseWaypoint() && (Object)cc.PreviousTarget != (Object)null && cc.PreviousTarget.CurrentHitPoints > 0f && !cc.PreviousTarget.TargetController.AIProof)
+		if (cc.HasOffenseWaypoint() && cc.PreviousTarget != null && cc.PreviousTarget.CurrentHitPoints > 0f && !cc.PreviousTarget.TargetController.AIProof)
 		{
 			InteractiveObject lastAttacker = cc.PreviousTarget.CombatController.LastAttacker;
-			if ((Object)lastAttacker != (Object)Owner.Owner)
+			if (lastAttacker != Owner.Owner)
 			{
 				GoToNextOffenseWaypoint(5);
 				return true;
@@ -106,25 +106,25 @@ internal class PickTargetState : AIState
 
 	private bool CheckForSupressing()
 	{
-		InteractiveObject interactiveObject = null;
+		InteractiveObject suppressTarget = null;
 		// closestRange is a field and is never reset, so a later call only accepts targets closer
 		// than any picked before.
 		for (int i = 0; i < TargetPriority.knownOutOfSight.Count; i++)
 		{
-			InteractiveObject interactiveObject2 = TargetPriority.knownOutOfSight[i];
-			if (TargetPriority.suppressable.Contains(interactiveObject2))
+			InteractiveObject candidate = TargetPriority.knownOutOfSight[i];
+			if (TargetPriority.suppressable.Contains(candidate))
 			{
-				float sqrMagnitude = (interactiveObject2.transform.position - Owner.transform.position).sqrMagnitude;
-				if (sqrMagnitude < closestRange)
+				float sqrDistance = (candidate.transform.position - Owner.transform.position).sqrMagnitude;
+				if (sqrDistance < closestRange)
 				{
-					closestRange = sqrMagnitude;
-					interactiveObject = interactiveObject2;
+					closestRange = sqrDistance;
+					suppressTarget = candidate;
 				}
 			}
 		}
-		if ((Object)interactiveObject != (Object)null)
+		if (suppressTarget != null)
 		{
-			Owner.SetState(new ShootEnemyState(Owner, interactiveObject));
+			Owner.SetState(new ShootEnemyState(Owner, suppressTarget));
 			return true;
 		}
 		return false;
