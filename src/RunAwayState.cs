@@ -14,21 +14,21 @@ internal class RunAwayState : AIState
 	{
 		Owner = _Owner;
 		m_PathController = Owner.Owner.PathController;
-		string escapeWaypoint = ((Object)m_PathController != (Object)null) ? SelectEscapePoint() : string.Empty;
+		string escapeWaypoint = (m_PathController != null) ? SelectEscapePoint() : string.Empty;
 		// With no reachable escape point the soldier stays put, and Tick ends the state as soon as
 		// the path controller is not in transit.
-		if ((Object)m_PathController != (Object)null && escapeWaypoint != string.Empty)
+		if (m_PathController != null && escapeWaypoint != string.Empty)
 		{
 			m_PathController.SetMovementData("Run", true);
 			m_PathController.SetTargetWaypoint(escapeWaypoint, false);
-			((object)Owner.Owner as Character).SetOffCover();
+			(Owner.Owner as Character).SetOffCover();
 		}
 		IsAlertState = true;
 	}
 
 	public override bool Tick()
 	{
-		if ((Object)m_PathController != (Object)null)
+		if (m_PathController != null)
 		{
 			return m_PathController.InTransit();
 		}
@@ -41,18 +41,17 @@ internal class RunAwayState : AIState
 		float bestScore = 0f;
 		List<float> enemyAngles = new List<float>();
 		AlertnessController alertnessController = Owner.Owner.AlertnessController;
-		if ((Object)alertnessController != (Object)null)
+		if (alertnessController != null)
 		{
 			foreach (KeyValuePair<string, AlertnessController.AwarenessEntry> entry in alertnessController.Awareness)
 			{
 				// Only hostiles not in full cover give a direction to flee from.
 				if (entry.Value.cover != Cover2.Value.Full)
 				{
-					InteractiveObject interactiveObject = ScriptManager.Instance.SpawnedInstances[entry.Key];
-					if (interactiveObject.Hostile != Owner.Owner.Hostile)
+					InteractiveObject spotted = ScriptManager.Instance.SpawnedInstances[entry.Key];
+					if (spotted.Hostile != Owner.Owner.Hostile)
 					{
-						float angleToPosition = Utils.GetAngleToPosition(((Component)Owner).transform.position, ((Component)interactiveObject).transform.position);
-						enemyAngles.Add(angleToPosition);
+						enemyAngles.Add(Utils.GetAngleToPosition(Owner.transform.position, spotted.transform.position));
 					}
 				}
 			}
@@ -66,8 +65,8 @@ internal class RunAwayState : AIState
 				continue;
 			}
 			Vector3 waypointPosition = WaypointManager.Instance.GetWaypointPosition(escapeWaypoint);
-			Vector3 offset = waypointPosition - ((Component)Owner).transform.position;
-			float escapeAngle = Utils.GetAngleToPosition(((Component)Owner).transform.position, waypointPosition);
+			Vector3 offset = waypointPosition - Owner.transform.position;
+			float escapeAngle = Utils.GetAngleToPosition(Owner.transform.position, waypointPosition);
 			// Distance only slightly lowers the score: 100 units off costs 10000 * 1E-05 = 0.1,
 			// while each enemy adds up to 180 for being directly behind.
 			float score = 1f - offset.sqrMagnitude * 1E-05f;
