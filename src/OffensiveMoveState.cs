@@ -19,9 +19,9 @@ internal class OffensiveMoveState : AIState
 		m_AlertnessController = Owner.Owner.AlertnessController;
 		m_Angle = angle;
 		m_PathController.SetTargetWaypoint(waypoint, false);
-		if ((object)Owner.Owner is Character)
+		if (Owner.Owner is Character)
 		{
-			((object)Owner.Owner as Character).SetCover(CoverSide.None, false, 0f);
+			(Owner.Owner as Character).SetCover(CoverSide.None, false, 0f);
 		}
 	}
 
@@ -29,45 +29,45 @@ internal class OffensiveMoveState : AIState
 	{
 		// Target search only runs at full alertness (100); below that the soldier just keeps
 		// walking.
-		if ((Object)m_AlertnessController != (Object)null && m_AlertnessController.AlertnessLevel >= 100f)
+		if (m_AlertnessController != null && m_AlertnessController.AlertnessLevel >= 100f)
 		{
 			float closestDistance = 9999999f;
 			Cover2.Value bestCover = Cover2.Value.Full;
-			InteractiveObject interactiveObject = null;
-			foreach (KeyValuePair<string, AlertnessController.AwarenessEntry> item in m_AlertnessController.Awareness)
+			InteractiveObject target = null;
+			foreach (KeyValuePair<string, AlertnessController.AwarenessEntry> entry in m_AlertnessController.Awareness)
 			{
-				InteractiveObject interactiveObject2 = ScriptManager.Instance.SpawnedInstances[item.Key];
+				InteractiveObject candidate = ScriptManager.Instance.SpawnedInstances[entry.Key];
 				// Fully covered, dead or AIProof entries are skipped; a candidate must also have
 				// cover no worse than the best found so far.
-				if (interactiveObject2.Hostile != Owner.Owner.Hostile && interactiveObject2.CurrentHitPoints > 0f && !interactiveObject2.TargetController.AIProof && item.Value.cover != Cover2.Value.Full && item.Value.cover <= bestCover)
+				if (candidate.Hostile != Owner.Owner.Hostile && candidate.CurrentHitPoints > 0f && !candidate.TargetController.AIProof && entry.Value.cover != Cover2.Value.Full && entry.Value.cover <= bestCover)
 				{
-					float sqrMagnitude = (interactiveObject2.transform.position - Owner.transform.position).sqrMagnitude;
+					float sqrDistance = (candidate.transform.position - Owner.transform.position).sqrMagnitude;
 					// Compares squared distances, so the 9999999 seed is a squared range and no
 					// square root is needed.
-					if (sqrMagnitude < closestDistance)
+					if (sqrDistance < closestDistance)
 					{
-						closestDistance = sqrMagnitude;
-						bestCover = item.Value.cover;
-						interactiveObject = interactiveObject2;
+						closestDistance = sqrDistance;
+						bestCover = entry.Value.cover;
+						target = candidate;
 					}
 				}
 			}
-			if ((Object)interactiveObject != (Object)null)
+			if (target != null)
 			{
 				// The waypoint is cleared before the state change so the soldier stops instead of
 				// finishing the walk while shooting.
 				Owner.Owner.PathController.ClearTargetWaypoint();
-				Owner.SetState(new ShootEnemyState(Owner, interactiveObject));
+				Owner.SetState(new ShootEnemyState(Owner, target));
 				return true;
 			}
 		}
 		// A missing PathController counts as arrived, so the state still ends.
-		bool arrived = (Object)m_PathController == (Object)null || !m_PathController.InTransit();
+		bool arrived = m_PathController == null || !m_PathController.InTransit();
 		if (arrived)
 		{
 			// The arrival facing is only applied when not fully alert; an alert soldier turns over
 			// to the alert state without waiting on rotation.
-			if ((Object)m_AlertnessController == (Object)null || m_AlertnessController.AlertnessLevel < 100f)
+			if (m_AlertnessController == null || m_AlertnessController.AlertnessLevel < 100f)
 			{
 				m_PathController.TargetAngle = m_Angle;
 				if (m_PathController.IsRotating())
@@ -75,7 +75,7 @@ internal class OffensiveMoveState : AIState
 					return true;
 				}
 			}
-			if ((Object)m_AlertnessController != (Object)null && m_AlertnessController.AlertnessLevel >= 100f)
+			if (m_AlertnessController != null && m_AlertnessController.AlertnessLevel >= 100f)
 			{
 				Owner.SetState(Owner.Owner.Archetype.AlertState(Owner));
 				return true;
