@@ -15,16 +15,16 @@ internal class RunToAlertWaypointState : AIState
 		m_PathController.SetMovementData(Owner.AlertWaypointMovementType, true);
 		// AlertWaypoint may list several waypoints separated by commas.
 		m_PathController.SetTargetWaypoint(Owner.AlertWaypoint.Split(','), false);
-		if ((object)Owner.Owner is Character)
+		if (Owner.Owner is Character)
 		{
-			((object)Owner.Owner as Character).SetCover(CoverSide.None, false, 0f);
+			(Owner.Owner as Character).SetCover(CoverSide.None, false, 0f);
 		}
 	}
 
 	public override bool Tick()
 	{
 		base.Tick();
-		bool arrived = (Object)m_PathController == (Object)null || !m_PathController.InTransit();
+		bool arrived = m_PathController == null || !m_PathController.InTransit();
 		if (arrived)
 		{
 			// Crouching soldiers skip the turn and take cover facing AlertWaypointAngle instead.
@@ -37,9 +37,9 @@ internal class RunToAlertWaypointState : AIState
 			{
 				return true;
 			}
-			if ((object)Owner.Owner is Character && Owner.CrouchAtAlertWaypoint)
+			if (Owner.Owner is Character && Owner.CrouchAtAlertWaypoint)
 			{
-				((object)Owner.Owner as Character).SetCover(CoverSide.Middle, true, Owner.AlertWaypointAngle);
+				(Owner.Owner as Character).SetCover(CoverSide.Middle, true, Owner.AlertWaypointAngle);
 			}
 			Owner.ReachedAlertWaypoint = true;
 			Owner.SetState(Owner.Owner.Archetype.AlertState(Owner));
