@@ -19,7 +19,7 @@ internal class PatrolState : UnawareState
 	{
 		base.Tick();
 		// The > 0 test is implied by >= 100; only the 100 threshold matters.
-		if ((Object)m_AlertnessController != (Object)null && m_AlertnessController.AlertnessLevel > 0f && m_AlertnessController.AlertnessLevel >= 100f)
+		if (m_AlertnessController != null && m_AlertnessController.AlertnessLevel > 0f && m_AlertnessController.AlertnessLevel >= 100f)
 		{
 			return false;
 		}
