@@ -164,10 +164,10 @@ public class Character : InteractiveObject
 		}
 		if (m_RotateToCover)
 		{
-			float num = Utils.RotateTowardsAngle(base.transform.rotation.eulerAngles.y, m_CoverRotation, 540f, false);
-			base.transform.rotation = Quaternion.Euler(new Vector3(0f, num, 0f));
+			float newAngle = Utils.RotateTowardsAngle(base.transform.rotation.eulerAngles.y, m_CoverRotation, 540f, false);
+			base.transform.rotation = Quaternion.Euler(new Vector3(0f, newAngle, 0f));
 			// Stops only once the rotation has reached the exact cover angle.
-			if (num == m_CoverRotation)
+			if (newAngle == m_CoverRotation)
 			{
 				m_RotateToCover = false;
 			}
@@ -199,25 +199,25 @@ public class Character : InteractiveObject
 		{
 			// Dot products with forward and right sort the explosion into front, back, left or
 			// right sectors at the 0.5 (60 degree) cutoff.
-			float num = Vector3.Dot((explosionSource - base.transform.position).normalized, base.transform.forward);
-			float num2 = Vector3.Dot((explosionSource - base.transform.position).normalized, base.transform.right);
-			bool flag = ((double)num >= 0.5);
-			bool flag2 = System.Math.Abs(num) < 0.5 && (double)num2 >= 0.0;
-			bool flag3 = System.Math.Abs(num) < 0.5 && (double)num2 < 0.0;
-			bool flag4 = ((double)num <= -0.5);
-			if (flag && TestCollision(0f))
+			float forwardDot = Vector3.Dot((explosionSource - base.transform.position).normalized, base.transform.forward);
+			float rightDot = Vector3.Dot((explosionSource - base.transform.position).normalized, base.transform.right);
+			bool explosionInFront = (forwardDot >= 0.5);
+			bool explosionOnRight = System.Math.Abs(forwardDot) < 0.5 && rightDot >= 0.0;
+			bool explosionOnLeft = System.Math.Abs(forwardDot) < 0.5 && rightDot < 0.0;
+			bool explosionBehind = (forwardDot <= -0.5);
+			if (explosionInFront && TestCollision(0f))
 			{
 				return 10 + Random.Range(0, 2);
 			}
-			if (flag4 && TestCollision(180f))
+			if (explosionBehind && TestCollision(180f))
 			{
 				return 8 + Random.Range(0, 2);
 			}
-			if (flag3 && TestCollision(90f))
+			if (explosionOnLeft && TestCollision(90f))
 			{
 				return 12;
 			}
-			if (flag2 && TestCollision(-90f))
+			if (explosionOnRight && TestCollision(-90f))
 			{
 				return 13;
 			}
@@ -236,47 +236,43 @@ public class Character : InteractiveObject
 			return (int)DeathAnimOverride;
 		}
 		DeathAnim deathAnim = DeathAnim.Crumple_A;
-		float angleToPosition = Utils.GetAngleToPosition(base.transform.position, Sniper.Instance.transform.position);
-		if (angleToPosition < 0f)
+		float angleToSniper = Utils.GetAngleToPosition(base.transform.position, Sniper.Instance.transform.position);
+		if (angleToSniper < 0f)
 		{
-			angleToPosition += 360f;
+			angleToSniper += 360f;
 		}
-		float num3 = System.Math.Abs(base.transform.rotation.eulerAngles.y - angleToPosition);
+		float angleGap = System.Math.Abs(base.transform.rotation.eulerAngles.y - angleToSniper);
 		// Angle gap between facing and the direction to the sniper: within 60 degrees counts as
 		// facing, 120 to 240 as facing away.
-		bool flag5 = num3 <= 60.0 || num3 >= 300.0;
-		bool flag6 = (double)num3 >= 120.0 && (double)num3 <= 240.0;
+		bool facingSniper = angleGap <= 60.0 || angleGap >= 300.0;
+		bool facingAway = angleGap >= 120.0 && angleGap <= 240.0;
 		if (GoldenBullet.Instance.gameObject.activeInHierarchy)
 		{
-			if (flag6)
+			if (facingAway)
 			{
-				bool flag7 = TestCollision(0f);
-				if (flag7)
+				if (TestCollision(0f))
 				{
 					deathAnim = DeathAnim.FinalBullet_Back;
 				}
 			}
-			else if (flag5)
+			else if (facingSniper)
 			{
-				bool flag8 = TestCollision(180f);
-				if (flag8)
+				if (TestCollision(180f))
 				{
 					deathAnim = DeathAnim.FinalBullet_Front;
 				}
 			}
 		}
-		else if (killedBySniper && flag5)
+		else if (killedBySniper && facingSniper)
 		{
-			bool flag9 = TestCollision(180f);
-			if (flag9)
+			if (TestCollision(180f))
 			{
 				deathAnim = DeathAnim.Default_SniperHit;
 			}
 		}
 		if (deathAnim == DeathAnim.Crumple_A && Random.Range(0, 2) == 0)
 		{
-			bool flag10 = TestCollision(0f);
-			if (flag10)
+			if (TestCollision(0f))
 			{
 				deathAnim = DeathAnim.Crumple_B;
 			}
@@ -288,40 +284,40 @@ public class Character : InteractiveObject
 	{
 		// A null attacker is treated as a kill by the sniper; only a Prop attacker supplies an
 		// explosion position.
-		int num = SelectDeathAnim(attacker == null, (!(attacker is Prop)) ? Vector3.zero : attacker.transform.position);
-		float num2 = -1f;
+		int deathAnimId = SelectDeathAnim(attacker == null, (!(attacker is Prop)) ? Vector3.zero : attacker.transform.position);
+		float ragdollDelay = -1f;
 		float bulletImpact = 0f;
-		float num3 = 0f;
+		float ragdollForce = 0f;
 		for (int i = 0; i < RagdollSettings.Instance.Data.Count; i++)
 		{
-			if ((int)RagdollSettings.Instance.Data[i].Anim == num)
+			if ((int)RagdollSettings.Instance.Data[i].Anim == deathAnimId)
 			{
-				num2 = Random.Range(RagdollSettings.Instance.Data[i].Delays[0], RagdollSettings.Instance.Data[i].Delays[1]);
+				ragdollDelay = Random.Range(RagdollSettings.Instance.Data[i].Delays[0], RagdollSettings.Instance.Data[i].Delays[1]);
 				bulletImpact = RagdollSettings.Instance.Data[i].BulletImpact;
-				num3 = RagdollSettings.Instance.Data[i].Force;
+				ragdollForce = RagdollSettings.Instance.Data[i].Force;
 			}
 		}
 		// -1 marks that no RagdollSettings entry matched this animation, so the defaults apply.
-		if (num2 == -1f)
+		if (ragdollDelay == -1f)
 		{
-			num2 = Random.Range(RagdollSettings.Instance.DefaultDelay[0], RagdollSettings.Instance.DefaultDelay[1]);
+			ragdollDelay = Random.Range(RagdollSettings.Instance.DefaultDelay[0], RagdollSettings.Instance.DefaultDelay[1]);
 			bulletImpact = RagdollSettings.Instance.DefaultBulletImpact;
-			num3 = RagdollSettings.Instance.DefaultForce;
+			ragdollForce = RagdollSettings.Instance.DefaultForce;
 		}
 		if (GetComponent<RagdollController>() != null)
 		{
 			// Zero impact means the ragdoll gets no bullet push and no hit point.
 			if (bulletImpact == 0f)
 			{
-				GetComponent<RagdollController>().EnableRagdoll(num2, num3, Vector3.zero, Vector3.zero, GoldenBullet.Instance.gameObject.activeInHierarchy);
+				GetComponent<RagdollController>().EnableRagdoll(ragdollDelay, ragdollForce, Vector3.zero, Vector3.zero, GoldenBullet.Instance.gameObject.activeInHierarchy);
 			}
 			else
 			{
 				Vector3 bulletHitPosition = GetComponent<HumanoidTargetController>().GetBulletHitPosition();
-				GetComponent<RagdollController>().EnableRagdoll(num2, num3, CameraManager.Instance.transform.forward.normalized * bulletImpact, bulletHitPosition, GoldenBullet.Instance.gameObject.activeInHierarchy);
+				GetComponent<RagdollController>().EnableRagdoll(ragdollDelay, ragdollForce, CameraManager.Instance.transform.forward.normalized * bulletImpact, bulletHitPosition, GoldenBullet.Instance.gameObject.activeInHierarchy);
 			}
 		}
-		SetAnimatorValue("DeathAnim", num);
+		SetAnimatorValue("DeathAnim", deathAnimId);
 		SetAnimatorTrigger("Dead");
 		if (blobShadow != null)
 		{
@@ -443,12 +439,12 @@ public class Character : InteractiveObject
 			m_JumpPreventionTimer -= Time.deltaTime * ScriptManager.Instance.GameSpeed;
 			return;
 		}
-		foreach (InteractiveObject value in ScriptManager.Instance.SpawnedInstances.Values)
+		foreach (InteractiveObject spawned in ScriptManager.Instance.SpawnedInstances.Values)
 		{
-			if (value.CurrentHitPoints <= 0f)
+			if (spawned.CurrentHitPoints <= 0f)
 			{
-				Transform transform = Utils.RecursiveFind(value.transform, "Bn_Hips");
-				if ((transform.position - base.gameObject.transform.position).sqrMagnitude < 2.25f)
+				Transform hips = Utils.RecursiveFind(spawned.transform, "Bn_Hips");
+				if ((hips.position - base.gameObject.transform.position).sqrMagnitude < 2.25f)
 				{
 					m_JumpPreventionTimer = 2f;
 					SetAnimatorTrigger("Jump");
