@@ -44,11 +44,11 @@ public class CombatController : IOComponent
 			// Spaces are stripped before splitting, so "Left, Right" and "Left,Right" both yield
 			// two entries. Enum.Parse is case-sensitive here and throws on any name that is not a
 			// CoverPosition member, including the empty entry left by a trailing comma.
-			string[] array = _fightingPositions.Replace(" ", string.Empty).Split(',');
-			for (int i = 0; i < array.Length; i++)
+			string[] positionNames = _fightingPositions.Replace(" ", string.Empty).Split(',');
+			for (int i = 0; i < positionNames.Length; i++)
 			{
-				CoverPosition item = (CoverPosition)Enum.Parse(typeof(CoverPosition), array[i]);
-				fightingPositions.Add(item);
+				CoverPosition parsedPosition = (CoverPosition)Enum.Parse(typeof(CoverPosition), positionNames[i]);
+				fightingPositions.Add(parsedPosition);
 			}
 		}
 	}
@@ -320,44 +320,44 @@ public class CombatController : IOComponent
 			GameObject instance = SpawnerManager.Instance.GetInstance(m_ProjectileName);
 			if (!(instance == null))
 			{
-				InteractiveObject component = instance.GetComponent<InteractiveObject>();
-				component.OnSpawn(0f, string.Empty);
+				InteractiveObject projectileObject = instance.GetComponent<InteractiveObject>();
+				projectileObject.OnSpawn(0f, string.Empty);
 				// Appends the lowest free counter to the name to keep SpawnedInstances keys
 				// unique. For example, with "Bob_Rocket1" already taken, the new name is
 				// "Bob_Rocket2".
-				int num = 1;
-				string text = $"{Owner.Name}_{m_ProjectileName}";
-				while (ScriptManager.Instance.SpawnedInstances.ContainsKey(text + num))
+				int counter = 1;
+				string baseName = $"{Owner.Name}_{m_ProjectileName}";
+				while (ScriptManager.Instance.SpawnedInstances.ContainsKey(baseName + counter))
 				{
-					num++;
+					counter++;
 				}
-				component.Name = text + num;
-				component.SetDeploymentCard(Owner.GetDeploymentCard(), true);
-				component.DeploymentIndex = Owner.DeploymentIndex;
-				component.Hostile = Owner.Hostile;
-				component.ModelKey = m_ProjectileName;
+				projectileObject.Name = baseName + counter;
+				projectileObject.SetDeploymentCard(Owner.GetDeploymentCard(), true);
+				projectileObject.DeploymentIndex = Owner.DeploymentIndex;
+				projectileObject.Hostile = Owner.Hostile;
+				projectileObject.ModelKey = m_ProjectileName;
 				instance.transform.SetParent(m_ProjectileRoot, false);
 				instance.transform.localPosition = Vector3.zero;
 				instance.transform.localRotation = Quaternion.identity;
-				instance.name = component.Name;
-				ScriptManager.Instance.SpawnedInstances.Add(component.Name, instance.GetComponent<InteractiveObject>());
-				Projectile component2 = instance.GetComponent<Projectile>();
-				component2.Hostile = Owner.Hostile;
+				instance.name = projectileObject.Name;
+				ScriptManager.Instance.SpawnedInstances.Add(projectileObject.Name, instance.GetComponent<InteractiveObject>());
+				Projectile projectile = instance.GetComponent<Projectile>();
+				projectile.Hostile = Owner.Hostile;
 				float damage = Damage;
 				Vector3 defaultPosition = positionDefault;
 				// An unknown target name falls back to the supplied aim position at base damage.
 				if (ScriptManager.Instance.SpawnedInstances.ContainsKey(target))
 				{
-					InteractiveObject interactiveObject = ScriptManager.Instance.SpawnedInstances[target];
-					defaultPosition = interactiveObject.transform.position;
-					if (interactiveObject is MPBase)
+					InteractiveObject targetObject = ScriptManager.Instance.SpawnedInstances[target];
+					defaultPosition = targetObject.transform.position;
+					if (targetObject is MPBase)
 					{
 						// The cast assumes an MPBaseAIController whenever the target is an MPBase;
 						// for any other controller type the cast yields null.
 						damage = Damage * (Owner.AIController as MPBaseAIController).BuildingDamageMultiplier;
 					}
 				}
-				component2.Activate(defaultPosition, damage);
+				projectile.Activate(defaultPosition, damage);
 				ShotBullet = true;
 			}
 		}
@@ -365,15 +365,15 @@ public class CombatController : IOComponent
 
 	public void LoadProjectileInstance(InteractiveObject target, Transform wound = null)
 	{
-		MPBaseAIController mPBaseAIController = Owner.AIController as MPBaseAIController;
+		MPBaseAIController mpController = Owner.AIController as MPBaseAIController;
 		// Aims at the given wound if there is one, otherwise at the target's default aim point as
 		// seen from this character.
 		Vector3 positionDefault = (!(wound != null)) ? target.TargetController.GetDefaultAimTargetPosition(base.transform.position).position : wound.position;
 		// In multiplayer only the owning team's client asks MultiplayerManager to spawn the
 		// projectile, so other clients do not spawn a duplicate.
-		if (mPBaseAIController != null && MultiplayerManager.MultiplayerPlay)
+		if (mpController != null && MultiplayerManager.MultiplayerPlay)
 		{
-			if (mPBaseAIController.Team == MultiplayerManager.Instance.Team)
+			if (mpController.Team == MultiplayerManager.Instance.Team)
 			{
 				MultiplayerManager.Instance.SpawnProjectile(Owner.Name, target.name, positionDefault);
 			}
@@ -481,7 +481,7 @@ public class CombatController : IOComponent
 
 	public void AssignDefenseWaypoint(string waypoint, float angle, float healthThreshold, float coverHealthTrehshold, bool crouchAtDestination = false)
 	{
-		DefenseWaypoint item = new DefenseWaypoint
+		DefenseWaypoint entry = new DefenseWaypoint
 		{
 			waypoint = waypoint,
 			angle = angle,
@@ -489,19 +489,19 @@ public class CombatController : IOComponent
 			healthThreshold = healthThreshold,
 			crouch = crouchAtDestination
 		};
-		DefenseWaypoints.Add(item);
+		DefenseWaypoints.Add(entry);
 	}
 
 	public void AssignOffenseWaypoint(string waypoint, float angle, string movementType = "", bool crouchAtDestination = false)
 	{
-		OffenseWaypoint item = new OffenseWaypoint
+		OffenseWaypoint entry = new OffenseWaypoint
 		{
 			waypoint = waypoint,
 			angle = angle,
 			movementType = movementType,
 			crouch = crouchAtDestination
 		};
-		OffenseWaypoints.Add(item);
+		OffenseWaypoints.Add(entry);
 	}
 
 	public void ClearCombatWaypoints()
@@ -524,14 +524,13 @@ public class CombatController : IOComponent
 		TargetController targetController = Owner.TargetController;
 		foreach (KeyValuePair<string, InteractiveObject> spawnedInstance in ScriptManager.Instance.SpawnedInstances)
 		{
-			InteractiveObject value = spawnedInstance.Value;
-			if (!(value.HitPoints > 0f) || !(value.CombatController != null) || !(value.CombatController.PreviousTarget == Owner))
+			InteractiveObject other = spawnedInstance.Value;
+			if (!(other.HitPoints > 0f) || !(other.CombatController != null) || !(other.CombatController.PreviousTarget == Owner))
 			{
 				continue;
 			}
-			Vector3 position = value.AlertnessController.ViewPointObject.transform.position;
-			Cover2.Value value2 = Cover2.Calculate(position, targetController, 0f, targetController.RayCollisionPoint(2), targetController.RayCollisionPoint(2), false);
-			if (value2 != Cover2.Value.Full)
+			Vector3 viewPoint = other.AlertnessController.ViewPointObject.transform.position;
+			if (Cover2.Calculate(viewPoint, targetController, 0f, targetController.RayCollisionPoint(2), targetController.RayCollisionPoint(2), false) != Cover2.Value.Full)
 			{
 				return false;
 			}
