@@ -64,7 +64,7 @@ public class InteractiveObject : MonoBehaviour
     public int LastFrameShotAt {get; private set;}
     [NonSerialized]
     public int LastFrameGlinted = 0;
-    public bool ResetCloseMiss() { bool flag = CloseMiss;   CloseMiss = false;  return flag; }
+    public bool ResetCloseMiss() { bool wasCloseMiss = CloseMiss;   CloseMiss = false;  return wasCloseMiss; }
 #endregion
 
     [HideInInspector]
@@ -175,22 +175,22 @@ public class InteractiveObject : MonoBehaviour
             Animator.SetInteger("PlayContextual", 0);
     }
 
-    public void SetAnimatorValue(string flag, int value)
+    public void SetAnimatorValue(string parameterName, int value)
     {
         if (Animator != null)
-            Animator.SetInteger(flag, value);
+            Animator.SetInteger(parameterName, value);
     }
 
-    public void SetAnimatorValue(string flag, float value)
+    public void SetAnimatorValue(string parameterName, float value)
     {
         if (Animator != null)
-            Animator.SetFloat(flag, value);
+            Animator.SetFloat(parameterName, value);
     }
 
-    public void SetAnimatorValue(string flag, bool value)
+    public void SetAnimatorValue(string parameterName, bool value)
     {
         if (Animator != null)
-            Animator.SetBool(flag, value); ;
+            Animator.SetBool(parameterName, value); ;
     }
 
     public virtual void OnDeath()
