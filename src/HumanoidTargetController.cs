@@ -466,11 +466,11 @@ public class HumanoidTargetController : TargetController, IEffectsUser
 
     public override Vector2 RayCollisionPoint(int index)
     {
-		var obj = HeadObject;
+		var head = HeadObject;
 		float HeadHeight = 0;
 
 		// The height difference between head and owner is scaled by 0.95.
-		HeadHeight = (obj.transform.position.y - Owner.transform.position.y) * .95f;
+		HeadHeight = (head.transform.position.y - Owner.transform.position.y) * .95f;
 		
 		// Three sample points: head centre, then left at two thirds and right at one third of that
 		// height.
