@@ -54,58 +54,58 @@ public class ShieldBearerAI : MPBaseAIController
 
 	private bool TryStealAggro ()
 	{
-		bool flag = false;
+		bool holdsAggro = false;
 		// A zero SqrRange is treated as not loaded. The card's aggro radius is squared once, so a
 		// radius of 5 is stored as 25.
 		if (this.SqrRange == 0f)
 		{
             for (int i = 0; i < MultiplayerProfile.Deck.TroopDeckSize; i++)
 			{
-				Inventory.Item item = MultiplayerManager.Instance.decks [base.Team] [i];
-				if (item != null && item.baseCard != null && item.baseCard.DeploymentName == base.Owner.GetDeploymentCard().DeploymentName)
+				Inventory.Item deckItem = MultiplayerManager.Instance.decks [base.Team] [i];
+				if (deckItem != null && deckItem.baseCard != null && deckItem.baseCard.DeploymentName == base.Owner.GetDeploymentCard().DeploymentName)
 				{
-					this.SqrRange = base.Owner.GetDeploymentCard().GetValue ("AGRO RADIUS", item.level);
+					this.SqrRange = base.Owner.GetDeploymentCard().GetValue ("AGRO RADIUS", deckItem.level);
 					this.SqrRange *= this.SqrRange;
 				}
 			}
 		}
-		InteractiveObject interactiveObject = null;
+		InteractiveObject other = null;
 		Dictionary<string, AlertnessController.AwarenessEntry>.Enumerator enumerator = base.Owner.AlertnessController.Awareness.GetEnumerator ();
 		while (enumerator.MoveNext ())
 		{
-			KeyValuePair<string, AlertnessController.AwarenessEntry> current = enumerator.Current;
-			if (ScriptManager.Instance.SpawnedInstances.ContainsKey (current.Key))
+			KeyValuePair<string, AlertnessController.AwarenessEntry> entry = enumerator.Current;
+			if (ScriptManager.Instance.SpawnedInstances.ContainsKey (entry.Key))
 			{
-				interactiveObject = ScriptManager.Instance.SpawnedInstances [current.Key];
-				if (interactiveObject.CombatController != null && interactiveObject.AlertnessController != null && interactiveObject.Hostile != base.Owner.Hostile && interactiveObject.CurrentHitPoints > 0f && (interactiveObject.GetDeploymentCard () as UnitCard).UsePath == (base.Owner.GetDeploymentCard () as UnitCard).UsePath)
+				other = ScriptManager.Instance.SpawnedInstances [entry.Key];
+				if (other.CombatController != null && other.AlertnessController != null && other.Hostile != base.Owner.Hostile && other.CurrentHitPoints > 0f && (other.GetDeploymentCard () as UnitCard).UsePath == (base.Owner.GetDeploymentCard () as UnitCard).UsePath)
 				{
-					if (current.Value.visionPercentage > 0f)
+					if (entry.Value.visionPercentage > 0f)
 					{
 						// Enemies already aimed at another shield bearer are left alone, so two
 						// bearers do not swap one target back and forth.
-						if (!(interactiveObject.CombatController.PreviousTarget != null) || interactiveObject.CombatController.PreviousTarget == base.Owner || !(interactiveObject.CombatController.PreviousTarget.AIController is ShieldBearerAI))
+						if (!(other.CombatController.PreviousTarget != null) || other.CombatController.PreviousTarget == base.Owner || !(other.CombatController.PreviousTarget.AIController is ShieldBearerAI))
 						{
-							if (interactiveObject.CombatController.PreviousTarget != base.Owner && (interactiveObject.transform.position - base.transform.position).sqrMagnitude <= this.SqrRange)
+							if (other.CombatController.PreviousTarget != base.Owner && (other.transform.position - base.transform.position).sqrMagnitude <= this.SqrRange)
 							{
-								interactiveObject.CombatController.PreviousTarget = base.Owner;
-								if (interactiveObject.AIController.CurrentState is ShootEnemyState)
+								other.CombatController.PreviousTarget = base.Owner;
+								if (other.AIController.CurrentState is ShootEnemyState)
 								{
-									interactiveObject.AIController.SetState (new ShootEnemyState (interactiveObject.AIController, base.Owner));
+									other.AIController.SetState (new ShootEnemyState (other.AIController, base.Owner));
 								}
 							}
-							else if (interactiveObject.CombatController.PreviousTarget == base.Owner && (interactiveObject.transform.position - base.transform.position).sqrMagnitude > this.SqrRange)
+							else if (other.CombatController.PreviousTarget == base.Owner && (other.transform.position - base.transform.position).sqrMagnitude > this.SqrRange)
 							{
-								interactiveObject.CombatController.PreviousTarget = null;
+								other.CombatController.PreviousTarget = null;
 							}
 						}
 					}
 					// Counts every enemy still targeting this unit, even one that was not re-aimed
 					// this tick.
-					flag |= (interactiveObject.CombatController.PreviousTarget == base.Owner);
+					holdsAggro |= (other.CombatController.PreviousTarget == base.Owner);
 				}
 			}
 		}
-		return flag;
+		return holdsAggro;
 	}
 
 	public bool CheckRangeToOutpost ()
@@ -131,7 +131,7 @@ public class ShieldBearerAI : MPBaseAIController
             // Adding rather than setting keeps the one-second period steady when the timer
             // overshoots below zero.
             this.CheckBaseRangeTimer += 1f;
-            string[,] array = new string[,] {
+            string[,] baseNames = new string[,] {
                 {
                     "Blue_Main_Base",
                     "Blue_L_Base",
@@ -148,9 +148,9 @@ public class ShieldBearerAI : MPBaseAIController
             {
                 // Looks up the opposing team's row by using 1 minus the team index, so this only
                 // works for teams 0 and 1.
-                InteractiveObject interactiveObject = ScriptManager.Instance.SpawnedInstances[array[1 - base.Team, j]];
+                InteractiveObject outpost = ScriptManager.Instance.SpawnedInstances[baseNames[1 - base.Team, j]];
 
-                if (this.CheckTarget(interactiveObject)) {
+                if (this.CheckTarget(outpost)) {
                     this.BaseInRange = true;
                     break;
                 }
@@ -187,8 +187,7 @@ public class ShieldBearerAI : MPBaseAIController
 			return;
 		}
 		this.CheckRangeToOutpost ();
-		bool flag = this.TryStealAggro ();
-		if (flag)
+		if (this.TryStealAggro ())
 		{
 			this.SustainHit ();
 			// Refreshes the cover time every tick while aggro is held, because SustainHit alone
