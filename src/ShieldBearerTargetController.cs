@@ -22,8 +22,8 @@ public class ShieldBearerTargetController : MPTargetController
 	private void DisableShield ()
 	{
 		this.ShieldCollider.enabled = false;
-		Rigidbody component = this.ShieldCollider.gameObject.transform.parent.GetComponent<Rigidbody> ();
-		component.freezeRotation = false;
+		Rigidbody parentBody = this.ShieldCollider.gameObject.transform.parent.GetComponent<Rigidbody> ();
+		parentBody.freezeRotation = false;
 	}
 
 	public override void OnSniperHit (float damage, string trigger, Ray shot)
@@ -40,13 +40,13 @@ public class ShieldBearerTargetController : MPTargetController
 	public override void OnNPCHit (Ray ray, float damage, InteractiveObject attacker, string trigger, bool missedHit)
 	{
 		(base.Owner.AIController as ShieldBearerAI).SustainHit ();
-		float num;
+		float facingDot;
 		Vector3 forward = base.Owner.transform.forward;
-		num = Vector3.Dot (forward.normalized, (attacker.transform.position - base.Owner.transform.position).normalized);
+		facingDot = Vector3.Dot (forward.normalized, (attacker.transform.position - base.Owner.transform.position).normalized);
 		// Only attackers roughly in front (dot product above 0.25, about within 75 degrees) are
 		// reduced. With absorption 0.8 the multiplier is about 0.2. The tiny extra keeps it above
 		// zero at full absorption.
-		this.DamageMultiplier = ((num <= 0.25f) ? 1f : (1.000001f - (base.Owner.AIController as ShieldBearerAI).ShieldAbsorption));
+		this.DamageMultiplier = ((facingDot <= 0.25f) ? 1f : (1.000001f - (base.Owner.AIController as ShieldBearerAI).ShieldAbsorption));
 		GameClient.Analytics.AnalyticsManager.valueStore.OnDamageAbsorbed(1f - this.DamageMultiplier, MultiplayerManager.Instance.Team == (base.Owner.AIController as ShieldBearerAI).Team);
 		if (damage >= base.Owner.CurrentHitPoints)
 		{
@@ -59,8 +59,8 @@ public class ShieldBearerTargetController : MPTargetController
 	{
 		// Sniper hits from the player always take full damage, so the shield reduces only NPC
 		// fire.
-		float num = (!playerHit) ? this.DamageMultiplier : 1f;
-		return base.GetDefaultDamageMultiplier (playerHit) * num;
+		float shieldMultiplier = (!playerHit) ? this.DamageMultiplier : 1f;
+		return base.GetDefaultDamageMultiplier (playerHit) * shieldMultiplier;
 	}
 
 	public override bool ProcessRaycastCollision (float gunDamage, Ray ray, Vector3 collisionPoint, float length = float.PositiveInfinity, GameObject collider = null)
