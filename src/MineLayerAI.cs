@@ -86,16 +86,16 @@ public class MineLayerAI : MPBaseAIController
 					base.Owner.SetAnimatorValue ("PlayContextual", 0);
 					// Names include the running lay count, so each mine from this layer gets a
 					// unique key in SpawnedInstances.
-					string text = base.Owner.Name + "_Mine" + this.MinesLaid;
-					float value = base.Owner.GetDeploymentCard().GetValue ("MINE RADIUS", this.CardLevel);
-					float value2 = base.Owner.GetDeploymentCard().GetValue ("MINE DAMAGE", this.CardLevel);
-					MultiplayerMission.SingletonInstance.SpawnProp (text, "Mine_Shared_A", base.transform.position, 0f, 0f);
-					InteractiveObject interactiveObject = ScriptManager.Instance.SpawnedInstances [text];
-					MineAI mineAI = interactiveObject.AIController as MineAI;
-					mineAI.InitializeValues (base.Owner, base.Owner.PathController.CurrentWaypoint, value, value2);
-					interactiveObject.Hostile = base.Owner.Hostile;
-					interactiveObject.SetDeploymentCard (base.Owner.GetDeploymentCard(), true);
-					interactiveObject.DeploymentIndex = base.Owner.DeploymentIndex;
+					string mineName = base.Owner.Name + "_Mine" + this.MinesLaid;
+					float mineRadius = base.Owner.GetDeploymentCard().GetValue ("MINE RADIUS", this.CardLevel);
+					float mineDamage = base.Owner.GetDeploymentCard().GetValue ("MINE DAMAGE", this.CardLevel);
+					MultiplayerMission.SingletonInstance.SpawnProp (mineName, "Mine_Shared_A", base.transform.position, 0f, 0f);
+					InteractiveObject mine = ScriptManager.Instance.SpawnedInstances [mineName];
+					MineAI mineAI = mine.AIController as MineAI;
+					mineAI.InitializeValues (base.Owner, base.Owner.PathController.CurrentWaypoint, mineRadius, mineDamage);
+					mine.Hostile = base.Owner.Hostile;
+					mine.SetDeploymentCard (base.Owner.GetDeploymentCard(), true);
+					mine.DeploymentIndex = base.Owner.DeploymentIndex;
 					// After laying, the unit resumes toward the funnel point that is already on
 					// top of the stack, without picking a new one.
 					this.DestinationWP = this.FunnelPoints.Peek ();
@@ -111,37 +111,37 @@ public class MineLayerAI : MPBaseAIController
 
 	private string GetFunnelWP ()
 	{
-		List<MultiplayerMissionData.MineGroup> list = (this.Lane != 1) ? MultiplayerMissionData.Instance.MinePoints [base.Team].Right : MultiplayerMissionData.Instance.MinePoints [base.Team].Left;
+		List<MultiplayerMissionData.MineGroup> mineGroups = (this.Lane != 1) ? MultiplayerMissionData.Instance.MinePoints [base.Team].Right : MultiplayerMissionData.Instance.MinePoints [base.Team].Left;
 		// Seeds rotate through FunnelPointSeeds, so every client picks the same random waypoint
 		// for the same index.
 		int seed = this.FunnelPointSeeds [this.FunnelPointSeedIndex];
 		this.FunnelPointSeedIndex = (this.FunnelPointSeedIndex + 1) % this.FunnelPointSeeds.Count;
 		UnityEngine.Random.InitState (seed);
-		for (int i = 0; i < list.Count; i++)
+		for (int i = 0; i < mineGroups.Count; i++)
 		{
-			bool flag = true;
-			float num = base.Owner.transform.position.x;
+			bool groupAhead = true;
+			float lastFunnelX = base.Owner.transform.position.x;
 			if (this.FunnelPoints.Count > 0)
 			{
 				Vector3 waypointPosition = WaypointManager.Instance.GetWaypointPosition (this.FunnelPoints.Peek ());
-				num = waypointPosition.x;
+				lastFunnelX = waypointPosition.x;
 			}
-			for (int j = 0; j < list [i].Waypoints.Count; j++)
+			for (int j = 0; j < mineGroups [i].Waypoints.Count; j++)
 			{
-				float x = WaypointManager.Instance.GetWaypointPosition (list [i].Waypoints [j]).x;
+				float waypointX = WaypointManager.Instance.GetWaypointPosition (mineGroups [i].Waypoints [j]).x;
 				// A group counts only if all its waypoints lie ahead of the last funnel point.
 				// Team 0 advances toward smaller x and team 1 toward larger x.
-				if ((base.Team == 0 && x >= num) || (base.Team == 1 && x <= num))
+				if ((base.Team == 0 && waypointX >= lastFunnelX) || (base.Team == 1 && waypointX <= lastFunnelX))
 				{
-					flag = false;
+					groupAhead = false;
 					break;
 				}
 			}
-			if (flag)
+			if (groupAhead)
 			{
-				string text = list [i].Waypoints [UnityEngine.Random.Range (0, list [i].Waypoints.Count)];
-				this.FunnelPoints.Push (text);
-				return text;
+				string funnelWaypoint = mineGroups [i].Waypoints [UnityEngine.Random.Range (0, mineGroups [i].Waypoints.Count)];
+				this.FunnelPoints.Push (funnelWaypoint);
+				return funnelWaypoint;
 			}
 		}
 		// When no mine group lies ahead, the unit falls back to the lane's offense waypoint, and
@@ -161,10 +161,10 @@ public class MineLayerAI : MPBaseAIController
 		{
 			for (int i = 0; i < MultiplayerProfile.Deck.TroopDeckSize; i++)
 			{
-				Inventory.Item item = MultiplayerManager.Instance.decks [base.Team] [i];
-				if (item != null && item.baseCard != null && item.baseCard.DeploymentName == base.Owner.GetDeploymentCard().DeploymentName)
+				Inventory.Item deckItem = MultiplayerManager.Instance.decks [base.Team] [i];
+				if (deckItem != null && deckItem.baseCard != null && deckItem.baseCard.DeploymentName == base.Owner.GetDeploymentCard().DeploymentName)
 				{
-					this.CardLevel = item.level;
+					this.CardLevel = deckItem.level;
 					this.MinesLeft = (int)base.Owner.GetDeploymentCard().GetValue ("LOADOUT", this.CardLevel);
 				}
 			}
