@@ -114,21 +114,21 @@ public class MineAI : MPBaseAIController
 			{
 				this.MineLayer = null;
 			}
-			bool flag = false;
-			InteractiveObject interactiveObject = null;
+			bool enemyInRange = false;
+			InteractiveObject other = null;
 			Dictionary<string, InteractiveObject>.Enumerator enumerator = ScriptManager.Instance.SpawnedInstances.GetEnumerator ();
 			while (enumerator.MoveNext ())
 			{
-				interactiveObject = enumerator.Current.Value;
+				other = enumerator.Current.Value;
 				// Compares squared distances to skip a square root, so a radius of 3 tests against
 				// 9.
-				if (interactiveObject.Hostile != base.Owner.Hostile && (interactiveObject.transform.position - base.Owner.transform.position).sqrMagnitude < this.DetectionRadius * this.DetectionRadius)
+				if (other.Hostile != base.Owner.Hostile && (other.transform.position - base.Owner.transform.position).sqrMagnitude < this.DetectionRadius * this.DetectionRadius)
 				{
-					flag = true;
+					enemyInRange = true;
 					break;
 				}
 			}
-			if (flag)
+			if (enemyInRange)
 			{
 				if (MultiplayerManager.Instance != null)
 				{
@@ -169,29 +169,29 @@ public class MineAI : MPBaseAIController
 		PhotonHelper.Add (this.CurrentWP.CRC);
 		PhotonHelper.Add (this.Radius);
 		PhotonHelper.Add (this.Damage);
-		string value = string.Empty;
+		string layerName = string.Empty;
 		if (this.MineLayer != null)
 		{
-			value = this.MineLayer.Name;
+			layerName = this.MineLayer.Name;
 		}
-		PhotonHelper.Add (value);
+		PhotonHelper.Add (layerName);
 		PhotonHelper.Add (base.Owner.Hostile);
 	}
 
 	public override void Deserialize ()
 	{
 		PhotonHelper.Extract (out int wpt);
-		PhotonHelper.Extract (out float num);
-		PhotonHelper.Extract (out float num2);
+		PhotonHelper.Extract (out float radius);
+		PhotonHelper.Extract (out float damage);
 		// An empty or unknown layer name leaves the owner null, so hostility comes only from the
 		// synced value.
-		PhotonHelper.Extract (out string text);
+		PhotonHelper.Extract (out string layerName);
 		PhotonHelper.Extract (out base.Owner.Hostile);
 		InteractiveObject owner = null;
-		if (ScriptManager.Instance.SpawnedInstances.ContainsKey (text))
+		if (ScriptManager.Instance.SpawnedInstances.ContainsKey (layerName))
 		{
-			owner = ScriptManager.Instance.SpawnedInstances [text];
+			owner = ScriptManager.Instance.SpawnedInstances [layerName];
 		}
-		this.InitializeValues (owner, WaypointManager.Instance.Graph [wpt], num, num2);
+		this.InitializeValues (owner, WaypointManager.Instance.Graph [wpt], radius, damage);
 	}
 }
