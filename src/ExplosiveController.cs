@@ -87,10 +87,10 @@ public class ExplosiveController : IOComponent
 		m_triggered = false;
 		ResetVisibility();
 		particleEffects.Init(base.transform, false);
-		Projector[] componentsInChildren = GetComponentsInChildren<Projector>(true);
-		if (componentsInChildren.Length > 0)
+		Projector[] projectors = GetComponentsInChildren<Projector>(true);
+		if (projectors.Length > 0)
 		{
-			m_DamageProjector = componentsInChildren[0];
+			m_DamageProjector = projectors[0];
 			if (m_DamageProjector != null)
 			{
 				m_DamageProjector.gameObject.SetActive(false);
@@ -166,63 +166,63 @@ public class ExplosiveController : IOComponent
 		{
 			SetVisibility(false);
 		}
-		List<string> list = new List<string>();
-		List<float> list2 = new List<float>();
-		Vector3 position = base.transform.position;
+		List<string> victimNames = new List<string>();
+		List<float> victimDamages = new List<float>();
+		Vector3 explosionCenter = base.transform.position;
 		AudioManager.Instance.PlaySound(ExplodeSound, Sound.AttachTo(base.transform), Sound.FallbackClip("Small Explosion"));
 		Dictionary<string, InteractiveObject>.Enumerator enumerator = ScriptManager.Instance.SpawnedInstances.GetEnumerator();
 		while (enumerator.MoveNext())
 		{
-			KeyValuePair<string, InteractiveObject> current = enumerator.Current;
-			Vector3 vector = current.Value.transform.position - position;
+			KeyValuePair<string, InteractiveObject> entry = enumerator.Current;
+			Vector3 offset = entry.Value.transform.position - explosionCenter;
 			// Uses squared distance to avoid a square root. Allies are skipped unless FriendlyFire
 			// is set.
-			if (!(vector.sqrMagnitude < Radius * Radius) || (!FriendlyFire && Owner.Hostile == current.Value.Hostile))
+			if (!(offset.sqrMagnitude < Radius * Radius) || (!FriendlyFire && Owner.Hostile == entry.Value.Hostile))
 			{
 				continue;
 			}
-			InteractiveObject value = current.Value;
-			if (!(value.GetComponent<TargetController>() != null) || !(value.CurrentHitPoints > 0f) || !(value.gameObject != base.gameObject))
+			InteractiveObject victim = entry.Value;
+			if (!(victim.GetComponent<TargetController>() != null) || !(victim.CurrentHitPoints > 0f) || !(victim.gameObject != base.gameObject))
 			{
 				continue;
 			}
-			float num;
+			float damageLoss;
 			// Damage is full inside CoreRadius and falls off linearly up to DamageAttenuation at
 			// Radius. For example, Radius 10, CoreRadius 2, attenuation 0.5 and distance 6 give a
 			// loss of 0.25. The equal-radius check avoids a division by zero.
 			if (Radius != CoreRadius)
 			{
-				num = Math.Max(0f, (vector.magnitude - CoreRadius) / (Radius - CoreRadius) * DamageAttenuation);
+				damageLoss = Math.Max(0f, (offset.magnitude - CoreRadius) / (Radius - CoreRadius) * DamageAttenuation);
 			}
 			else
 			{
-				num = 0f;
+				damageLoss = 0f;
 			}
 			// Damage scales with the victim's HitPoints, so ExplosionDamage acts as a fraction of
 			// the victim's health.
-			float num2 = ExplosionDamage * (1f - num) * value.GetComponent<TargetController>().GetDefaultDamageMultiplier(false) * value.HitPoints;
+			float damage = ExplosionDamage * (1f - damageLoss) * victim.GetComponent<TargetController>().GetDefaultDamageMultiplier(false) * victim.HitPoints;
 			if (MultiplayerMission.SingletonInstance != null && MultiplayerMission.SingletonInstance.GameEnded)
 			{
-				num2 = 0f;
+				damage = 0f;
 			}
 			// In multiplayer, explosions from hostile owners deal no local damage. Their victims
 			// come from the other client through StoreVictims instead.
 			if (!(MultiplayerManager.Instance != null) || !Owner.Hostile || !MultiplayerManager.MultiplayerPlay)
 			{
-				value.Hit(num2, Owner, default(Ray), "OnHit", false, false, SyncDamage || MultiplayerManager.Instance == null);
+				victim.Hit(damage, Owner, default(Ray), "OnHit", false, false, SyncDamage || MultiplayerManager.Instance == null);
 				if (MultiplayerManager.Instance != null && SyncDamage && MultiplayerManager.MultiplayerPlay)
 				{
-					list.Add(value.Name);
-					list2.Add(num2);
-					TallyLocalKill(value);
+					victimNames.Add(victim.Name);
+					victimDamages.Add(damage);
+					TallyLocalKill(victim);
 				}
 			}
 		}
-		if (list.Count > 0)
+		if (victimNames.Count > 0)
 		{
 			// Victims hit locally are broadcast. Otherwise any victims received from the other
 			// client are applied.
-			MultiplayerManager.Instance.SpawnExplosion(GetTeam(), Owner.Name, list.ToArray(), list2.ToArray());
+			MultiplayerManager.Instance.SpawnExplosion(GetTeam(), Owner.Name, victimNames.ToArray(), victimDamages.ToArray());
 		}
 		else if (RPCVictims != null && RPCVictims.Length > 0)
 		{
@@ -246,11 +246,11 @@ public class ExplosiveController : IOComponent
 		{
 			if (ScriptManager.Instance.SpawnedInstances.ContainsKey(victims[i]))
 			{
-				InteractiveObject interactiveObject = ScriptManager.Instance.SpawnedInstances[victims[i]];
-				if (interactiveObject.GetComponent<TargetController>() != null && interactiveObject.CurrentHitPoints > 0f && interactiveObject.gameObject != base.gameObject)
+				InteractiveObject victim = ScriptManager.Instance.SpawnedInstances[victims[i]];
+				if (victim.GetComponent<TargetController>() != null && victim.CurrentHitPoints > 0f && victim.gameObject != base.gameObject)
 				{
-					interactiveObject.Hit(damage[i], Owner, default(Ray), "OnHit", false, false, true);
-					TallyLocalKill(interactiveObject);
+					victim.Hit(damage[i], Owner, default(Ray), "OnHit", false, false, true);
+					TallyLocalKill(victim);
 				}
 			}
 		}
@@ -265,11 +265,11 @@ public class ExplosiveController : IOComponent
 		{
 			if (ScriptManager.Instance.SpawnedInstances.ContainsKey(victims[i]))
 			{
-				InteractiveObject interactiveObject = ScriptManager.Instance.SpawnedInstances[victims[i]];
-				if (interactiveObject.GetComponent<TargetController>() != null && interactiveObject.CurrentHitPoints > 0f)
+				InteractiveObject victim = ScriptManager.Instance.SpawnedInstances[victims[i]];
+				if (victim.GetComponent<TargetController>() != null && victim.CurrentHitPoints > 0f)
 				{
-					interactiveObject.Hit(damage[i], null, default(Ray), "OnHit", false, false, true);
-					TallyLocalKill(interactiveObject);
+					victim.Hit(damage[i], null, default(Ray), "OnHit", false, false, true);
+					TallyLocalKill(victim);
 				}
 			}
 		}
@@ -286,8 +286,8 @@ public class ExplosiveController : IOComponent
 
 	public void SetVisibility(bool enabled)
 	{
-		MeshRenderer[] componentsInChildren = GetComponentsInChildren<MeshRenderer>(true);
-		foreach (MeshRenderer meshRenderer in componentsInChildren)
+		MeshRenderer[] renderers = GetComponentsInChildren<MeshRenderer>(true);
+		foreach (MeshRenderer meshRenderer in renderers)
 		{
 			meshRenderer.enabled = enabled;
 		}
@@ -295,15 +295,14 @@ public class ExplosiveController : IOComponent
 
 	public void ResetVisibility()
 	{
-		MeshRenderer[] componentsInChildren = GetComponentsInChildren<MeshRenderer>(true);
+		MeshRenderer[] renderers = GetComponentsInChildren<MeshRenderer>(true);
 		// The first call records each renderer's enabled state by name, and later calls restore
 		// those states. Renderers with the same name share one entry.
 		if (rendererStates == null)
 		{
-			rendererStates = new Dictionary<string, bool>(componentsInChildren.Length);
+			rendererStates = new Dictionary<string, bool>(renderers.Length);
 		}
-		MeshRenderer[] array = componentsInChildren;
-		foreach (MeshRenderer meshRenderer in array)
+		foreach (MeshRenderer meshRenderer in renderers)
 		{
 			if (rendererStates.ContainsKey(meshRenderer.name))
 			{
@@ -320,8 +319,8 @@ public class ExplosiveController : IOComponent
 	{
 		if (HideWhen != ExplodeBehaviors.Never)
 		{
-			MeshRenderer[] componentsInChildren = GetComponentsInChildren<MeshRenderer>(true);
-			foreach (MeshRenderer meshRenderer in componentsInChildren)
+			MeshRenderer[] renderers = GetComponentsInChildren<MeshRenderer>(true);
+			foreach (MeshRenderer meshRenderer in renderers)
 			{
 				meshRenderer.enabled = false;
 			}
