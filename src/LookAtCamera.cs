@@ -38,7 +38,7 @@ public class LookAtCamera : MonoBehaviour
 	protected Vector3 GetCameraDir()
 	{
 		// Flip aims the forward axis away from the camera, for meshes that face backwards.
-		float num = (!flip) ? 1f : (-1f);
-		return (CameraManager.Instance.transform.position - base.transform.position) * num;
+		float sign = (!flip) ? 1f : (-1f);
+		return (CameraManager.Instance.transform.position - base.transform.position) * sign;
 	}
 }
