@@ -20,19 +20,19 @@ public class LightBloom : Billboard
 		base.Update();
 		if (m_MeshRenderer != null)
 		{
-			MeshCollider componentInChildren = CameraManager.Instance.main.GetComponentInChildren<MeshCollider>();
-			if (componentInChildren != null)
+			MeshCollider cameraCollider = CameraManager.Instance.main.GetComponentInChildren<MeshCollider>();
+			if (cameraCollider != null)
 			{
 				RaycastHit hitInfo = default(RaycastHit);
 				// The ray has no length limit, so any collider in this direction, even one beyond
 				// the camera, also hides the glow.
 				Ray ray = new Ray(base.transform.position, CameraManager.Instance.transform.position - base.transform.position);
-				bool flag = Physics.Raycast(ray, out hitInfo);
-				if (flag && hitInfo.collider.gameObject == componentInChildren.gameObject)
+				bool occluded = Physics.Raycast(ray, out hitInfo);
+				if (occluded && hitInfo.collider.gameObject == cameraCollider.gameObject)
 				{
-					flag = false;
+					occluded = false;
 				}
-				m_MeshRenderer.enabled = !flag;
+				m_MeshRenderer.enabled = !occluded;
 			}
 		}
 	}
