@@ -23,17 +23,17 @@ public class LC_SquadDeath : LoseCondition {
 
     foreach (var target in ScriptManager.Instance.SpawnedInstances) {
       var bCheck = false;
-      var obj = target.Value;
-      if (obj.CurrentHitPoints <= 0.0f) {
-        if (obj is Hostage)
+      var spawnedObject = target.Value;
+      if (spawnedObject.CurrentHitPoints <= 0.0f) {
+        if (spawnedObject is Hostage)
           bCheck = CheckHostages;
-        else if (obj is Squaddie)
+        else if (spawnedObject is Squaddie)
           bCheck = CheckSquaddies;
 
         if (bCheck) {
           // A death with no killer is treated as friendly fire and fails at once, whatever
           // AllowedDeaths says.
-          if (obj.KilledBy == null) {
+          if (spawnedObject.KilledBy == null) {
             LCString = FriendlyFireString;
             return base.Evaluate();
           }
