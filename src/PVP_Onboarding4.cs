@@ -93,7 +93,7 @@ public class PVP_Onboarding4 : MultiplayerMission
         while (stayInLoop)
         {
             this.enemyHurtTimer += ScriptManager.Instance.DeltaTime;
-            if ((double)this.enemyHurtTimer >= 45.0)
+            if (this.enemyHurtTimer >= 45.0)
                 stayInLoop = false;
             yield return (object)null;
         }
