@@ -124,7 +124,7 @@ public class PVP_Onboarding3 : MultiplayerMission
         while (stayInLoop)
         {
             this.enemyHurtTimer += ScriptManager.Instance.DeltaTime;
-            if ((double)this.enemyHurtTimer >= 45.0)
+            if (this.enemyHurtTimer >= 45.0)
                 stayInLoop = false;
             yield return (object)null;
         }
