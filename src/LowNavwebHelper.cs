@@ -5,40 +5,40 @@ public class LowNavwebHelper : NavwebHelper
 {
 	public override string GetSpawnPoint(int team, int lane, bool UseForwardSpawn)
 	{
-		List<string> list = null;
+		List<string> spawnPoints = null;
 		// When outpost spawn data exists, it takes precedence for every team. The dictionary
 		// indexer throws if the team's outpost instance was never spawned.
 		if (MultiplayerMissionData.Instance.OutpostSpawnPoints != null && MultiplayerMissionData.Instance.OutpostSpawnPoints.Length > 0)
 		{
-			string[] array;
+			string[] outpostNames;
 			if (team == 0)
 			{
-				array = new string[3] { "Blue_Main_Base", "Blue_L_Base", "Blue_R_Base" };
+				outpostNames = new string[3] { "Blue_Main_Base", "Blue_L_Base", "Blue_R_Base" };
 			}
 			else
 			{
-				array = new string[3] { "Red_Main_Base", "Red_L_Base", "Red_R_Base" };
+				outpostNames = new string[3] { "Red_Main_Base", "Red_L_Base", "Red_R_Base" };
 			}
-			// Lane 1 uses the left outpost, array[1]; any other lane uses the right outpost,
-			// array[2].
+			// Lane 1 uses the left outpost, outpostNames[1]; any other lane uses the right outpost,
+			// outpostNames[2].
 			if (lane == 1)
 			{
-				if (ScriptManager.Instance.SpawnedInstances[array[1]].CurrentHitPoints > 0f)
+				if (ScriptManager.Instance.SpawnedInstances[outpostNames[1]].CurrentHitPoints > 0f)
 				{
-					list = MultiplayerMissionData.Instance.OutpostSpawnPoints[team].Left;
+					spawnPoints = MultiplayerMissionData.Instance.OutpostSpawnPoints[team].Left;
 				}
 				else
 				{
-					list = MultiplayerMissionData.Instance.OutpostSpawnPoints[team].Main_Left;
+					spawnPoints = MultiplayerMissionData.Instance.OutpostSpawnPoints[team].Main_Left;
 				}
 			}
-			else if (ScriptManager.Instance.SpawnedInstances[array[2]].CurrentHitPoints > 0f)
+			else if (ScriptManager.Instance.SpawnedInstances[outpostNames[2]].CurrentHitPoints > 0f)
 			{
-				list = MultiplayerMissionData.Instance.OutpostSpawnPoints[team].Right;
+				spawnPoints = MultiplayerMissionData.Instance.OutpostSpawnPoints[team].Right;
 			}
 			else
 			{
-				list = MultiplayerMissionData.Instance.OutpostSpawnPoints[team].Main_Right;
+				spawnPoints = MultiplayerMissionData.Instance.OutpostSpawnPoints[team].Main_Right;
 			}
 		}
 		else if (team == MultiplayerManager.Instance.Team)
@@ -47,20 +47,20 @@ public class LowNavwebHelper : NavwebHelper
 			{
 				if (lane == 1)
 				{
-					list = MultiplayerMissionData.Instance.SpawnPoints[0].Left;
+					spawnPoints = MultiplayerMissionData.Instance.SpawnPoints[0].Left;
 				}
 				else
 				{
-					list = MultiplayerMissionData.Instance.SpawnPoints[0].Right;
+					spawnPoints = MultiplayerMissionData.Instance.SpawnPoints[0].Right;
 				}
 			}
 			else if (lane == 1)
 			{
-				list = MultiplayerMissionData.Instance.SpawnPoints[1].Left;
+				spawnPoints = MultiplayerMissionData.Instance.SpawnPoints[1].Left;
 			}
 			else
 			{
-				list = MultiplayerMissionData.Instance.SpawnPoints[1].Right;
+				spawnPoints = MultiplayerMissionData.Instance.SpawnPoints[1].Right;
 			}
 		}
 		else
@@ -69,7 +69,7 @@ public class LowNavwebHelper : NavwebHelper
 			// alive.
 			return GetCheatSpawnPoint(team, lane);
 		}
-		return list[Random.Range(0, list.Count)];
+		return spawnPoints[Random.Range(0, spawnPoints.Count)];
 	}
 
 	/// <summary>
@@ -77,30 +77,30 @@ public class LowNavwebHelper : NavwebHelper
 	/// </summary>
 	private string GetCheatSpawnPoint(int team, int lane)
 	{
-		List<string> list = null;
+		List<string> spawnPoints = null;
 		if (team == 0)
 		{
 			if (lane == 2 || MultiplayerMission.SingletonInstance.OutpostAlive("Red_R_Base") || !MultiplayerMission.SingletonInstance.OutpostAlive("Red_L_Base"))
 			{
-				list = MultiplayerMissionData.Instance.SpawnPoints[0].Right;
+				spawnPoints = MultiplayerMissionData.Instance.SpawnPoints[0].Right;
 			}
 			if (lane == 1 || !MultiplayerMission.SingletonInstance.OutpostAlive("Red_R_Base"))
 			{
-				list = MultiplayerMissionData.Instance.SpawnPoints[0].Left;
+				spawnPoints = MultiplayerMissionData.Instance.SpawnPoints[0].Left;
 			}
 		}
 		else
 		{
 			if (lane == 1 || MultiplayerMission.SingletonInstance.OutpostAlive("Blue_L_Base") || !MultiplayerMission.SingletonInstance.OutpostAlive("Blue_R_Base"))
 			{
-				list = MultiplayerMissionData.Instance.SpawnPoints[1].Left;
+				spawnPoints = MultiplayerMissionData.Instance.SpawnPoints[1].Left;
 			}
 			if (lane == 2 || !MultiplayerMission.SingletonInstance.OutpostAlive("Blue_L_Base"))
 			{
-				list = MultiplayerMissionData.Instance.SpawnPoints[1].Right;
+				spawnPoints = MultiplayerMissionData.Instance.SpawnPoints[1].Right;
 			}
 		}
-		return list[Random.Range(0, list.Count)];
+		return spawnPoints[Random.Range(0, spawnPoints.Count)];
 	}
 
 	/// <summary>
@@ -109,35 +109,35 @@ public class LowNavwebHelper : NavwebHelper
 	/// </summary>
 	public override string GetDestinationPoint(int team, int lane)
 	{
-		List<string> list;
+		List<string> freeAssaultPoints;
 		if (team == 0)
 		{
 			if (lane == 1)
 			{
-				list = new List<string>(MultiplayerMissionData.Instance.AssaultPoints[0].Left.ToArray());
+				freeAssaultPoints = new List<string>(MultiplayerMissionData.Instance.AssaultPoints[0].Left.ToArray());
 			}
 			else
 			{
-				list = new List<string>(MultiplayerMissionData.Instance.AssaultPoints[0].Right.ToArray());
+				freeAssaultPoints = new List<string>(MultiplayerMissionData.Instance.AssaultPoints[0].Right.ToArray());
 			}
 		}
 		else if (lane == 1)
 		{
-			list = new List<string>(MultiplayerMissionData.Instance.AssaultPoints[1].Left.ToArray());
+			freeAssaultPoints = new List<string>(MultiplayerMissionData.Instance.AssaultPoints[1].Left.ToArray());
 		}
 		else
 		{
-			list = new List<string>(MultiplayerMissionData.Instance.AssaultPoints[1].Right.ToArray());
+			freeAssaultPoints = new List<string>(MultiplayerMissionData.Instance.AssaultPoints[1].Right.ToArray());
 		}
-		foreach (InteractiveObject value in ScriptManager.Instance.SpawnedInstances.Values)
+		foreach (InteractiveObject spawned in ScriptManager.Instance.SpawnedInstances.Values)
 		{
-			MPBaseAIController component = value.GetComponent<MPBaseAIController>();
-			if (value.CurrentHitPoints > 0f && component != null && list.Contains(component.DestinationWP))
+			MPBaseAIController aiController = spawned.GetComponent<MPBaseAIController>();
+			if (spawned.CurrentHitPoints > 0f && aiController != null && freeAssaultPoints.Contains(aiController.DestinationWP))
 			{
-				list.Remove(component.DestinationWP);
+				freeAssaultPoints.Remove(aiController.DestinationWP);
 			}
 		}
 		// Returns string.Empty when no free assault point remains.
-		return (list.Count <= 0) ? string.Empty : list[Random.Range(0, list.Count)];
+		return (freeAssaultPoints.Count <= 0) ? string.Empty : freeAssaultPoints[Random.Range(0, freeAssaultPoints.Count)];
 	}
 }
