@@ -10,7 +10,7 @@ public class DefensiveNavwebHelper : NavwebHelper
 	/// </summary>
 	public override string GetSpawnPoint(int team, int lane, bool UseForwardSpawn)
 	{
-		List<string> list = null;
+		List<string> spawnPoints = null;
 		// Only the local player's team takes this branch. Other teams go through
 		// GetCheatSpawnPoint, which applies the same selection.
 		if (team == MultiplayerManager.Instance.Team)
@@ -21,20 +21,20 @@ public class DefensiveNavwebHelper : NavwebHelper
 				{
 					if (MultiplayerMission.SingletonInstance.OutpostAlive("Blue_L_Base") && UseForwardSpawn)
 					{
-						list = MultiplayerMissionData.Instance.BlueDefensiveNavInfo.LeftSpawnPoints;
+						spawnPoints = MultiplayerMissionData.Instance.BlueDefensiveNavInfo.LeftSpawnPoints;
 					}
 					else
 					{
-						list = MultiplayerMissionData.Instance.BlueDefensiveNavInfo.LeftMainBaseSpawnPoints;
+						spawnPoints = MultiplayerMissionData.Instance.BlueDefensiveNavInfo.LeftMainBaseSpawnPoints;
 					}
 				}
 				else if (MultiplayerMission.SingletonInstance.OutpostAlive("Blue_R_Base") && UseForwardSpawn)
 				{
-					list = MultiplayerMissionData.Instance.BlueDefensiveNavInfo.RightSpawnPoints;
+					spawnPoints = MultiplayerMissionData.Instance.BlueDefensiveNavInfo.RightSpawnPoints;
 				}
 				else
 				{
-					list = MultiplayerMissionData.Instance.BlueDefensiveNavInfo.RightMainBaseSpawnPoints;
+					spawnPoints = MultiplayerMissionData.Instance.BlueDefensiveNavInfo.RightMainBaseSpawnPoints;
 				}
 			}
 			else if (lane == 1)
@@ -43,20 +43,20 @@ public class DefensiveNavwebHelper : NavwebHelper
 				{
 					// For the red team, lane 1 reads the Right lists and the other lane reads the
 					// Left lists.
-					list = MultiplayerMissionData.Instance.RedDefensiveNavInfo.RightSpawnPoints;
+					spawnPoints = MultiplayerMissionData.Instance.RedDefensiveNavInfo.RightSpawnPoints;
 				}
 				else
 				{
-					list = MultiplayerMissionData.Instance.RedDefensiveNavInfo.RightMainBaseSpawnPoints;
+					spawnPoints = MultiplayerMissionData.Instance.RedDefensiveNavInfo.RightMainBaseSpawnPoints;
 				}
 			}
 			else if (MultiplayerMission.SingletonInstance.OutpostAlive("Red_R_Base") && UseForwardSpawn)
 			{
-				list = MultiplayerMissionData.Instance.RedDefensiveNavInfo.LeftSpawnPoints;
+				spawnPoints = MultiplayerMissionData.Instance.RedDefensiveNavInfo.LeftSpawnPoints;
 			}
 			else
 			{
-				list = MultiplayerMissionData.Instance.RedDefensiveNavInfo.LeftMainBaseSpawnPoints;
+				spawnPoints = MultiplayerMissionData.Instance.RedDefensiveNavInfo.LeftMainBaseSpawnPoints;
 			}
 		}
 		else
@@ -65,7 +65,7 @@ public class DefensiveNavwebHelper : NavwebHelper
 		}
 		// Random.Range with int bounds excludes the maximum, so any index is valid. An empty list
 		// throws.
-		return list[Random.Range(0, list.Count)];
+		return spawnPoints[Random.Range(0, spawnPoints.Count)];
 	}
 
 	/// <summary>
@@ -74,49 +74,49 @@ public class DefensiveNavwebHelper : NavwebHelper
 	/// </summary>
 	private string GetCheatSpawnPoint(int team, int lane, bool UseForwardSpawn = true)
 	{
-		List<string> list = null;
+		List<string> spawnPoints = null;
 		if (team == 0)
 		{
 			if (lane == 1)
 			{
 				if (MultiplayerMission.SingletonInstance.OutpostAlive("Blue_L_Base") && UseForwardSpawn)
 				{
-					list = MultiplayerMissionData.Instance.BlueDefensiveNavInfo.LeftSpawnPoints;
+					spawnPoints = MultiplayerMissionData.Instance.BlueDefensiveNavInfo.LeftSpawnPoints;
 				}
 				else
 				{
-					list = MultiplayerMissionData.Instance.BlueDefensiveNavInfo.LeftMainBaseSpawnPoints;
+					spawnPoints = MultiplayerMissionData.Instance.BlueDefensiveNavInfo.LeftMainBaseSpawnPoints;
 				}
 			}
 			else if (MultiplayerMission.SingletonInstance.OutpostAlive("Blue_R_Base") && UseForwardSpawn)
 			{
-				list = MultiplayerMissionData.Instance.BlueDefensiveNavInfo.RightSpawnPoints;
+				spawnPoints = MultiplayerMissionData.Instance.BlueDefensiveNavInfo.RightSpawnPoints;
 			}
 			else
 			{
-				list = MultiplayerMissionData.Instance.BlueDefensiveNavInfo.RightMainBaseSpawnPoints;
+				spawnPoints = MultiplayerMissionData.Instance.BlueDefensiveNavInfo.RightMainBaseSpawnPoints;
 			}
 		}
 		else if (lane == 1)
 		{
 			if (MultiplayerMission.SingletonInstance.OutpostAlive("Red_L_Base") && UseForwardSpawn)
 			{
-				list = MultiplayerMissionData.Instance.RedDefensiveNavInfo.RightSpawnPoints;
+				spawnPoints = MultiplayerMissionData.Instance.RedDefensiveNavInfo.RightSpawnPoints;
 			}
 			else
 			{
-				list = MultiplayerMissionData.Instance.RedDefensiveNavInfo.RightMainBaseSpawnPoints;
+				spawnPoints = MultiplayerMissionData.Instance.RedDefensiveNavInfo.RightMainBaseSpawnPoints;
 			}
 		}
 		else if (MultiplayerMission.SingletonInstance.OutpostAlive("Red_R_Base") && UseForwardSpawn)
 		{
-			list = MultiplayerMissionData.Instance.RedDefensiveNavInfo.LeftSpawnPoints;
+			spawnPoints = MultiplayerMissionData.Instance.RedDefensiveNavInfo.LeftSpawnPoints;
 		}
 		else
 		{
-			list = MultiplayerMissionData.Instance.RedDefensiveNavInfo.LeftMainBaseSpawnPoints;
+			spawnPoints = MultiplayerMissionData.Instance.RedDefensiveNavInfo.LeftMainBaseSpawnPoints;
 		}
-		return list[Random.Range(0, list.Count)];
+		return spawnPoints[Random.Range(0, spawnPoints.Count)];
 	}
 
 	/// <summary>
@@ -125,76 +125,76 @@ public class DefensiveNavwebHelper : NavwebHelper
 	/// </summary>
 	public override string GetDestinationPoint(int team, string spawnWP)
 	{
-		List<string> list;
-		string text = CheckCurrentBase(team, spawnWP);
+		List<string> freeWaypoints;
+		string currentBase = CheckCurrentBase(team, spawnWP);
 		if (team == 0)
 		{
-			if (text == "Blue_L_Base")
+			if (currentBase == "Blue_L_Base")
 			{
-				list = new List<string>(MultiplayerMissionData.Instance.BlueDefensiveNavInfo.FrontBaseWaypoints);
+				freeWaypoints = new List<string>(MultiplayerMissionData.Instance.BlueDefensiveNavInfo.FrontBaseWaypoints);
 			}
-			else if (text == "Blue_R_Base")
+			else if (currentBase == "Blue_R_Base")
 			{
-				list = new List<string>(MultiplayerMissionData.Instance.BlueDefensiveNavInfo.MiddleBaseWaypoints);
+				freeWaypoints = new List<string>(MultiplayerMissionData.Instance.BlueDefensiveNavInfo.MiddleBaseWaypoints);
 			}
 			else
 			{
-				list = new List<string>(MultiplayerMissionData.Instance.BlueDefensiveNavInfo.MainBaseWaypoints);
+				freeWaypoints = new List<string>(MultiplayerMissionData.Instance.BlueDefensiveNavInfo.MainBaseWaypoints);
 			}
 		}
-		else if (text == "Red_L_Base")
+		else if (currentBase == "Red_L_Base")
 		{
-			list = new List<string>(MultiplayerMissionData.Instance.RedDefensiveNavInfo.FrontBaseWaypoints);
+			freeWaypoints = new List<string>(MultiplayerMissionData.Instance.RedDefensiveNavInfo.FrontBaseWaypoints);
 		}
-		else if (text == "Red_R_Base")
+		else if (currentBase == "Red_R_Base")
 		{
-			list = new List<string>(MultiplayerMissionData.Instance.RedDefensiveNavInfo.MiddleBaseWaypoints);
+			freeWaypoints = new List<string>(MultiplayerMissionData.Instance.RedDefensiveNavInfo.MiddleBaseWaypoints);
 		}
 		else
 		{
-			list = new List<string>(MultiplayerMissionData.Instance.RedDefensiveNavInfo.MainBaseWaypoints);
+			freeWaypoints = new List<string>(MultiplayerMissionData.Instance.RedDefensiveNavInfo.MainBaseWaypoints);
 		}
 		// Drops targets already held by living AI units. Remove deletes only the first match, so a
 		// name listed twice can stay available.
-		foreach (InteractiveObject value in ScriptManager.Instance.SpawnedInstances.Values)
+		foreach (InteractiveObject spawned in ScriptManager.Instance.SpawnedInstances.Values)
 		{
-			MPBaseAIController component = value.GetComponent<MPBaseAIController>();
-			if (value.CurrentHitPoints > 0f && component != null && list.Contains(component.DestinationWP))
+			MPBaseAIController aiController = spawned.GetComponent<MPBaseAIController>();
+			if (spawned.CurrentHitPoints > 0f && aiController != null && freeWaypoints.Contains(aiController.DestinationWP))
 			{
-				list.Remove(component.DestinationWP);
+				freeWaypoints.Remove(aiController.DestinationWP);
 			}
 		}
-		List<string> list2 = new List<string>();
-		List<string> list3 = new List<string>();
-		for (int i = 0; i < list.Count; i++)
+		List<string> leftWaypoints = new List<string>();
+		List<string> otherWaypoints = new List<string>();
+		for (int i = 0; i < freeWaypoints.Count; i++)
 		{
 			// Takes the text starting one character before the first underscore. For example,
 			// "AL_3" yields "L_3", which counts as left. A name with no underscore makes the start
 			// index -2, which throws.
-			if (list[i].Substring(list[i].IndexOf("_") - 1).Contains("L"))
+			if (freeWaypoints[i].Substring(freeWaypoints[i].IndexOf("_") - 1).Contains("L"))
 			{
-				list2.Add(list[i]);
+				leftWaypoints.Add(freeWaypoints[i]);
 			}
 			else
 			{
-				list3.Add(list[i]);
+				otherWaypoints.Add(freeWaypoints[i]);
 			}
 		}
 		// If every target is taken, the result is null.
-		if (list.Count == 0)
+		if (freeWaypoints.Count == 0)
 		{
 			return null;
 		}
-		if (list2.Count == list.Count / 2)
+		if (leftWaypoints.Count == freeWaypoints.Count / 2)
 		{
-			List<string> list4 = (Random.Range(0, 1) != 0 || list2.Count == 0) ? list3 : list2;
-			return list4[GetRandomPointNonAdjacentPreferred(ConvertWaypointsToPoints(list4))];
+			List<string> chosenWaypoints = (Random.Range(0, 1) != 0 || leftWaypoints.Count == 0) ? otherWaypoints : leftWaypoints;
+			return chosenWaypoints[GetRandomPointNonAdjacentPreferred(ConvertWaypointsToPoints(chosenWaypoints))];
 		}
-		if (list2.Count > list3.Count)
+		if (leftWaypoints.Count > otherWaypoints.Count)
 		{
-			return list2[GetRandomPointNonAdjacentPreferred(ConvertWaypointsToPoints(list2))];
+			return leftWaypoints[GetRandomPointNonAdjacentPreferred(ConvertWaypointsToPoints(leftWaypoints))];
 		}
-		return list3[GetRandomPointNonAdjacentPreferred(ConvertWaypointsToPoints(list3))];
+		return otherWaypoints[GetRandomPointNonAdjacentPreferred(ConvertWaypointsToPoints(otherWaypoints))];
 	}
 
 	/// <summary>
@@ -203,14 +203,14 @@ public class DefensiveNavwebHelper : NavwebHelper
 	/// </summary>
 	private List<int> ConvertWaypointsToPoints(List<string> points)
 	{
-		List<int> list = new List<int>();
+		List<int> waypointNumbers = new List<int>();
 		for (int i = 0; i < points.Count; i++)
 		{
 			int result = default(int);
 			int.TryParse(points[i].Substring(points[i].IndexOfAny("123456789".ToCharArray())), out result);
-			list.Add(result);
+			waypointNumbers.Add(result);
 		}
-		return list;
+		return waypointNumbers;
 	}
 
 	/// <summary>
@@ -219,13 +219,13 @@ public class DefensiveNavwebHelper : NavwebHelper
 	/// </summary>
 	private int GetRandomPointNonAdjacentPreferred(List<int> pointsAvaliable)
 	{
-		int num = 0;
+		int candidateIndex = 0;
 		for (int i = 0; i < pointsAvaliable.Count; i++)
 		{
-			num = Random.Range(0, pointsAvaliable.Count);
-			if (pointsAvaliable.Contains(pointsAvaliable[num] + 1) && pointsAvaliable.Contains(pointsAvaliable[num] - 1))
+			candidateIndex = Random.Range(0, pointsAvaliable.Count);
+			if (pointsAvaliable.Contains(pointsAvaliable[candidateIndex] + 1) && pointsAvaliable.Contains(pointsAvaliable[candidateIndex] - 1))
 			{
-				return num;
+				return candidateIndex;
 			}
 		}
 		return Random.Range(0, pointsAvaliable.Count);
@@ -237,34 +237,34 @@ public class DefensiveNavwebHelper : NavwebHelper
 	/// </summary>
 	private string CheckCurrentBase(int team, string spawnWP)
 	{
-		string text;
+		string baseName;
 		if (team == 0)
 		{
 			if (MultiplayerMissionData.Instance.BlueDefensiveNavInfo.LeftSpawnPoints.Contains(spawnWP))
 			{
-				text = "Blue_L_Base";
+				baseName = "Blue_L_Base";
 			}
 			else if (MultiplayerMissionData.Instance.BlueDefensiveNavInfo.RightSpawnPoints.Contains(spawnWP))
 			{
-				text = "Blue_R_Base";
+				baseName = "Blue_R_Base";
 			}
 			else
 			{
-				text = "Blue_Main_Base";
+				baseName = "Blue_Main_Base";
 			}
 		}
 		else if (MultiplayerMissionData.Instance.RedDefensiveNavInfo.LeftSpawnPoints.Contains(spawnWP))
 		{
-			text = "Red_L_Base";
+			baseName = "Red_L_Base";
 		}
 		else if (MultiplayerMissionData.Instance.RedDefensiveNavInfo.RightSpawnPoints.Contains(spawnWP))
 		{
-			text = "Red_R_Base";
+			baseName = "Red_R_Base";
 		}
 		else
 		{
-			text = "Red_Main_Base";
+			baseName = "Red_Main_Base";
 		}
-		return text;
+		return baseName;
 	}
 }
