@@ -30,7 +30,7 @@ public class DesignLib : GameScript
 	/// </summary>
 	public bool TurnCrazyOnAlert(string enemiesString, int index = 0)
 	{
-		string[] array = ForEachEnemy(enemiesString);
+		string[] enemyNames = ForEachEnemy(enemiesString);
 		// Grows the latch list so any non-negative index is valid here. DisableCrazyOnAlert does
 		// not grow it, so it needs an index already reached here or in Init.
 		while(index >= EnemyAlert.Count)
@@ -40,20 +40,20 @@ public class DesignLib : GameScript
 		
 		if(EnemyAlert[index] == false)
 		{
-			for(int i = 0; i < array.Length; i++)
+			for(int i = 0; i < enemyNames.Length; i++)
 			{
-				if (Exists(array[i]))
+				if (Exists(enemyNames[i]))
 				{
 					// A dead member or any alertness above zero triggers the whole group, and
 					// every listed name gets OmniscientPerception. The loop keeps scanning after a
 					// trigger, so each further dead or alert member applies the boost to the group
 					// again in the same call.
-					if (Instance(array[i]).CurrentHitPoints <= 0 || Instance(array[i]).AlertnessController.AlertnessLevel > 0)
+					if (Instance(enemyNames[i]).CurrentHitPoints <= 0 || Instance(enemyNames[i]).AlertnessController.AlertnessLevel > 0)
 					{
 						EnemyAlert[index] = true;
-						for(int j = 0; j < array.Length; j++)
+						for(int j = 0; j < enemyNames.Length; j++)
 						{
-							OmniscientPerception(array[j]);
+							OmniscientPerception(enemyNames[j]);
 						}
 						
 					}
