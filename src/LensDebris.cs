@@ -46,7 +46,7 @@ public class LensDebris : ISingleton
 
 		public ProjectorMesh(LensDebrisProjectorStyle style, float[] distanceCurve, float screenFalloffPercent)
 		{
-			m_Projectors = new List<LensDebrisProjector>(1);
+			m_Projectors = new List<LensDebrisProjector>(k_InitialProjectors);
 			m_ScreenFalloffPercentage = screenFalloffPercent;
 			m_Shader = Shader.Find("GalleLix/PostEffects/LensDebris/LensDebrisMask");
 			material = new Material(m_Shader);
@@ -86,13 +86,13 @@ public class LensDebris : ISingleton
 
 		public void GenerateTexture(LensDebrisProjectorStyle style, float[] distanceCurve)
 		{
-			Color[] array = new Color[distanceCurve.Length];
-			for (int i = 0; i < array.Length; i++)
+			Color[] pixels = new Color[distanceCurve.Length];
+			for (int i = 0; i < pixels.Length; i++)
 			{
 				// Time runs from 0 up to (n-1)/n and never reaches 1; with 64 entries the last
 				// sample is at 0.984.
-				float time = (float)i / (float)array.Length;
-				array[i] = new Color
+				float time = (float)i / (float)pixels.Length;
+				pixels[i] = new Color
 				{
 					r = distanceCurve[i],
 					g = style.intensityCurve.Evaluate(time)
@@ -101,9 +101,9 @@ public class LensDebris : ISingleton
 			// Any earlier curve texture is destroyed first so that regenerating it leaves nothing
 			// behind.
 			UnityHelper.SmartDestroy(ref m_CurveTex);
-			m_CurveTex = new Texture2D(array.Length, 1, TextureFormat.ARGB32, false);
+			m_CurveTex = new Texture2D(pixels.Length, 1, TextureFormat.ARGB32, false);
 			m_CurveTex.wrapMode = TextureWrapMode.Clamp;
-			m_CurveTex.SetPixels(array);
+			m_CurveTex.SetPixels(pixels);
 			m_CurveTex.Apply(false, true);
 			if (material != null)
 			{
@@ -140,42 +140,41 @@ public class LensDebris : ISingleton
 			isOnScreen = false;
 			// The projector's localPosition is read as pixels from the screen centre, so adding
 			// half the screen size turns it into a screen position.
-			Vector3 lhs = new Vector3((float)LensDebris.m_MaskCamera.pixelWidth * 0.5f, (float)LensDebris.m_MaskCamera.pixelHeight * 0.5f, 0f);
+			Vector3 halfScreen = new Vector3((float)LensDebris.m_MaskCamera.pixelWidth * 0.5f, (float)LensDebris.m_MaskCamera.pixelHeight * 0.5f, 0f);
 			for (int i = 0; i < m_Projectors.Count; i++)
 			{
-				bool flag = false;
-				LensDebrisProjector lensDebrisProjector = m_Projectors[i];
-				bool flag2 = lensDebrisProjector.isActive && lensDebrisProjector.gameObject.activeSelf;
-				Transform transform = lensDebrisProjector.transform;
-				int num = i * 4;
+				bool changed = false;
+				LensDebrisProjector projector = m_Projectors[i];
+				bool active = projector.isActive && projector.gameObject.activeSelf;
+				Transform transform = projector.transform;
+				int firstVertex = i * 4;
 				// Inactive projectors keep their slot but get zero size in the red channel, which
 				// collapses their quad.
-				float num2 = (!flag2) ? 0f : 1f;
-				num2 *= lensDebrisProjector.transform.localScale.x;
-				float num3 = num2 * lensDebrisProjector.scaleMultiplier;
+				float scale = (!active) ? 0f : 1f;
+				scale *= projector.transform.localScale.x;
+				float size = scale * projector.scaleMultiplier;
 				// Only the first vertex of each quad is compared, because all four are always
 				// written together.
-				flag |= (m_VertexColors[num].r != num3);
-				m_VertexColors[num].r = num3;
-				m_VertexColors[num + 1].r = num3;
-				m_VertexColors[num + 2].r = num3;
-				m_VertexColors[num + 3].r = num3;
-				Vector3 vector = transform.localPosition + lhs;
-				Vector3 vector2 = LensDebris.m_MaskCamera.ScreenToWorldPoint(vector);
-				flag |= (m_Vertices[num] != vector2);
-				m_Vertices[num] = vector2;
-				m_Vertices[num + 1] = vector2;
-				m_Vertices[num + 2] = vector2;
-				m_Vertices[num + 3] = vector2;
+				changed |= (m_VertexColors[firstVertex].r != size);
+				m_VertexColors[firstVertex].r = size;
+				m_VertexColors[firstVertex + 1].r = size;
+				m_VertexColors[firstVertex + 2].r = size;
+				m_VertexColors[firstVertex + 3].r = size;
+				Vector3 screenPos = transform.localPosition + halfScreen;
+				Vector3 worldPos = LensDebris.m_MaskCamera.ScreenToWorldPoint(screenPos);
+				changed |= (m_Vertices[firstVertex] != worldPos);
+				m_Vertices[firstVertex] = worldPos;
+				m_Vertices[firstVertex + 1] = worldPos;
+				m_Vertices[firstVertex + 2] = worldPos;
+				m_Vertices[firstVertex + 3] = worldPos;
 				// The force argument makes the mesh report a change even when no projector moved.
-				if (flag || force)
+				if (changed || force)
 				{
 					result = true;
 				}
-				if (flag2)
+				if (active)
 				{
-					bool flag3 = this.IsOnScreen(vector, LensDebris.m_MaskCamera.pixelWidth, LensDebris.m_MaskCamera.pixelHeight);
-					isOnScreen |= flag3;
+					isOnScreen |= this.IsOnScreen(screenPos, LensDebris.m_MaskCamera.pixelWidth, LensDebris.m_MaskCamera.pixelHeight);
 				}
 			}
 			return result;
@@ -197,15 +196,15 @@ public class LensDebris : ISingleton
 		public bool UpdateMesh()
 		{
 			bool isOnScreen = false;
-			bool flag = false;
+			bool buffersResized = false;
 			if (m_Dirty)
 			{
 				m_Dirty = false;
-				flag = true;
+				buffersResized = true;
 				ResizeBuffers();
 			}
-			bool flag2 = UpdateVertsFromProjectors(false, out isOnScreen);
-			if (flag)
+			bool vertsChanged = UpdateVertsFromProjectors(false, out isOnScreen);
+			if (buffersResized)
 			{
 				// The mesh must be cleared before arrays of a new length are assigned, or Unity
 				// rejects the mismatched sizes.
@@ -215,7 +214,7 @@ public class LensDebris : ISingleton
 				mesh.uv = m_Uvs;
 				mesh.SetIndices(m_Indices, MeshTopology.Quads, 0);
 			}
-			else if (flag2)
+			else if (vertsChanged)
 			{
 				mesh.MarkDynamic();
 				mesh.vertices = m_Vertices;
@@ -375,10 +374,10 @@ public class LensDebris : ISingleton
 			{
 				m_LensProjectors.Add(projector.style, new ProjectorMesh(projector.style, m_DistanceCurveCache, m_ScreenFalloffPercentage));
 			}
-			ProjectorMesh value;
-			if (m_LensProjectors.TryGetValue(projector.style, out value))
+			ProjectorMesh projectorMesh;
+			if (m_LensProjectors.TryGetValue(projector.style, out projectorMesh))
 			{
-				value.Add(projector);
+				projectorMesh.Add(projector);
 			}
 			UpdateCommandBuffer();
 		}
@@ -388,10 +387,10 @@ public class LensDebris : ISingleton
 	{
 		if (m_LensProjectors != null)
 		{
-			ProjectorMesh value;
-			if (m_LensProjectors.TryGetValue(projector.style, out value))
+			ProjectorMesh projectorMesh;
+			if (m_LensProjectors.TryGetValue(projector.style, out projectorMesh))
 			{
-				value.Remove(projector);
+				projectorMesh.Remove(projector);
 			}
 			UpdateCommandBuffer();
 		}
@@ -433,17 +432,17 @@ public class LensDebris : ISingleton
 
 	private void UpdateDebrisMask()
 	{
-		bool flag = false;
+		bool anyOnScreen = false;
 		Dictionary<LensDebrisProjectorStyle, ProjectorMesh>.Enumerator enumerator = m_LensProjectors.GetEnumerator();
 		while (enumerator.MoveNext())
 		{
 			KeyValuePair<LensDebrisProjectorStyle, ProjectorMesh> current = enumerator.Current;
-			flag |= current.Value.UpdateMesh();
+			anyOnScreen |= current.Value.UpdateMesh();
 		}
 		// The material is written only when the on-screen state flips.
-		if (m_OnScreen != flag)
+		if (m_OnScreen != anyOnScreen)
 		{
-			m_OnScreen = flag;
+			m_OnScreen = anyOnScreen;
 			m_Material.SetFloat("_OnScreen", (!m_OnScreen) ? 0f : 1f);
 		}
 	}
@@ -494,8 +493,8 @@ public class LensDebris : ISingleton
 			Dictionary<LensDebrisProjectorStyle, ProjectorMesh>.Enumerator enumerator = m_LensProjectors.GetEnumerator();
 			while (enumerator.MoveNext())
 			{
-				ProjectorMesh value = enumerator.Current.Value;
-				m_CommandBuffer.DrawMesh(value.mesh, Matrix4x4.identity, value.material);
+				ProjectorMesh projectorMesh = enumerator.Current.Value;
+				m_CommandBuffer.DrawMesh(projectorMesh.mesh, Matrix4x4.identity, projectorMesh.material);
 			}
 		}
 	}
@@ -504,7 +503,7 @@ public class LensDebris : ISingleton
 	{
 		// Fixed at 64 samples, the same as k_LookupTextureWidth, which sets the width of every
 		// style's curve texture.
-		m_DistanceCurveCache = new float[64];
+		m_DistanceCurveCache = new float[k_LookupTextureWidth];
 		for (int i = 0; i < m_DistanceCurveCache.Length; i++)
 		{
 			float time = (float)i / (float)m_DistanceCurveCache.Length;
