@@ -269,13 +269,13 @@ public class UIManager : MonoBehaviour, ISingleton
 		}
 		for (int i = 1; i < this.CharacterUIPoolSize; i++)
 		{
-			GameObject gameObject = UnityEngine.Object.Instantiate<GameObject>(this.CharacterUITemplate.gameObject);
-			gameObject.transform.position = Vector3.zero;
-			gameObject.name = "CharacterUI" + i;
+			GameObject characterUIObject = UnityEngine.Object.Instantiate<GameObject>(this.CharacterUITemplate.gameObject);
+			characterUIObject.transform.position = Vector3.zero;
+			characterUIObject.name = "CharacterUI" + i;
 			// SetParent with worldPositionStays false keeps the prefab's local layout under the
 			// new root.
-			gameObject.transform.SetParent(parent, false);
-			this.CharacterUIPool.Add(gameObject.GetComponent<CharacterUI>());
+			characterUIObject.transform.SetParent(parent, false);
+			this.CharacterUIPool.Add(characterUIObject.GetComponent<CharacterUI>());
 		}
 		using (List<CharacterUI>.Enumerator enumerator = this.CharacterUIPool.GetEnumerator())
 		{
@@ -371,13 +371,13 @@ public class UIManager : MonoBehaviour, ISingleton
 				SaveData.Instance.DebugMenuUsed = true;
 				if (MissionManager.Instance.CurrentMissionType == MissionPackage.MissionType.PVP)
 				{
-					InteractiveObject interactiveObject = MissionManager.Instance.CurrentMission.MissionScript.Instance((MultiplayerManager.Instance.Team != 0) ? "Blue_Main_Base" : "Red_Main_Base");
-					if (interactiveObject != null)
+					InteractiveObject enemyBase = MissionManager.Instance.CurrentMission.MissionScript.Instance((MultiplayerManager.Instance.Team != 0) ? "Blue_Main_Base" : "Red_Main_Base");
+					if (enemyBase != null)
 					{
 						// In PVP, damage the opposing team's main base with HitPoints divided by
 						// its absorb factor. The raw damage sent is enough to leave zero hit
 						// points after absorption.
-						MultiplayerManager.Instance.ShotBase(1 - MultiplayerManager.Instance.Team, interactiveObject.name, Sniper.Instance.transform.position, interactiveObject.HitPoints / ((MPBaseTargetController)((object)interactiveObject.TargetController)).PlayerDamageAbsorb);
+						MultiplayerManager.Instance.ShotBase(1 - MultiplayerManager.Instance.Team, enemyBase.name, Sniper.Instance.transform.position, enemyBase.HitPoints / ((MPBaseTargetController)((object)enemyBase.TargetController)).PlayerDamageAbsorb);
 					}
 				}
 				else
@@ -449,15 +449,15 @@ public class UIManager : MonoBehaviour, ISingleton
 
 	public int GetRegisteredEnemyCount()
 	{
-		int num = 0;
+		int hostileCount = 0;
 		for (int i = 0; i < this.CharacterUIPool.Count; i++)
 		{
 			if (this.CharacterUIPool[i].Owner != null && this.CharacterUIPool[i].Owner.gameObject.GetComponent<InteractiveObject>().Hostile)
 			{
-				num++;
+				hostileCount++;
 			}
 		}
-		return num;
+		return hostileCount;
 	}
 
 	public void Unregister(int meterIndex)
@@ -500,23 +500,22 @@ public class UIManager : MonoBehaviour, ISingleton
 		if (Time.timeScale > 0f)
 		{
 			// At zero percent zoom the indicator reads "0.0x".
-			string text = string.Format("{0:0.0}", 0f) + "x";
+			string zoomLabel = string.Format("{0:0.0}", 0f) + "x";
 			if (pct != 0f)
 			{
 				// num is a field of view from MinZoom to the gun's Zoom, scaled by pct, and 60/FOV
 				// gives the magnification. For example, MinZoom 30, Zoom 10 and pct 0.5 give FOV
 				// 20, which shows "3.0x".
 				float num = 60f / (this.Hero.SniperGun.ServerData.MinZoom + (this.Hero.GunStats.Zoom - this.Hero.SniperGun.ServerData.MinZoom) * pct);
-				float num2 = num;
-				text = string.Format("{0:0.0}", 60f / num2) + "x";
+				zoomLabel = string.Format("{0:0.0}", 60f / num) + "x";
 			}
-			this.ZoomIndicator.text = text;
-			Animator componentInChildren = Sniper.Instance.GetComponentInChildren<Animator>();
+			this.ZoomIndicator.text = zoomLabel;
+			Animator sniperAnimator = Sniper.Instance.GetComponentInChildren<Animator>();
 			// The animator parameter is set only if it exists, which avoids warnings on rigs
 			// without it.
-			for (int i = 0; i < componentInChildren.parameterCount; i++)
+			for (int i = 0; i < sniperAnimator.parameterCount; i++)
 			{
-				if (componentInChildren.parameters[i].name == "ZoomSliderActive")
+				if (sniperAnimator.parameters[i].name == "ZoomSliderActive")
 				{
 					Sniper.Instance.GetComponentInChildren<Animator>().SetBool("ZoomSliderActive", pct != 0f);
 				}
@@ -623,8 +622,8 @@ public class UIManager : MonoBehaviour, ISingleton
 			if (markPct >= 1f)
 			{
 				this.MarkedTargetText.text = TextLocalizationHelper.ExpandLocPlaceholders(target.MarkName, 0, int.MaxValue);
-				InteractiveObject component = target.GetComponent<InteractiveObject>();
-				if (component != null)
+				InteractiveObject markedObject = target.GetComponent<InteractiveObject>();
+				if (markedObject != null)
 				{
 					if (playSound)
 					{
@@ -635,7 +634,7 @@ public class UIManager : MonoBehaviour, ISingleton
 					}
 					// This relies on the InteractiveObject's UIIndex being a valid slot from
 					// Register; -1 would throw.
-					this.CharacterUIPool[component.UIIndex].Mark();
+					this.CharacterUIPool[markedObject.UIIndex].Mark();
 				}
 			}
 		}
@@ -645,12 +644,12 @@ public class UIManager : MonoBehaviour, ISingleton
 	{
 		// An empty description means hide. If the pane is already hidden, the method returns
 		// without touching title or picture.
-		bool flag = string.IsNullOrEmpty(description);
-		if (flag && !this.TutorialPaneRoot.activeInHierarchy)
+		bool hidePane = string.IsNullOrEmpty(description);
+		if (hidePane && !this.TutorialPaneRoot.activeInHierarchy)
 		{
 			return;
 		}
-		if (!flag)
+		if (!hidePane)
 		{
 			AudioManager.Instance.PlaySound("ui_appear_basic", new Sound.Option[]
 			                                {
@@ -670,33 +669,33 @@ public class UIManager : MonoBehaviour, ISingleton
 			});
 		}
 		this.TutorialPicture.gameObject.SetActive(pictureIndex >= 0);
-		this.TutorialPaneRoot.SetActive(!flag);
+		this.TutorialPaneRoot.SetActive(!hidePane);
 		this.m_TutorialTextTimer = duration;
 	}
 
 	public void Flip(GameObject g)
 	{
-		RectTransform component = g.GetComponent<RectTransform>();
+		RectTransform rectTransform = g.GetComponent<RectTransform>();
 		// Mirror the anchors across the vertical centre: x becomes 1 - x, with min and max swapped
 		// so min stays at or below max. For example, anchors 0.8 to 0.9 become 0.1 to 0.2.
-		float x = 1f - component.anchorMax.x;
-		float x2 = 1f - component.anchorMin.x;
-		component.anchorMin = new Vector2(x, component.anchorMin.y);
-		component.anchorMax = new Vector2(x2, component.anchorMax.y);
-		component.anchoredPosition3D = Vector3.zero;
+		float newMinX = 1f - rectTransform.anchorMax.x;
+		float newMaxX = 1f - rectTransform.anchorMin.x;
+		rectTransform.anchorMin = new Vector2(newMinX, rectTransform.anchorMin.y);
+		rectTransform.anchorMax = new Vector2(newMaxX, rectTransform.anchorMax.y);
+		rectTransform.anchoredPosition3D = Vector3.zero;
 		g.transform.localScale = new Vector3(-1f, 1f, 1f);
-		Text[] componentsInChildren = g.GetComponentsInChildren<Text>(true);
-		for (int i = 0; i < componentsInChildren.Length; i++)
+		Text[] childTexts = g.GetComponentsInChildren<Text>(true);
+		for (int i = 0; i < childTexts.Length; i++)
 		{
 			// Text children are flipped back so the negative parent scale does not render them
 			// reversed.
-			componentsInChildren[i].gameObject.transform.localScale = new Vector3(-componentsInChildren[i].gameObject.transform.localScale.x, 1f, 1f);
+			childTexts[i].gameObject.transform.localScale = new Vector3(-childTexts[i].gameObject.transform.localScale.x, 1f, 1f);
 		}
 	}
 
 	public void FlipUI()
 	{
-		string[] array = new string[]
+		string[] flippedElements = new string[]
 		{
 			"ShootButton",
 			"ZoomSlider",
@@ -710,10 +709,10 @@ public class UIManager : MonoBehaviour, ISingleton
 			"SecondarySlot",
 			"PauseButton"
 		};
-		for (int i = 0; i < array.Length; i++)
+		for (int i = 0; i < flippedElements.Length; i++)
 		{
 			// Each name must exist as a direct HUD child, or Find returns null and this throws.
-			GameObject g = this.HUD.transform.Find(array[i]).gameObject;
+			GameObject g = this.HUD.transform.Find(flippedElements[i]).gameObject;
 			this.Flip(g);
 		}
 	}
@@ -747,16 +746,16 @@ public class UIManager : MonoBehaviour, ISingleton
 		// Packs minutes and seconds as MMSS so that "00:00" formatting prints it. For example, 125
 		// s gives 2*100 + 5 = 205, shown as "02:05". The strong countdown starts when exactly 5 s
 		// remain and stops at 0.
-		int num = (int)this.Clock / 60 * 100 + (int)this.Clock % 60;
-		if (num == 5)
+		int packedTime = (int)this.Clock / 60 * 100 + (int)this.Clock % 60;
+		if (packedTime == 5)
 		{
 			this.StartAudioCountdown(UIManager.CountdownType.Strong);
 		}
-		else if (num == 0)
+		else if (packedTime == 0)
 		{
 			this.CancelCountdownAudio();
 		}
-		this.ClockText.SetTemplateText(num.ToString("00:00"));
+		this.ClockText.SetTemplateText(packedTime.ToString("00:00"));
 	}
 
 	public void SetClock(float time, bool realTime = false)
