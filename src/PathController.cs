@@ -212,23 +212,23 @@ public class PathController : IOComponent
         var enumerator = ExcludedSegments.GetEnumerator();
         while( enumerator.MoveNext() )
         {
-            var obj = ScriptManager.Instance.SpawnedInstances[ enumerator.Current.Key ];
+            var claimant = ScriptManager.Instance.SpawnedInstances[ enumerator.Current.Key ];
             var segment = enumerator.Current.Value;
 
             // Any claim with the destination as its target, or any single-waypoint claim on it,
             // makes it busy whatever the hostility.
             if ( segment.Matches( null, destination ))
-                return obj;
+                return claimant;
 
             // Only living characters on the other side block by distance. A waypoint of their
             // claim within radius of the destination counts, compared squared.
-            if ( obj.Hostile != hostile && obj.CurrentHitPoints > 0 )
+            if ( claimant.Hostile != hostile && claimant.CurrentHitPoints > 0 )
 			{
 				for( int i = 0; i < segment.Waypoints.Length; i++ )
 				{
 					float dist = (WaypointManager.Instance.GetWaypointPosition( segment.Waypoints[i] ) - wpPos).sqrMagnitude;
 					if ( dist <= radius*radius )
-						return obj;
+						return claimant;
 				}
 			}
         }
