@@ -266,14 +266,14 @@ public class AssaultMission : DesignLib
 
         if (test)
         {
-            TextAsset i = data.SpawnScript;
-            missionText = Utils.StripText(i.text);
+            TextAsset spawnScript = data.SpawnScript;
+            missionText = Utils.StripText(spawnScript.text);
         }
 
         int start = 0;
         int end = 0;
 
-        char[] array = { '(', ')' };
+        char[] parentheses = { '(', ')' };
 
         // SPAWNING
         while (start >= 0)
@@ -287,7 +287,7 @@ public class AssaultMission : DesignLib
                 end = missionText.IndexOf(")", start + 1);
                 // Quotes and spaces are removed, so names and waypoints cannot contain spaces or
                 // commas.
-                string alloc = missionText.Substring(start, end - start).Replace("\"", string.Empty).Replace(" ", string.Empty).Trim(array);
+                string alloc = missionText.Substring(start, end - start).Replace("\"", string.Empty).Replace(" ", string.Empty).Trim(parentheses);
                 string[] split = alloc.Split(new char[] { ',' });
 
                 string name = split[0];
@@ -383,7 +383,7 @@ public class AssaultMission : DesignLib
         int start = 0;
         int end = 0;
 
-        char[] array = { '(', ')', ' ', '\"' };
+        char[] trimChars = { '(', ')', ' ', '\"' };
         char[] spltArray = { ',', ';' };
 
         //WAVES
@@ -413,7 +413,7 @@ public class AssaultMission : DesignLib
                     // pairs.
                     if (pIndex < 0) { break; }
                     float spawnTimer = float.Parse(waveSplit[i].Substring(pIndex + 1).Replace("f", string.Empty), CultureInfo.InvariantCulture);
-                    string spawnName = waveSplit[i + 1].Trim(array);
+                    string spawnName = waveSplit[i + 1].Trim(trimChars);
                     spawnInstances.Add(new SpawnInstance(spawnTimer, spawnName));
                 }
                 if (!test)
@@ -437,7 +437,7 @@ public class AssaultMission : DesignLib
         int start = 0;
         int end = 0;
 
-        char[] array = { '(', ')' };
+        char[] parentheses = { '(', ')' };
 
         // MOVEMENT
         while (start >= 0)
@@ -447,7 +447,7 @@ public class AssaultMission : DesignLib
             {
                 start = missionText.IndexOf("(", start + 1);
                 end = missionText.IndexOf(")", start + 1);
-                string alloc = missionText.Substring(start, end - start).Replace("\"", string.Empty).Replace(" ", string.Empty).Trim(array);
+                string alloc = missionText.Substring(start, end - start).Replace("\"", string.Empty).Replace(" ", string.Empty).Trim(parentheses);
                 string[] split = alloc.Split(new char[] { ',' });
 
                 int moveIndex = int.Parse(split[0]);
@@ -478,7 +478,7 @@ public class AssaultMission : DesignLib
         int start = 0;
         int end = 0;
 
-        char[] array = { '(', ')' };
+        char[] parentheses = { '(', ')' };
 
         // Extra Spawns
         while (start >= 0)
@@ -489,7 +489,7 @@ public class AssaultMission : DesignLib
                 start = missionText.IndexOf("(", start + 1);
                 end = missionText.IndexOf(")", start + 1);
                 end = missionText.IndexOf(")", end + 1);
-                string alloc = missionText.Substring(start, end - start).Replace("\"", string.Empty).Replace(" ", string.Empty).Trim(array);
+                string alloc = missionText.Substring(start, end - start).Replace("\"", string.Empty).Replace(" ", string.Empty).Trim(parentheses);
                 string[] split = alloc.Split(new char[] { ',' });
 
                 string name = split[0];
@@ -560,8 +560,7 @@ public class AssaultMission : DesignLib
             angle = Utils.GetAngleToPosition(WaypointManager.Instance.GetWaypointPosition(data.StartingWaypoint), CameraManager.Instance.transform.position);
         }
 
-        float angle2 = angle;
-        Spawn(enemyName, data.EnemyType, AIArchetype.Fighter, data.StartingWaypoint, angle, data.FightingWaypoint, angle2, data.MoveType[0], AIController.PathingType.Once, true, false);
+        Spawn(enemyName, data.EnemyType, AIArchetype.Fighter, data.StartingWaypoint, angle, data.FightingWaypoint, angle, data.MoveType[0], AIController.PathingType.Once, true, false);
 		InteractiveObject enemy = Instance(enemyName);
         UIManager.Instance.CharacterUIPool[enemy.UIIndex].transform.FindChild("Alertness").localScale = Vector3.zero;
 
@@ -941,12 +940,12 @@ public class AssaultMission : DesignLib
     /// </summary>
     private int GetRequiredKills()
     {
-        int value = 0;
+        int requiredKills = 0;
         for (int i = 0; i < (MissionManager.Instance.CurrentMission as AssaultMissionData).MissionTarget.Count; i++)
         {
-            value += (MissionManager.Instance.CurrentMission as AssaultMissionData).MissionTarget[i];
+            requiredKills += (MissionManager.Instance.CurrentMission as AssaultMissionData).MissionTarget[i];
         }
-        return value;
+        return requiredKills;
     }
 
     /// <summary>
