@@ -129,8 +129,8 @@ public class MultiplayerMission : DesignLib, ISingleton
         if (timeLeft > 0f) 
         {
             RespawnText.gameObject.SetActive(true);
-            string text = string.Format(HfxLocalization.TextLocalizationHelper.ExpandLocPlaceholders("$[1171:RESPAWN IN {0} SECONDS]"), (int)(timeLeft + 0.999f));
-            ShowTimerMessage(text);
+            string respawnMessage = string.Format(HfxLocalization.TextLocalizationHelper.ExpandLocPlaceholders("$[1171:RESPAWN IN {0} SECONDS]"), (int)(timeLeft + 0.999f));
+            ShowTimerMessage(respawnMessage);
             UIManager.Instance.ShootButton.gameObject.SetActive(false);
             TugOWar.Instance.SetMapRespawnTimerValue((int)(timeLeft + 0.999f));
         }
