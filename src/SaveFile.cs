@@ -10,52 +10,52 @@ public class SaveFile : IKeyValueStore, IPersistentData
 {
 	private string m_CachedSavePath;
 
-	public string GetValue(string flag)
+	public string GetValue(string key)
 	{
 		string value = string.Empty;
-		string text = File.ReadAllText(SavePath());
+		string fileText = File.ReadAllText(SavePath());
 		// The key must start the text or follow a ';' or whitespace, so "Volume" does not match
 		// inside "MusicVolume".
-		int num = FindKey(text, flag);
-		if (num >= 0)
+		int keyIndex = FindKey(fileText, key);
+		if (keyIndex >= 0)
 		{
-			int num2 = text.IndexOf("=", num) + 1;
-			int num3 = text.IndexOf(";", num2);
-			value = text.Substring(num2, num3 - num2);
+			int valueStart = fileText.IndexOf("=", keyIndex) + 1;
+			int valueEnd = fileText.IndexOf(";", valueStart);
+			value = fileText.Substring(valueStart, valueEnd - valueStart);
 		}
 		return value;
 	}
 
-	public void SetValue(string flag, string value)
+	public void SetValue(string key, string value)
 	{
-		string text = File.ReadAllText(SavePath());
-		int num = FindKey(text, flag);
-		if (num >= 0)
+		string fileText = File.ReadAllText(SavePath());
+		int keyIndex = FindKey(fileText, key);
+		if (keyIndex >= 0)
 		{
-			int num2 = text.IndexOf("=", num) + 1;
-			int num3 = text.IndexOf(";", num2);
+			int valueStart = fileText.IndexOf("=", keyIndex) + 1;
+			int valueEnd = fileText.IndexOf(";", valueStart);
 			// Keeps everything up to the '=' and from the ';' onward, so only the value text is
 			// replaced.
-			text = text.Substring(0, num2) + value + text.Substring(num3);
+			fileText = fileText.Substring(0, valueStart) + value + fileText.Substring(valueEnd);
 		}
 		else
 		{
 			// New keys are appended at the end, always terminated by ';' so that GetValue can find
 			// where the value ends.
-			text = text + flag + "=" + value + ";";
+			fileText = fileText + key + "=" + value + ";";
 		}
-		File.WriteAllText(SavePath(), text);
+		File.WriteAllText(SavePath(), fileText);
 	}
 
-	private static int FindKey(string text, string flag)
+	private static int FindKey(string fileText, string key)
 	{
-		string token = flag + "=";
-		int num = text.IndexOf(token);
-		while (num > 0 && text[num - 1] != ';' && !char.IsWhiteSpace(text[num - 1]))
+		string token = key + "=";
+		int keyIndex = fileText.IndexOf(token);
+		while (keyIndex > 0 && fileText[keyIndex - 1] != ';' && !char.IsWhiteSpace(fileText[keyIndex - 1]))
 		{
-			num = text.IndexOf(token, num + 1);
+			keyIndex = fileText.IndexOf(token, keyIndex + 1);
 		}
-		return num;
+		return keyIndex;
 	}
 
 	public bool ProfileExists()
