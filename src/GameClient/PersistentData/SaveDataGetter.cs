@@ -22,43 +22,43 @@ namespace GameClient.PersistentData
 
         public bool GetBool(string name, bool fallback)
         {
-            bool flag;
-            string item = this.m_keyValueStorage.GetValue(name);
-            this.m_WasLastGetOk = SaveData.TryParseBool(item, out flag);
-            return !this.m_WasLastGetOk ? fallback : flag;
+            bool parsedValue;
+            string storedText = this.m_keyValueStorage.GetValue(name);
+            this.m_WasLastGetOk = SaveData.TryParseBool(storedText, out parsedValue);
+            return !this.m_WasLastGetOk ? fallback : parsedValue;
         }
 
         public DateTime GetDate(string name, DateTime fallback)
         {
             DateTime time;
-            string item = this.m_keyValueStorage.GetValue(name);
-            this.m_WasLastGetOk = SaveData.TryParseDate(item, out time);
+            string storedText = this.m_keyValueStorage.GetValue(name);
+            this.m_WasLastGetOk = SaveData.TryParseDate(storedText, out time);
             return !this.m_WasLastGetOk ? fallback : time;
         }
 
         public float GetFloat(string name, float fallback)
         {
-            float num;
-            string item = this.m_keyValueStorage.GetValue(name);
-            this.m_WasLastGetOk = SaveData.TryParseFloat(item, out num);
-            return !this.m_WasLastGetOk ? fallback : num;
+            float parsedValue;
+            string storedText = this.m_keyValueStorage.GetValue(name);
+            this.m_WasLastGetOk = SaveData.TryParseFloat(storedText, out parsedValue);
+            return !this.m_WasLastGetOk ? fallback : parsedValue;
         }
 
         public int GetInt(string name, int fallback)
         {
-            int num;
-            string item = this.m_keyValueStorage.GetValue(name);
-            this.m_WasLastGetOk = SaveData.TryParseInt(item, out num);
-            return !this.m_WasLastGetOk ? fallback : num;
+            int parsedValue;
+            string storedText = this.m_keyValueStorage.GetValue(name);
+            this.m_WasLastGetOk = SaveData.TryParseInt(storedText, out parsedValue);
+            return !this.m_WasLastGetOk ? fallback : parsedValue;
         }
 
         public string GetString(string name, string fallback = null)
         {
-            string str = this.m_keyValueStorage.GetValue(name);
+            string storedText = this.m_keyValueStorage.GetValue(name);
             // Only null counts as missing here, so an empty stored string is returned as is rather
             // than the fallback.
-            this.m_WasLastGetOk = str != null;
-            return !this.m_WasLastGetOk ? fallback : str;
+            this.m_WasLastGetOk = storedText != null;
+            return !this.m_WasLastGetOk ? fallback : storedText;
         }
     }
 }
