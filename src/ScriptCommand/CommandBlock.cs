@@ -115,11 +115,11 @@ namespace ScriptCommand
 		public static bool CreateScriptCommand(List<ScriptCommand> Commands, string command, out ScriptCommand sc, bool createErrorCommand=true)
 		{
 			sc=null;			
-			string[] ssplit=command.Split(new char[]{'(',')',',',' '});
+			string[] tokens=command.Split(new char[]{'(',')',',',' '});
 
 			for(int i=0;i<ScriptBuilder.Instance.KnownCommands.Count;i++)
 			{
-				if(ScriptBuilder.Instance.KnownCommands[i].IsKeyword(ref ssplit))
+				if(ScriptBuilder.Instance.KnownCommands[i].IsKeyword(ref tokens))
 				{
 					if(ScriptBuilder.Instance.KnownCommands[i].RequireCommands())
 					{
@@ -166,31 +166,31 @@ namespace ScriptCommand
 		void BuildCommands(string text, int startIndex, int endIndex)
 		{
 			char[] delimiters = {';', '}', '{'};
-			string[] array = text.Substring(startIndex, endIndex - startIndex).Split(delimiters);
+			string[] pieces = text.Substring(startIndex, endIndex - startIndex).Split(delimiters);
 			int origin = startIndex;
-			for(int i=0; i<array.Length; i++)
+			for(int i=0; i<pieces.Length; i++)
 			{			
-				if(array[i] != null)
+				if(pieces[i] != null)
 				{
 					origin = text.IndexOfAny(delimiters, origin+1);
-					int num = array[i].Count<char>(
+					int quoteCount = pieces[i].Count<char>(
 						(char x) => {
 							return x=='\"';	
 						});
 					
-					if(num == 1)
+					if(quoteCount == 1)
 					{
-						for(int j=i+1; j<array.Length; j++)
+						for(int j=i+1; j<pieces.Length; j++)
 						{					
 							// The joined pieces get back the delimiter that the split removed.
 							char c=text[origin];
 							origin = text.IndexOfAny(delimiters, origin+1);
-							int check = array[j].Count<char>(
+							int check = pieces[j].Count<char>(
 								(char x) => {
 									return x=='\"';	
 								});
-							array[i] += c + array[j];
-							array[j] = null;
+							pieces[i] += c + pieces[j];
+							pieces[j] = null;
 							if(check == 1)
 							{
 								i=j;
@@ -200,15 +200,15 @@ namespace ScriptCommand
 					}
 				}
 			}
-			for(int m=0; m<array.Length; m++)
+			for(int m=0; m<pieces.Length; m++)
 			{				
-				if(array[m] != null)
+				if(pieces[m] != null)
 				{
-					array[m]=array[m].Trim ();
-					if(!string.IsNullOrEmpty(array[m]))
+					pieces[m]=pieces[m].Trim ();
+					if(!string.IsNullOrEmpty(pieces[m]))
 					{
 						ScriptCommand sc;
-						CreateScriptCommand(Commands, array[m], out sc);
+						CreateScriptCommand(Commands, pieces[m], out sc);
 						if(sc!=null)
 						{
 							Commands.Add(sc);
@@ -225,9 +225,7 @@ namespace ScriptCommand
 				return true;
 			}
 			
-			bool result=ConditionTree.Evaluate();
-			
-			return result;
+			return ConditionTree.Evaluate();
 		}
 
 		/// <summary>
@@ -241,9 +239,8 @@ namespace ScriptCommand
 			{
 				if(NeedEvaluate)
 				{
-					bool result = Evaluate();
 					// When the condition is false, the block is skipped as finished.
-					if(result==false)
+					if(Evaluate()==false)
 					{
 						ParseNext=true;
 						return true;
