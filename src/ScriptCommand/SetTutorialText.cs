@@ -15,11 +15,11 @@ namespace ScriptCommand
 
         public override ScriptCommand Build(string line)
         {
-            var text = string.Empty;
+            var tutorialText = string.Empty;
 
             ScriptCommand command = null;
 
-            if (GetParameter(line, 0, out text))
+            if (GetParameter(line, 0, out tutorialText))
             {
                 // Defaults apply when the optional values are absent: a duration of 0 and a
                 // picture index of -1.
@@ -40,7 +40,7 @@ namespace ScriptCommand
                     }
                 }
 
-                command = new SetTutorialTextCommand(text, duration, pictureIndex);
+                command = new SetTutorialTextCommand(tutorialText, duration, pictureIndex);
                 command.CommandString = line;
             }
 
