@@ -16,12 +16,12 @@ namespace ScriptCommand
 
         public override ScriptCommand Build(string line)
         {
-            string text;
+            string displayText;
             ScriptCommand command = null;
             // If the display text is missing, Build returns null and the mission is not ended.
-            if (GetParameter(line, 0, out text))
+            if (GetParameter(line, 0, out displayText))
             {
-                command = new SetMissionFailedCommand(text);
+                command = new SetMissionFailedCommand(displayText);
                 command.CommandString = line;
             }
             return command;
