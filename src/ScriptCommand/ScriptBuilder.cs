@@ -101,13 +101,13 @@ namespace ScriptCommand
 				//we find the most beign that is the first find
 				if(newIndex>=0)
 				{
-					CommandBlock sc=BlockCommands[newIndex].Build(text.Substring(newIndexMin)) as CommandBlock;
+					CommandBlock block=BlockCommands[newIndex].Build(text.Substring(newIndexMin)) as CommandBlock;
 
-					blocks.Add(sc);
+					blocks.Add(block);
 					// BlockIndex numbers the top-level blocks in order. It indexes per-block state
 					// such as Breaks and replacement names.
-					sc.BlockIndex=CurrentBlockIndex++;
-					index=newIndexMin+sc.FinalScriptIndex;
+					block.BlockIndex=CurrentBlockIndex++;
+					index=newIndexMin+block.FinalScriptIndex;
 				}
 				else
 				{
@@ -130,9 +130,9 @@ namespace ScriptCommand
 				PopulateKnownCommands();
 			}
 
-			string text=Utils.StripText(script);
+			string strippedScript=Utils.StripText(script);
 
-			List<CommandBlock> blocks=ParseBlock(text, 0);
+			List<CommandBlock> blocks=ParseBlock(strippedScript, 0);
 
 			// A script with no blocks counts as an error.
 			HasError |= blocks.Count == 0;
