@@ -26,11 +26,11 @@ namespace ScriptCommand
         /// </summary>
         public override ScriptCommand Build(string line)
         {
-            string text;
+            string message;
             ScriptCommand command = null;
-            if (GetParameter(line, 0, out text))
+            if (GetParameter(line, 0, out message))
             {
-                command = new DebugLogCommand(text);
+                command = new DebugLogCommand(message);
                 command.CommandString = line;
             }
             return command;
