@@ -18,14 +18,14 @@ namespace ScriptCommand
         {
             List<string> elements = new List<string>();
 
-            string text = string.Empty;
+            string elementName = string.Empty;
             int index = 0;
             // Parameters are read in order until one is missing or empty, so an empty entry ends
             // the list early.
-            while (GetParameter(line, index, out text) && !string.IsNullOrEmpty(text))
+            while (GetParameter(line, index, out elementName) && !string.IsNullOrEmpty(elementName))
             {
                 index++;
-                elements.Add(text);
+                elements.Add(elementName);
             }
 
             ScriptCommand command = null;
