@@ -335,22 +335,22 @@ public class DebugMenu : MonoBehaviour {
 
 	public void SetSC(string amount) {
 		// int.Parse throws on empty or non-numeric input, and the value stays unchanged.
-		int num = int.Parse(amount);
-		GameClient.PersistentData.PlayerInventory.Instance.cheat.SetCash(num);
+		int newCash = int.Parse(amount);
+		GameClient.PersistentData.PlayerInventory.Instance.cheat.SetCash(newCash);
 		RefreshCurrencies();
 	}
 
 	public void SetHC(string amount) {
-		int num = int.Parse(amount);
-		GameClient.PersistentData.PlayerInventory.Instance.cheat.SetGold(num);
+		int newGold = int.Parse(amount);
+		GameClient.PersistentData.PlayerInventory.Instance.cheat.SetGold(newGold);
 		RefreshCurrencies();
 	}
 
 	public void SetXP(string amount) {
 		// AddXp takes a delta, so the difference from current XP is added; for example, target 500
 		// with current 320 adds 180.
-		int num = int.Parse(amount) - GameClient.PersistentData.PlayerProfile.Instance.xp;
-		GameClient.PersistentData.PlayerProfile.Instance.AddXp(num);
+		int xpDelta = int.Parse(amount) - GameClient.PersistentData.PlayerProfile.Instance.xp;
+		GameClient.PersistentData.PlayerProfile.Instance.AddXp(xpDelta);
 		RefreshCurrencies();
 	}
 
@@ -358,7 +358,7 @@ public class DebugMenu : MonoBehaviour {
 		int medalsTarget = int.Parse(amount);
 		// Medals are changed as a delta, and only inside a PVP session that opens with zero
 		// trophies wagered.
-		int num = medalsTarget - MultiplayerProfile.Instance.Medals;		
+		int medalsDelta = medalsTarget - MultiplayerProfile.Instance.Medals;		
 
 		// during debug must start/end online session
 		WageredTrophiesDto pvpRank = new WageredTrophiesDto();
@@ -367,7 +367,7 @@ public class DebugMenu : MonoBehaviour {
 		RemoteApi.BeginPVPSession(pvpRank, (success) => {
 			// Runs only if the session begins; on failure nothing is awarded and no message is
 			// shown.
-			MultiplayerProfile.Instance.AwardMedals(num, (tier, hTier, trophies) => OnAwardingMedalsComplete(tier, hTier, trophies, () => {}));
+			MultiplayerProfile.Instance.AwardMedals(medalsDelta, (tier, hTier, trophies) => OnAwardingMedalsComplete(tier, hTier, trophies, () => {}));
 		}, 
 		(FailResponse failResponse) => {
 		});
@@ -435,8 +435,8 @@ public class DebugMenu : MonoBehaviour {
 		selectedCard = cardDropdown.options[i].text;
 	}
 	
-	public void AcquireCard(int num) {
-		Inventory.AddCard(MultiplayerDatabase.GetCard(selectedCard), num);
+	public void AcquireCard(int count) {
+		Inventory.AddCard(MultiplayerDatabase.GetCard(selectedCard), count);
 	}
 
 	public void OpenCrate() {
