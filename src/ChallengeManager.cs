@@ -262,8 +262,7 @@ public class ChallengeManager : FlowSingleton, ISingleton
             progress = this.crateThreshold;
         }
         this.m_SummaryViewData.UpdateProgress(progress);
-        ChallengeManager.EChallengeDifficulty difficulty = challenge.difficulty;
-        ChallengeManager.ChallengeModel newRandomChallenge = this.GetNewRandomChallenge(difficulty);
+        ChallengeManager.ChallengeModel newRandomChallenge = this.GetNewRandomChallenge(challenge.difficulty);
         this.newChallenges.Add(newRandomChallenge);
         this.m_SummaryViewData.challengeSubData[challenge.statName].replacementDescription = newRandomChallenge.formatedDescription;
     }
@@ -297,50 +296,50 @@ public class ChallengeManager : FlowSingleton, ISingleton
     /// </summary>
     private List<string> GetAvailableChallenges()
     {
-        List<StatData> list = StatManager.Instance.statDataList.FindAll((StatData x) => x.challengeData.enabled);
-        List<string> list2 = new List<string>(list.Count);
-        foreach (StatData current in list)
+        List<StatData> enabledStats = StatManager.Instance.statDataList.FindAll((StatData x) => x.challengeData.enabled);
+        List<string> availableStatNames = new List<string>(enabledStats.Count);
+        foreach (StatData statData in enabledStats)
         {
-            bool flag = true;
-            if (this.activeChallenges.Exists((ChallengeManager.ChallengeModel x) => x.statName == current.statID))
+            bool isAvailable = true;
+            if (this.activeChallenges.Exists((ChallengeManager.ChallengeModel x) => x.statName == statData.statID))
             {
-                flag = false;
+                isAvailable = false;
             }
             else
             {
-                if (this.newChallenges.Exists((ChallengeManager.ChallengeModel x) => x.statName == current.statID))
+                if (this.newChallenges.Exists((ChallengeManager.ChallengeModel x) => x.statName == statData.statID))
                 {
-                    flag = false;
+                    isAvailable = false;
                 }
                 else
                 {
-                    if ((AssetBundleScriptableObject) current.challengeData.RequiredCard != (AssetBundleScriptableObject) null && Inventory.GetCard((Card) current.challengeData.RequiredCard) == null)
+                    if (statData.challengeData.RequiredCard != null && Inventory.GetCard(statData.challengeData.RequiredCard) == null)
                     {
-                        flag = false;
+                        isAvailable = false;
                     }
                     else
                     {
-                        if (current.challengeData.RequiredTier > 0 && RemoteApi.cache.tier < current.challengeData.RequiredTier)
+                        if (statData.challengeData.RequiredTier > 0 && RemoteApi.cache.tier < statData.challengeData.RequiredTier)
                         {
-                            flag = false;
+                            isAvailable = false;
                         }
                         else
                         {
-                            if ((AssetBundleScriptableObject) current.challengeData.RequiredGun != (AssetBundleScriptableObject) null && !WeaponManager.Instance.IsGunOwned(current.challengeData.RequiredGun))
+                            if (statData.challengeData.RequiredGun != null && !WeaponManager.Instance.IsGunOwned(statData.challengeData.RequiredGun))
                             {
-                                flag = false;
+                                isAvailable = false;
                             }
                             else
                             {
-                                if (current.challengeData.RequiredUnlock != 0)
+                                if (statData.challengeData.RequiredUnlock != 0)
                                 {
-                                    switch (current.challengeData.RequiredUnlock)
+                                    switch (statData.challengeData.RequiredUnlock)
                                     {
                                         case ChallengeData.ERequiredModeUnlock.Assault:
                                             {
                                                 if (MissionManager.Instance.CurrentRegion.IsLocked(MissionPackage.MissionType.SupportAssault))
                                                 {
-                                                    flag = false;
+                                                    isAvailable = false;
                                                 }
                                                 break;
                                             }
@@ -348,7 +347,7 @@ public class ChallengeManager : FlowSingleton, ISingleton
                                             {
                                                 if (MissionManager.Instance.CurrentRegion.IsLocked(MissionPackage.MissionType.SupportShotgun))
                                                 {
-                                                    flag = false;
+                                                    isAvailable = false;
                                                 }
                                                 break;
                                             }
@@ -356,7 +355,7 @@ public class ChallengeManager : FlowSingleton, ISingleton
                                             {
                                                 if (MissionManager.Instance.CurrentRegion.IsLocked(MissionPackage.MissionType.Primary))
                                                 {
-                                                    flag = false;
+                                                    isAvailable = false;
                                                 }
                                                 break;
                                             }
@@ -365,7 +364,7 @@ public class ChallengeManager : FlowSingleton, ISingleton
                                                 // Gear challenges need tier 2 or higher.
                                                 if (RemoteApi.cache.tier < 2)
                                                 {
-                                                    flag = false;
+                                                    isAvailable = false;
                                                 }
                                                 break;
                                             }
@@ -376,12 +375,12 @@ public class ChallengeManager : FlowSingleton, ISingleton
                     }
                 }
             }
-            if (flag)
+            if (isAvailable)
             {
-                list2.Add(current.statID);
+                availableStatNames.Add(statData.statID);
             }
         }
-        return list2;
+        return availableStatNames;
     }
 
     /// <summary>
@@ -391,13 +390,13 @@ public class ChallengeManager : FlowSingleton, ISingleton
     /// </summary>
     public ChallengeManager.ChallengeModel GetNewChallenge(string name, ChallengeManager.EChallengeDifficulty difficulty)
     {
-        List<StatData> list = StatManager.Instance.statDataList.FindAll((StatData x) => x.challengeData.enabled);
-        int num = list.FindIndex((StatData x) => x.statID == name);
-        if (num < 0 || num >= list.Count)
+        List<StatData> enabledStats = StatManager.Instance.statDataList.FindAll((StatData x) => x.challengeData.enabled);
+        int statIndex = enabledStats.FindIndex((StatData x) => x.statID == name);
+        if (statIndex < 0 || statIndex >= enabledStats.Count)
         {
-            num = 0;
+            statIndex = 0;
         }
-        ChallengeData challengeData = list[num].challengeData;
+        ChallengeData challengeData = enabledStats[statIndex].challengeData;
         return new ChallengeManager.ChallengeModel
         {
             statName = name,
@@ -511,23 +510,23 @@ public class ChallengeManager : FlowSingleton, ISingleton
             return;
         }
         this.previouslyCompletedChallenges = RemoteApi.cache.completedChallenges;
-        List<StatData> list = StatManager.Instance.statDataList.FindAll((StatData x) => x.challengeData.enabled);
-        foreach (ChallengeDto.ChallengeData current in RemoteApi.cache.activeChallenges)
+        List<StatData> enabledStats = StatManager.Instance.statDataList.FindAll((StatData x) => x.challengeData.enabled);
+        foreach (ChallengeDto.ChallengeData savedChallenge in RemoteApi.cache.activeChallenges)
         {
             // Assumes each saved name still matches an enabled stat. A missing one gives index -1
             // and the lookup throws.
-            int index = list.FindIndex((StatData x) => x.statID == current.ChallengeName);
-            ChallengeData challengeData = list[index].challengeData;
-            ChallengeManager.ChallengeModel item = new ChallengeManager.ChallengeModel
+            int index = enabledStats.FindIndex((StatData x) => x.statID == savedChallenge.ChallengeName);
+            ChallengeData challengeData = enabledStats[index].challengeData;
+            ChallengeManager.ChallengeModel loadedChallenge = new ChallengeManager.ChallengeModel
             {
-                threshold = current.Threshold,
-                difficulty = (ChallengeManager.EChallengeDifficulty)current.Difficulty,
-                progress = current.Progress,
-                statName = current.ChallengeName,
+                threshold = savedChallenge.Threshold,
+                difficulty = (ChallengeManager.EChallengeDifficulty)savedChallenge.Difficulty,
+                progress = savedChallenge.Progress,
+                statName = savedChallenge.ChallengeName,
                 description = challengeData.description,
                 gun = challengeData.RequiredGun
             };
-            this.activeChallenges.Add(item);
+            this.activeChallenges.Add(loadedChallenge);
         }
     }
 
@@ -552,18 +551,18 @@ public class ChallengeManager : FlowSingleton, ISingleton
     private void SaveChallenges()
     {
         ChallengeDto challengeDto = new ChallengeDto();
-        List<ChallengeDto.ChallengeData> list = new List<ChallengeDto.ChallengeData>(this.activeChallenges.Count);
-        foreach (ChallengeManager.ChallengeModel current in this.activeChallenges)
+        List<ChallengeDto.ChallengeData> challengeDataList = new List<ChallengeDto.ChallengeData>(this.activeChallenges.Count);
+        foreach (ChallengeManager.ChallengeModel challenge in this.activeChallenges)
         {
-            list.Add(new ChallengeDto.ChallengeData
+            challengeDataList.Add(new ChallengeDto.ChallengeData
             {
-                Difficulty = (int)current.difficulty,
-                Progress = current.progress,
-                Threshold = current.threshold,
-                ChallengeName = current.statName
+                Difficulty = (int)challenge.difficulty,
+                Progress = challenge.progress,
+                Threshold = challenge.threshold,
+                ChallengeName = challenge.statName
             });
         }
-        challengeDto.ActiveChallenges = list;
+        challengeDto.ActiveChallenges = challengeDataList;
         challengeDto.CompletedChallenges = this.previouslyCompletedChallenges;
         RemoteApi.SaveChallenges(challengeDto);
     }
