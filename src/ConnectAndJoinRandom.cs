@@ -70,16 +70,16 @@ public class ConnectAndJoinRandom : Photon.MonoBehaviour
 	/// </summary>
 	private string GetLobbyFilterString()
 	{
-		int num = 1;
+		int trophyWindow = 1;
 		if (m_JoinAttempts >= 0 && trophyThresholds.Length > 0)
 		{
 			// m_JoinAttempts indexes the thresholds, so later attempts widen the window;
 			// OnLeftRoom caps it at Length - 1.
-			num = Mathf.RoundToInt(trophyThresholds[m_JoinAttempts]);
+			trophyWindow = Mathf.RoundToInt(trophyThresholds[m_JoinAttempts]);
 		}
-		int a = Mathf.Max(m_NumTrophies - num, 0);
-		int b = Mathf.Min(m_NumTrophies + num, TierDatabase.Main.maxMedals);
-		return string.Format("C0 <= {0} AND C0 >= {1}", b, a);
+		int minTrophies = Mathf.Max(m_NumTrophies - trophyWindow, 0);
+		int maxTrophies = Mathf.Min(m_NumTrophies + trophyWindow, TierDatabase.Main.maxMedals);
+		return string.Format("C0 <= {0} AND C0 >= {1}", maxTrophies, minTrophies);
 	}
 
 	public virtual void Start()
@@ -189,12 +189,12 @@ public class ConnectAndJoinRandom : Photon.MonoBehaviour
 
 	public virtual void OnLeftRoom()
 	{
-		bool flag = MultiplayerManager.Instance.IsConnected(true);
-		if (!flag && MultiplayerManager.MultiplayerPlay)
+		bool isConnected = MultiplayerManager.Instance.IsConnected(true);
+		if (!isConnected && MultiplayerManager.MultiplayerPlay)
 		{
 			AutoConnect = false;
 		}
-		else if (!flag || Time.realtimeSinceStartup - MatchmakingTimestamp >= botTime)
+		else if (!isConnected || Time.realtimeSinceStartup - MatchmakingTimestamp >= botTime)
 		{
 			if (AutoConnect)
 			{
