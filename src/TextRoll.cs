@@ -55,10 +55,10 @@ public class TextRoll : BaseMeshEffect
         vh.Clear();
         // Glyph count from the last rebuild. The animation waits while it is still -1, meaning no
         // mesh has been built yet.
-        numChars = (float)(list.Count / 6);
+        numChars = (float)(list.Count / k_vertsPerQuad);
         // Example: 10 glyphs with lineFill 0.35 keeps 3 glyphs, which is 18 vertices.
-        int num = (int)(numChars * lineFill) * 6;
-        list.RemoveRange(num, list.Count - num);
+        int keptVertexCount = (int)(numChars * lineFill) * k_vertsPerQuad;
+        list.RemoveRange(keptVertexCount, list.Count - keptVertexCount);
         vh.AddUIVertexTriangleStream(list);
     }
 
