@@ -53,30 +53,30 @@ public class CrateSummary : MonoBehaviour
 		m_cardCount.text = crate.ServerData.totalCards.ToString("0");
 		// A guarantee row appears when the modifier's x is 1 or more; a count of exactly 1 takes
 		// the singular form.
-		bool flag = crate.ServerData.rareModifiers.x >= 1f;
-		m_guarenteedRares.root.SetActive(flag);
-		float num;
-		if (flag)
+		bool hasRares = crate.ServerData.rareModifiers.x >= 1f;
+		m_guarenteedRares.root.SetActive(hasRares);
+		float rareCount;
+		if (hasRares)
 		{
-			num = crate.ServerData.rareModifiers.x;
-			m_guarenteedRares.text.text = string.Format("At least {0:N0} RARE{1}", num, (!(num > 1f)) ? string.Empty : "S");
+			rareCount = crate.ServerData.rareModifiers.x;
+			m_guarenteedRares.text.text = string.Format("At least {0:N0} RARE{1}", rareCount, (!(rareCount > 1f)) ? string.Empty : "S");
 		}
-		bool flag2 = crate.ServerData.epicModifiers.x >= 1f;
-		m_guarenteedEpics.root.SetActive(flag2);
-		float num2;
-		if (flag2)
+		bool hasEpics = crate.ServerData.epicModifiers.x >= 1f;
+		m_guarenteedEpics.root.SetActive(hasEpics);
+		float epicCount;
+		if (hasEpics)
 		{
-			num2 = crate.ServerData.epicModifiers.x;
-			m_guarenteedEpics.text.text = string.Format("At least {0:N0} EPIC{1}", num2, (!(num2 > 1f)) ? string.Empty : "S");
+			epicCount = crate.ServerData.epicModifiers.x;
+			m_guarenteedEpics.text.text = string.Format("At least {0:N0} EPIC{1}", epicCount, (!(epicCount > 1f)) ? string.Empty : "S");
 		}
-		bool flag3 = crate.ServerData.legendaryModifiers.x >= 1f;
-		m_guarenteedLegendaries.root.SetActive(flag3);
-		float num3;
-		if (flag3)
+		bool hasLegendaries = crate.ServerData.legendaryModifiers.x >= 1f;
+		m_guarenteedLegendaries.root.SetActive(hasLegendaries);
+		float legendaryCount;
+		if (hasLegendaries)
 		{
-			num3 = crate.ServerData.legendaryModifiers.x;
+			legendaryCount = crate.ServerData.legendaryModifiers.x;
 			// e.g. x = 3 gives "At least 3 LEGENDARIES".
-			m_guarenteedLegendaries.text.text = string.Format("At least {0:N0} LEGENDAR{1}", num3, (!(num3 > 1f)) ? "Y" : "IES");
+			m_guarenteedLegendaries.text.text = string.Format("At least {0:N0} LEGENDAR{1}", legendaryCount, (!(legendaryCount > 1f)) ? "Y" : "IES");
 		}
 		// Every category starts as "not contained" and is switched on by the first card of that
 		// type found.
