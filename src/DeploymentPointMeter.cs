@@ -32,11 +32,11 @@ public class DeploymentPointMeter : MonoBehaviour
 	{
 		for (int i = notches.Count; i < max; i++)
 		{
-			GameObject gameObject = (GameObject)Object.Instantiate(m_notchTemplate, m_notchesRoot);
-			gameObject.SetActive(true);
+			GameObject notchObject = (GameObject)Object.Instantiate(m_notchTemplate, m_notchesRoot);
+			notchObject.SetActive(true);
 			Notch notch = new Notch();
-			notch.root = gameObject;
-			notch.meter = gameObject.GetComponentInChildren<Slider>();
+			notch.root = notchObject;
+			notch.meter = notchObject.GetComponentInChildren<Slider>();
 			Notch notch2 = notch;
 			notch2.meter.value = 0f;
 			notches.Add(notch2);
@@ -51,8 +51,8 @@ public class DeploymentPointMeter : MonoBehaviour
 		value = Mathf.Clamp(value, 0f, currentMax);
 		for (int i = 0; i < currentMax; i++)
 		{
-			float num = Mathf.Clamp01(value - (float)i);
-			notches[i].meter.value = num;
+			float notchFill = Mathf.Clamp01(value - (float)i);
+			notches[i].meter.value = notchFill;
 		}
 	}
 }
