@@ -37,8 +37,7 @@ namespace GameClient.UI.ErrorPopup
 		{
 			m_ErrorMessageField.SetTemplateText(errorMessage);
 			m_ErrorUrlField.text = url ?? string.Empty;
-			string text = (LoginManager.Instance.IsInitialConnect ? "RETRY" : "RESTART");
-			m_RetryButtonTest.text = text;
+			m_RetryButtonTest.text = (LoginManager.Instance.IsInitialConnect ? "RETRY" : "RESTART");
 			m_Panel.SetActive(true);
 		}
 
