@@ -132,9 +132,9 @@ namespace GameClient.UI.ErrorPopup
 				m_ButtonText.text = m_CurrentData.buttonText;
 				m_Button.gameObject.SetActive(true);
 			}
-			string text = HfxCore.BuildInfo.Instance.buildConfig;
+			string buildConfig = HfxCore.BuildInfo.Instance.buildConfig;
 			// URLs stay hidden in Submission and StoreSubmission builds.
-			if (string.IsNullOrEmpty(m_CurrentData.url) || text == "Submission" || text == "StoreSubmission")
+			if (string.IsNullOrEmpty(m_CurrentData.url) || buildConfig == "Submission" || buildConfig == "StoreSubmission")
 			{
 				m_UrlText.gameObject.SetActive(false);
 				return;
