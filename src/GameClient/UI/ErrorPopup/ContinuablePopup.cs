@@ -43,7 +43,7 @@ namespace GameClient.UI.ErrorPopup
 
 		static ContinuablePopup()
 		{
-			SortedList<EButtonConfiguration, int> obj = new SortedList<EButtonConfiguration, int>
+			s_CaptionDict = new SortedList<EButtonConfiguration, int>
 			{
 				{
 					EButtonConfiguration.OkButton,
@@ -58,18 +58,17 @@ namespace GameClient.UI.ErrorPopup
 					1332
 				}
 			};
-			s_CaptionDict = obj;
 		}
 
 		public virtual void Show(string errorMessage, EButtonConfiguration buttonConfiguration)
 		{
 			m_ErrorMessageField.SetTemplateText(errorMessage);
 			// OkButton's caption is the default when the configuration is not in the list.
-			int value = s_CaptionDict[EButtonConfiguration.OkButton];
-			s_CaptionDict.TryGetValue(buttonConfiguration, out value);
-			string text = LocalizationSelector.stringTable[value];
+			int captionId = s_CaptionDict[EButtonConfiguration.OkButton];
+			s_CaptionDict.TryGetValue(buttonConfiguration, out captionId);
+			string caption = LocalizationSelector.stringTable[captionId];
 			// Falls back to showing the numeric id when the string table has no text.
-			m_buttonCaption.text = text ?? value.ToString();
+			m_buttonCaption.text = caption ?? captionId.ToString();
 			m_button.interactable = true;
 			m_Panel.SetActive(true);
 		}
