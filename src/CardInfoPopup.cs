@@ -190,12 +190,12 @@ public class CardInfoPopup : PopupWindow
     public object[] ConstructDescriptionArguments(Card card, int level)
     {
         List<Card.UpgradableStat> descriptionFieldArguments = card.GetDescriptionFieldArguments();
-        object[] array = new object[descriptionFieldArguments.Count];
+        object[] formattedArguments = new object[descriptionFieldArguments.Count];
         for (int i = 0; i < descriptionFieldArguments.Count; i++)
         {
-            array[i] = card.GetValueString(descriptionFieldArguments[i], level);
+            formattedArguments[i] = card.GetValueString(descriptionFieldArguments[i], level);
         }
-        return array;
+        return formattedArguments;
     }
 
     /// <summary>
@@ -208,28 +208,28 @@ public class CardInfoPopup : PopupWindow
         pictureInfo.Display(currentContext.card);
         rosterCardInfo.DisplayCard(currentContext.card);
         rarity.SetTemplateText(string.Format("RARITY: {0}", MultiplayerDatabase.GetRarityString(currentContext.card.ServerData.Rarity)));
-        bool flag = false;
+        bool canAffordUpgrade = false;
         // Level 1 is used for stats and description when the player doesn't own the card.
-        int num = 1;
+        int displayLevel = 1;
         title.SetTemplateText(currentContext.card.DeploymentName);
         subtitle.SetTemplateText(currentContext.card.Subtitle);
         if (currentItem != null)
         {
-            num = currentItem.level;
+            displayLevel = currentItem.level;
             // A levelCap of zero or less means no cap; the upgrade block hides only once the level
             // reaches the cap.
-            bool flag2 = currentContext.card.levelCap > 0 && currentItem.level >= currentContext.card.levelCap;
+            bool atLevelCap = currentContext.card.levelCap > 0 && currentItem.level >= currentContext.card.levelCap;
             MultiplayerDatabase.ItemLevelRequirements requirements = MultiplayerDatabase.GetRequirements(currentItem);
-            if (requirements != null && !flag2)
+            if (requirements != null && !atLevelCap)
             {
                 // Upgrade is highlighted only when both the card count and the cash cover the
                 // cost.
-                flag = (currentItem.count >= requirements.cardsNeeded && PlayerInventory.Instance.cash >= requirements.softCurrencyCost);
+                canAffordUpgrade = (currentItem.count >= requirements.cardsNeeded && PlayerInventory.Instance.cash >= requirements.softCurrencyCost);
                 costRoot.SetActive(true);
                 xpBonus.text = requirements.xpReward.ToString();
                 upgradeCost.Display((PriceBundle)requirements, currentItem.baseCard);
                 upgradeButton.gameObject.SetActive(true);
-                upgradeButton.Highlight(flag);
+                upgradeButton.Highlight(canAffordUpgrade);
             }
             else
             {
@@ -240,21 +240,21 @@ public class CardInfoPopup : PopupWindow
                 equipButton.gameObject.SetActive(true);
             }
         }
-        description.SetTemplateText(currentContext.card.Description, ConstructDescriptionArguments(currentContext.card, num));
+        description.SetTemplateText(currentContext.card.Description, ConstructDescriptionArguments(currentContext.card, displayLevel));
         List<Card.UpgradableStat> statsFieldArguments = currentContext.card.GetStatsFieldArguments();
         int i;
-        int num2;
+        int shownStatCount;
         // Shows at most as many stats as there are UI slots; extra stats are dropped.
-        for (i = 0; i < (num2 = Mathf.Min(statsFieldArguments.Count, statsList.Count)); i++)
+        for (i = 0; i < (shownStatCount = Mathf.Min(statsFieldArguments.Count, statsList.Count)); i++)
         {
             CardStat cardStat = statsList[i];
             cardStat.root.SetActive(true);
             cardStat.nameText.SetTemplateText(string.Format("{0}:", statsFieldArguments[i].GetStatName().ToUpper()));
-            cardStat.valueText.SetTemplateText(currentContext.card.GetValueString(statsFieldArguments[i], num));
+            cardStat.valueText.SetTemplateText(currentContext.card.GetValueString(statsFieldArguments[i], displayLevel));
             cardStat.increaseRoot.SetActive(false);
-            if (flag)
+            if (canAffordUpgrade)
             {
-                string valueUpgradeValueString = currentContext.card.GetValueUpgradeValueString(statsFieldArguments[i], num);
+                string valueUpgradeValueString = currentContext.card.GetValueUpgradeValueString(statsFieldArguments[i], displayLevel);
                 if (!string.IsNullOrEmpty(valueUpgradeValueString))
                 {
                     cardStat.increaseRoot.SetActive(true);
@@ -271,6 +271,6 @@ public class CardInfoPopup : PopupWindow
         // Non-interactable shows the equipped text, which also covers a card the player doesn't
         // own.
         equipButtonText.SetTemplateText(equipButton.interactable ? equipString : equippedString);
-        xpRewardRoot.SetActive(flag);
+        xpRewardRoot.SetActive(canAffordUpgrade);
     }
 }
