@@ -88,9 +88,9 @@ public class StoreScreen : MonoBehaviour, IStorePurchaseAttemptResponder
 
     private void Awake()
     {
-        List<CategoryHandlerEntry> list = new List<CategoryHandlerEntry>();
-        list.Add(new CategoryHandlerEntry("HcBundle", AddHardCurrencyTrade));
-        m_categoryHandlerList = list;
+        List<CategoryHandlerEntry> categoryHandlers = new List<CategoryHandlerEntry>();
+        categoryHandlers.Add(new CategoryHandlerEntry("HcBundle", AddHardCurrencyTrade));
+        m_categoryHandlerList = categoryHandlers;
         m_StorePanelInstanceList = new List<GameObject>();
     }
 
@@ -128,10 +128,10 @@ public class StoreScreen : MonoBehaviour, IStorePurchaseAttemptResponder
 
     public void UpdateHeader()
     {
-        Header instance = Header.Instance;
-        if (instance != null)
+        Header header = Header.Instance;
+        if (header != null)
         {
-            instance.RefreshValues();
+            header.RefreshValues();
         }
     }
 
@@ -178,18 +178,18 @@ public class StoreScreen : MonoBehaviour, IStorePurchaseAttemptResponder
     private void SpawnPrimaryTradePanels(StoreDataContext dc)
     {
         // Copies before sorting so the store data's own order is left unchanged.
-        List<StoreData.PrimaryTrade> list = new List<StoreData.PrimaryTrade>(dc.storeData.primaryTrades);
-        list.Sort(dc.MakePrimaryTradePriceComparer());
+        List<StoreData.PrimaryTrade> sortedTrades = new List<StoreData.PrimaryTrade>(dc.storeData.primaryTrades);
+        sortedTrades.Sort(dc.MakePrimaryTradePriceComparer());
         // The first trade after sorting is the baseline for bonus percentages; without its product
         // info there is no baseline and no hard-currency panel is spawned.
-        if (list.Count == 0 || dc.GetProductInfo(list[0].productId) == null)
+        if (sortedTrades.Count == 0 || dc.GetProductInfo(sortedTrades[0].productId) == null)
         {
             return;
         }
         // Baseline quantity per unit of price. Every other trade's bonus is measured against this
         // value, so the baseline itself shows 0%.
-        double num = list[0].gettings[0].quantity / dc.GetProductInfo(list[0].productId).price;
-        foreach (StoreData.PrimaryTrade item in list)
+        double baselineRatio = sortedTrades[0].gettings[0].quantity / dc.GetProductInfo(sortedTrades[0].productId).price;
+        foreach (StoreData.PrimaryTrade item in sortedTrades)
         {
             if (dc.GetProductInfo(item.productId) == null)
             {
@@ -200,14 +200,14 @@ public class StoreScreen : MonoBehaviour, IStorePurchaseAttemptResponder
                 StoreData.Category applicableCategory = dc.GetApplicableCategory(item, categoryHandler.m_name);
                 if (applicableCategory != null)
                 {
-                    double num2 = (double)item.gettings[0].quantity / dc.GetProductInfo(item.productId).price;
+                    double tradeRatio = (double)item.gettings[0].quantity / dc.GetProductInfo(item.productId).price;
                     // Example: baseline 100 per 1.00 and this trade 600 per 5.00 gives (120 - 100)
                     // / 100 * 100 = 20%.
-                    double percent = (num2 - num) / num * 100.0;
-                    GameObject gameObject = categoryHandler.m_delegate(dc, item, applicableCategory, Mathf.RoundToInt((float)percent));
-                    if (gameObject != null)
+                    double percent = (tradeRatio - baselineRatio) / baselineRatio * 100.0;
+                    GameObject panel = categoryHandler.m_delegate(dc, item, applicableCategory, Mathf.RoundToInt((float)percent));
+                    if (panel != null)
                     {
-                        m_StorePanelInstanceList.Add(gameObject);
+                        m_StorePanelInstanceList.Add(panel);
                     }
                 }
             }
@@ -218,10 +218,10 @@ public class StoreScreen : MonoBehaviour, IStorePurchaseAttemptResponder
     {
         foreach (StoreCrateData storeCrateData in data)
         {
-            StoreCratePanel component = UnityEngine.Object.Instantiate(FindPanelPefab("crate")).GetComponent<StoreCratePanel>();
-            component.transform.SetParent(m_StoreRows[1], worldPositionStays: false);
-            StartCoroutine(component.BuildPanel(storeCrateData, onPressCrate));
-            m_StorePanelInstanceList.Add(component.gameObject);
+            StoreCratePanel cratePanel = UnityEngine.Object.Instantiate(FindPanelPefab("crate")).GetComponent<StoreCratePanel>();
+            cratePanel.transform.SetParent(m_StoreRows[1], worldPositionStays: false);
+            StartCoroutine(cratePanel.BuildPanel(storeCrateData, onPressCrate));
+            m_StorePanelInstanceList.Add(cratePanel.gameObject);
         }
     }
 
@@ -229,10 +229,10 @@ public class StoreScreen : MonoBehaviour, IStorePurchaseAttemptResponder
     {
         foreach (StoreCardData storeCardData in cardData)
         {
-            StoreCardPanel component = UnityEngine.Object.Instantiate(FindPanelPefab("card")).GetComponent<StoreCardPanel>();
-            component.transform.SetParent(m_StoreRows[0], worldPositionStays: false);
-            component.BuildPanel(storeCardData, onPressCard);
-            m_StorePanelInstanceList.Add(component.gameObject);
+            StoreCardPanel cardPanel = UnityEngine.Object.Instantiate(FindPanelPefab("card")).GetComponent<StoreCardPanel>();
+            cardPanel.transform.SetParent(m_StoreRows[0], worldPositionStays: false);
+            cardPanel.BuildPanel(storeCardData, onPressCard);
+            m_StorePanelInstanceList.Add(cardPanel.gameObject);
         }
     }
 
@@ -247,12 +247,12 @@ public class StoreScreen : MonoBehaviour, IStorePurchaseAttemptResponder
         foreach (EconomyDatabase.SoftCurrencyBundle softCurrencyBundle in bundles)
         {
             // Example: ratios 10 and 12 give (12 - 10) / 10 * 100 = 20%.
-            float num = (softCurrencyBundle.conversionRatio - conversionRatio) / conversionRatio * 100f;
-            StoreSoftCurrencyPanel component = UnityEngine.Object.Instantiate(FindPanelPefab("cash")).GetComponent<StoreSoftCurrencyPanel>();
-            component.transform.SetParent(m_StoreRows[3], worldPositionStays: false);
-            StartCoroutine(component.BuildPanel(softCurrencyBundle, Mathf.RoundToInt(num), onPressBundle));
-            component.SetIcon(icon);
-            m_StorePanelInstanceList.Add(component.gameObject);
+            float bonusPercent = (softCurrencyBundle.conversionRatio - conversionRatio) / conversionRatio * 100f;
+            StoreSoftCurrencyPanel cashPanel = UnityEngine.Object.Instantiate(FindPanelPefab("cash")).GetComponent<StoreSoftCurrencyPanel>();
+            cashPanel.transform.SetParent(m_StoreRows[3], worldPositionStays: false);
+            StartCoroutine(cashPanel.BuildPanel(softCurrencyBundle, Mathf.RoundToInt(bonusPercent), onPressBundle));
+            cashPanel.SetIcon(icon);
+            m_StorePanelInstanceList.Add(cashPanel.gameObject);
             icon++;
         }
     }
@@ -301,15 +301,13 @@ public class StoreScreen : MonoBehaviour, IStorePurchaseAttemptResponder
             result = InstantiatePanelPrefab("diamonds");
             result.name = "hcPanel" + primaryTrade.id;
             result.transform.SetParent(m_StoreRows[2], worldPositionStays: false);
-            StoreCurrencyPanel component = result.GetComponent<StoreCurrencyPanel>();
-            component.BuildPanel(dc, primaryTrade, this, itemIncrease);
+            result.GetComponent<StoreCurrencyPanel>().BuildPanel(dc, primaryTrade, this, itemIncrease);
         }
         return result;
     }
 
     private GameObject InstantiatePanelPrefab(string prefabName)
     {
-        GameObject original = FindPanelPefab(prefabName);
-        return UnityEngine.Object.Instantiate(original);
+        return UnityEngine.Object.Instantiate(FindPanelPefab(prefabName));
     }
 }
