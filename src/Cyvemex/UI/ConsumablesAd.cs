@@ -124,32 +124,30 @@ namespace Cyvemex.UI
 		private void InitVisualsForTrade(StoreDataContext dataContext, StoreData.PrimaryTrade trade)
 		{
 			IOnlineController controller = HfxOnlineManager.Instance.controller;
-			IProductInfoService serviceInterface = controller.GetServiceInterface<IProductInfoService>();
-			ProductInfo productInfo = serviceInterface.GetProductInfo(trade.productId);
+			ProductInfo productInfo = controller.GetServiceInterface<IProductInfoService>().GetProductInfo(trade.productId);
 			m_TitleText.text = productInfo.localizedTitle;
 			m_PackPriceText.text = productInfo.formattedPrice;
 			m_BuyButton.interactable = controller.GetServiceInterface<IInAppPurchaseService>().CanMakePurchaseRequest();
 			// Each icon shows only if the trade grants an item whose "class" param matches the
 			// icon's consumable class, ignoring case; the first match sets its quantity.
-			ConsumablesAdItemIcon[] itemIcons = m_ItemIcons;
-			foreach (ConsumablesAdItemIcon itemIcon in itemIcons)
+			foreach (ConsumablesAdItemIcon itemIcon in m_ItemIcons)
 			{
-				string value = ConsumableManager.k_consumableItemClassDict[itemIcon.consumableType];
-				bool flag = false;
-				foreach (StoreData.ItemQuantity gettings in trade.gettings)
+				string itemClass = ConsumableManager.k_consumableItemClassDict[itemIcon.consumableType];
+				bool hasMatchingItem = false;
+				foreach (StoreData.ItemQuantity getting in trade.gettings)
 				{
-					StoreData.Item item = dataContext.storeData.database.m_itemDict[gettings.itemId];
+					StoreData.Item item = dataContext.storeData.database.m_itemDict[getting.itemId];
 					string paramValue = item.GetParamValue("class");
-					if (string.Compare(paramValue, value, StringComparison.OrdinalIgnoreCase) == 0)
+					if (string.Compare(paramValue, itemClass, StringComparison.OrdinalIgnoreCase) == 0)
 					{
 						// Invariant culture keeps the count free of locale grouping, e.g. "x 1000"
 						// rather than "x 1,000".
-						itemIcon.SetQuantityText(string.Format("x {0}", gettings.quantity.ToString(CultureInfo.InvariantCulture)));
-						flag = true;
+						itemIcon.SetQuantityText(string.Format("x {0}", getting.quantity.ToString(CultureInfo.InvariantCulture)));
+						hasMatchingItem = true;
 						break;
 					}
 				}
-				itemIcon.gameObject.SetActive(flag);
+				itemIcon.gameObject.SetActive(hasMatchingItem);
 			}
 		}
 
@@ -172,11 +170,11 @@ namespace Cyvemex.UI
 		/// </summary>
 		private void Finish()
 		{
-			OnFinishConsumablesPrompt onFinishConsumablesPrompt = m_finishedCallback;
+			OnFinishConsumablesPrompt callback = m_finishedCallback;
 			m_offeredTrade = null;
 			m_dataContext = null;
 			m_finishedCallback = null;
-			onFinishConsumablesPrompt();
+			callback();
 		}
 	}
 }
