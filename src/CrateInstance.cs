@@ -422,13 +422,13 @@ public class CrateInstance
         {
             OnOpenCrate(this);
             OnOpenCrate = null;
-            var array = new List<string>();
+            var dropSummaries = new List<string>();
             for (int i = 0; i < rolledDrops.Count; i++)
             {
-                array.Add(rolledDrops[i].baseCard + ": " + rolledDrops[i].count);
+                dropSummaries.Add(rolledDrops[i].baseCard + ": " + rolledDrops[i].count);
             }
 
-            GameClient.Analytics.AnalyticsManager.eventProcessor.OnCrateOpened(crate.name + ", " + crate.number, array);
+            GameClient.Analytics.AnalyticsManager.eventProcessor.OnCrateOpened(crate.name + ", " + crate.number, dropSummaries);
         }
 
         // Every state listener is dropped once the crate is opened, so later state changes notify
@@ -442,7 +442,6 @@ public class CrateInstance
 
     public override string ToString()
     {
-        string s = "<color=#B0E1EC>CrateInstance</color>";
-        return string.Format("[{0}] {1} [{2}]", s, key, crateState.ToString());
+        return string.Format("[{0}] {1} [{2}]", "<color=#B0E1EC>CrateInstance</color>", key, crateState.ToString());
     }
 }
