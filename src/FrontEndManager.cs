@@ -462,7 +462,7 @@ public class FrontEndManager : MonoBehaviour, ISingleton
 		TimeManager.Instance.Reset( false );
 		StatManager.Instance.ResetStats();
 		ChallengeManager.Instance.ResetChallenges();
-	    ((object)m_Header as Header).RefreshValues();
+	    (m_Header as Header).RefreshValues();
 		WeaponManager.Instance.UpdateInfo();
 		MissionManager.Instance.ResetProgress();
 
