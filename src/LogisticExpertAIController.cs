@@ -262,29 +262,29 @@ public class LogisticExpertAIController : MPBaseAIController
 	/// </summary>
 	private string GetTransferPoints (List<string> sourceWaypoints)
 	{
-		List<string> list = new List<string> ();
-		list.AddRange (sourceWaypoints);
+		List<string> compensationWP = new List<string> ();
+		compensationWP.AddRange (sourceWaypoints);
 		Dictionary<string, InteractiveObject>.Enumerator enumerator = ScriptManager.Instance.SpawnedInstances.GetEnumerator ();
 		while (enumerator.MoveNext ())
 		{
-			InteractiveObject value = enumerator.Current.Value;
-			DroneOperatorPVPAIController component = value.GetComponent<DroneOperatorPVPAIController> ();
-			EngineerAIController component2 = value.GetComponent<EngineerAIController> ();
-			LogisticExpertAIController component3 = value.GetComponent<LogisticExpertAIController> ();
-			if (value.CurrentHitPoints > 0f && component != null && list.Contains (component.DestinationWP))
+			InteractiveObject IO = enumerator.Current.Value;
+			DroneOperatorPVPAIController drone = IO.GetComponent<DroneOperatorPVPAIController> ();
+			EngineerAIController engineer = IO.GetComponent<EngineerAIController> ();
+			LogisticExpertAIController logistic = IO.GetComponent<LogisticExpertAIController> ();
+			if (IO.CurrentHitPoints > 0f && drone != null && compensationWP.Contains (drone.DestinationWP))
 			{
-				list.Remove (component.DestinationWP);
+				compensationWP.Remove (drone.DestinationWP);
 			}
-			if (value.CurrentHitPoints > 0f && component2 != null && list.Contains (component2.DestinationWP))
+			if (IO.CurrentHitPoints > 0f && engineer != null && compensationWP.Contains (engineer.DestinationWP))
 			{
-				list.Remove (component2.DestinationWP);
+				compensationWP.Remove (engineer.DestinationWP);
 			}
-			if (value.CurrentHitPoints > 0f && component3 != null && list.Contains (component3.DestinationWP))
+			if (IO.CurrentHitPoints > 0f && logistic != null && compensationWP.Contains (logistic.DestinationWP))
 			{
-				list.Remove (component3.DestinationWP);
+				compensationWP.Remove (logistic.DestinationWP);
 			}
 		}
-		return (list.Count != 0) ? list [UnityEngine.Random.Range (0, list.Count)] : null;
+		return (compensationWP.Count != 0) ? compensationWP [UnityEngine.Random.Range (0, compensationWP.Count)] : null;
 	}
 
 	/// <summary>
