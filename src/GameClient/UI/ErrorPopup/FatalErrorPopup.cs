@@ -36,26 +36,25 @@ namespace GameClient.UI.ErrorPopup
 		public void Show(string errorMessage, ButtonConfiguration buttonConfiguration)
 		{
 			m_ErrorMessageField.SetTemplateText(errorMessage);
-			ButtonConfiguration buttonConfiguration2 = buttonConfiguration;
-			if (buttonConfiguration2 != ButtonConfiguration.NoButton)
+			if (buttonConfiguration != ButtonConfiguration.NoButton)
 			{
-				if (buttonConfiguration2 == ButtonConfiguration.RestartButton)
+				if (buttonConfiguration == ButtonConfiguration.RestartButton)
 				{
 					m_RestartButton.gameObject.SetActive(true);
-					RectTransform component = m_RestartButton.GetComponent<RectTransform>();
-					RectTransform component2 = m_ErrorMessageField.GetComponent<RectTransform>();
-					RectTransform rectTransform = (RectTransform)component2.parent;
+					RectTransform buttonRect = m_RestartButton.GetComponent<RectTransform>();
+					RectTransform messageRect = m_ErrorMessageField.GetComponent<RectTransform>();
+					RectTransform messageParent = (RectTransform)messageRect.parent;
 					// Example: panel 400, button 80 tall at offset 20 makes offsetMin.y
 					// -(400-80-20) = -300.
-					component2.offsetMin = new Vector2(component2.offsetMin.x, 0f - (rectTransform.rect.height - component.rect.height - component.offsetMin.y));
+					messageRect.offsetMin = new Vector2(messageRect.offsetMin.x, 0f - (messageParent.rect.height - buttonRect.rect.height - buttonRect.offsetMin.y));
 				}
 			}
 			else
 			{
 				m_RestartButton.gameObject.SetActive(false);
-				RectTransform component3 = m_ErrorMessageField.GetComponent<RectTransform>();
-				RectTransform rectTransform2 = (RectTransform)component3.parent;
-				component3.offsetMin = new Vector2(component3.offsetMin.x, 0f - rectTransform2.rect.height);
+				RectTransform messageRect = m_ErrorMessageField.GetComponent<RectTransform>();
+				RectTransform messageParent = (RectTransform)messageRect.parent;
+				messageRect.offsetMin = new Vector2(messageRect.offsetMin.x, 0f - messageParent.rect.height);
 			}
 			m_Panel.SetActive(true);
 		}
