@@ -21,26 +21,26 @@ public class HighNavwebHelper : NavwebHelper
 	{
 		List<string> spawnPoints = GetSpawnPoints(team);
 		List<string> assaultPoints = GetAssaultPoints(team);
-		List<string> list = new List<string>(spawnPoints.ToArray());
-		foreach (InteractiveObject value in ScriptManager.Instance.SpawnedInstances.Values)
+		List<string> freeSpawnPoints = new List<string>(spawnPoints.ToArray());
+		foreach (InteractiveObject spawned in ScriptManager.Instance.SpawnedInstances.Values)
 		{
-			MPBaseAIController component = value.GetComponent<MPBaseAIController>();
-			if (!(value.CurrentHitPoints > 0f) || !(component != null))
+			MPBaseAIController aiController = spawned.GetComponent<MPBaseAIController>();
+			if (!(spawned.CurrentHitPoints > 0f) || !(aiController != null))
 			{
 				continue;
 			}
 			for (int i = 0; i < assaultPoints.Count; i++)
 			{
-				if (assaultPoints[i] == component.DestinationWP)
+				if (assaultPoints[i] == aiController.DestinationWP)
 				{
 					// When a living unit holds assaultPoints[i], the matching spawn is withheld,
 					// so each high assault point gets at most one unit.
-					list.Remove(spawnPoints[i]);
+					freeSpawnPoints.Remove(spawnPoints[i]);
 				}
 			}
 		}
 		// When all spawns are withheld, this returns string.Empty, not null.
-		return (list.Count > 0) ? list[Random.Range(0, list.Count)] : string.Empty;
+		return (freeSpawnPoints.Count > 0) ? freeSpawnPoints[Random.Range(0, freeSpawnPoints.Count)] : string.Empty;
 	}
 
 	/// <summary>
