@@ -11,8 +11,8 @@ public class FlyingCharacter : Character
 
 	public override void KillOnHit(InteractiveObject attacker)
 	{
-		int value = SelectDeathAnim(attacker == null, (!(attacker is Prop)) ? Vector3.zero : attacker.transform.position);
-		SetAnimatorValue("DeathAnim", value);
+		int deathAnimId = SelectDeathAnim(attacker == null, (!(attacker is Prop)) ? Vector3.zero : attacker.transform.position);
+		SetAnimatorValue("DeathAnim", deathAnimId);
 		SetAnimatorTrigger("Dead");
 		if (blobShadow != null)
 		{
@@ -32,15 +32,15 @@ public class FlyingCharacter : Character
 
 	public override void Hit(float damage, InteractiveObject attacker, Ray ray, string trigger, bool glancingHit, bool missedHit, bool instantUpdate)
 	{
-		Rigidbody componentInChildren = GetComponentInChildren<Rigidbody>();
+		Rigidbody fallingBody = GetComponentInChildren<Rigidbody>();
 		// Lethal hit: hand the body to physics and push it along the shot direction.
-		if (componentInChildren != null && damage >= CurrentHitPoints)
+		if (fallingBody != null && damage >= CurrentHitPoints)
 		{
-			componentInChildren.isKinematic = false;
-			componentInChildren.interpolation = RigidbodyInterpolation.Interpolate;
+			fallingBody.isKinematic = false;
+			fallingBody.interpolation = RigidbodyInterpolation.Interpolate;
 			if (ray.direction != Vector3.zero)
 			{
-				componentInChildren.AddForceAtPosition(ray.direction.normalized * 10f, TargetController.GetEntranceWoundLocation(), ForceMode.Impulse);
+				fallingBody.AddForceAtPosition(ray.direction.normalized * 10f, TargetController.GetEntranceWoundLocation(), ForceMode.Impulse);
 			}
 			deathTimer = 0f;
 			falling = true;
