@@ -15,19 +15,19 @@ public class DeathTrigger : IOComponent
 	/// </summary>
 	public override void OnDeath()
 	{
-		GameObject gameObject;
+		GameObject targetObject;
 		if (ScriptManager.Instance.SpawnedInstances.ContainsKey(TargetName))
 		{
-			gameObject = ScriptManager.Instance.SpawnedInstances[TargetName].gameObject;
+			targetObject = ScriptManager.Instance.SpawnedInstances[TargetName].gameObject;
 		}
 		else
 		{
-			gameObject = GameObject.Find(TargetName);
+			targetObject = GameObject.Find(TargetName);
 		}
-		Animator componentInChildren = gameObject.GetComponentInChildren<Animator>();
+		Animator animator = targetObject.GetComponentInChildren<Animator>();
 		for (int i = 0; i < Triggers.Count; i++)
 		{
-			componentInChildren.SetTrigger(Triggers[i]);
+			animator.SetTrigger(Triggers[i]);
 		}
 	}
 }
