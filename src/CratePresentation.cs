@@ -254,10 +254,10 @@ public class CratePresentation : FrontEndMenu
 	public void SetToCameraLayer(GameObject go)
 	{
 		int layer = LayerMask.NameToLayer("Sniper");
-		Transform[] componentsInChildren = go.GetComponentsInChildren<Transform>(true);
-		foreach (var transform in componentsInChildren)
+		Transform[] hierarchy = go.GetComponentsInChildren<Transform>(true);
+		foreach (var child in hierarchy)
 		{
-			transform.gameObject.layer = layer;
+			child.gameObject.layer = layer;
 		}
 	}
 
