@@ -91,14 +91,14 @@ public class StoreCardController : IStoreCardController
         
     Dictionary<string, StoreCardData> GetCardData(CardStoreDto dto)
     {
-        Dictionary<string, StoreCardData> list = new Dictionary<string, StoreCardData>();
+        Dictionary<string, StoreCardData> cardData = new Dictionary<string, StoreCardData>();
            foreach (var cardDto in dto.cards)
         {
             var card = MultiplayerDatabase.GetCardFromJsonName(cardDto.Name);
             var item = Inventory.GetCardOrNullItem(card);
             var requirements = MultiplayerDatabase.GetRequirements(item);
             // Dictionary.Add throws if two offers share a deployment name.
-            list.Add(card.DeploymentName, new StoreCardData
+            cardData.Add(card.DeploymentName, new StoreCardData
                 {
                 Card = card,
                 Price = cardDto.CurrentPrice,
@@ -108,7 +108,7 @@ public class StoreCardController : IStoreCardController
                 PriceIncrease = cardDto.CostIncrease});
         }
 
-        return list;
+        return cardData;
     }
 }
 
