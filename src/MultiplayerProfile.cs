@@ -151,7 +151,7 @@ public class MultiplayerProfile : ISingleton
    public const int k_TroopDeckCount = 3;
    public const int k_GearLoadoutCount = 3;
 
-   public readonly Deck[] troopDecks = new Deck[3];
+   public readonly Deck[] troopDecks = new Deck[k_TroopDeckCount];
 
    public int Medals
    {
@@ -201,7 +201,7 @@ public class MultiplayerProfile : ISingleton
       }
    }
 
-   public readonly Deck[] gearLoadouts = new Deck[3];
+   public readonly Deck[] gearLoadouts = new Deck[k_GearLoadoutCount];
 
    public int currentGearLoadoutIndex { get; private set; }
    public Deck currentGearLoadout
@@ -1032,7 +1032,7 @@ public class MultiplayerProfile : ISingleton
       // Load Decks
       int deckSize = Deck.TroopDeckSize;
       var deckData = RemoteApi.cache.deckConfigurations;
-      for (int i = 0; i < 3; i++)
+      for (int i = 0; i < k_TroopDeckCount; i++)
       {
          for (int j = 0; j < deckSize; j++)
          {
