@@ -341,7 +341,7 @@ public class InteractiveObject : MonoBehaviour
 
     public void AddHitPoint(float HPGained)
     {
-        LocalHitPoints = (float)Math.Min(CurrentHitPoints + HPGained, HitPoints + ShieldHitPoint);
+        LocalHitPoints = Math.Min(CurrentHitPoints + HPGained, HitPoints + ShieldHitPoint);
     }
 
     // PROTECTED MEMBERS
