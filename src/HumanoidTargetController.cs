@@ -124,7 +124,7 @@ public class HumanoidTargetController : TargetController, IEffectsUser
 		{
 			// Takes the first region in sorted order whose colour value is not below the hit
 			// value.
-			if((int)regionValue <= (int)bodyRegions[i].regionColor)
+			if(regionValue <= (int)bodyRegions[i].regionColor)
 				return bodyRegions[i];
 		}
 		// Values above every region give a default BodyRegion, never null.
