@@ -68,7 +68,7 @@ namespace GameClient.Localization
 		/// <summary>
 		/// Tracks the localization that was last loaded
 		/// </summary>
-		int m_CurrentLocalization = (int)(-1);
+		int m_CurrentLocalization = -1;
 		
 
 		// Exposed Properties
