@@ -28,6 +28,6 @@ public class LODController : MonoBehaviour
     void OnDisable()
     {
         // When disabled, the cap is reset to 500, not to the value it had before.
-        Shader.globalMaximumLOD = (int)500;
+        Shader.globalMaximumLOD = 500;
     }
 }
