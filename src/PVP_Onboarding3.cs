@@ -56,14 +56,14 @@ public class PVP_Onboarding3 : MultiplayerMission
 
     protected override IEnumerator PVPOnboardingBehavior()
     {
-        yield return (object)this.Onboarding3();
+        yield return this.Onboarding3();
     }
 
     protected override IEnumerator PopulateMission()
     {
         // Snipers and bases are spawned only once the player resource has loaded.
         while (!this.IsResourceReady("Player_PVP_A"))
-            yield return (object)0;
+            yield return 0;
         this.SpawnSniper(0);
         this.SpawnSniper(1);
         this.ToggleTimerPaused(true);
@@ -86,8 +86,8 @@ public class PVP_Onboarding3 : MultiplayerMission
         this.ToggleMapInteractable(false);
         // Four seconds of play run before the first prompt pauses the mission.
         while (!this.Wait(4f))
-            yield return (object)0;
-        yield return (object)this.PauseMission(1f);
+            yield return 0;
+        yield return this.PauseMission(1f);
         // Vantages 0, 2, 3 and 4 are locked, so the only one left open is the one the prompts
         // point at.
         TugOWar.Instance.LockVantage(0, 1f);
@@ -97,23 +97,23 @@ public class PVP_Onboarding3 : MultiplayerMission
         // Each ShowOnboarding loop yields until its prompt is dismissed, so the prompts appear
         // strictly one after another.
         while (this.ShowOnboarding("$[1114]", "center", 0.0f, string.Empty, false, true, string.Empty))
-            yield return (object)null;
+            yield return null;
         // The map accepts input only while the prompt that points at the Field is showing, and it
         // is locked again before the next prompt.
         this.ToggleMapInteractable(true);
         while (this.ShowOnboarding("$[1115]", "center", 0.0f, "Field", true, false, string.Empty))
-            yield return (object)null;
+            yield return null;
         this.ToggleMapInteractable(false);
         while (this.ShowOnboarding("$[1116]", "center", 0.0f, "Vantage Left", true, false, string.Empty))
-            yield return (object)null;
+            yield return null;
         this.ToggleMapInteractable(true);
         this.ShowUIElements(new string[1] { "Lane Change" });
-        yield return (object)this.UnpauseMission(1f);
+        yield return this.UnpauseMission(1f);
         this.PauseTrainingAI(false);
         while (!this.Wait(2f))
-            yield return (object)0;
+            yield return 0;
         while (this.ShowOnboarding("$[1117]", "center", 0.0f, string.Empty, false, true, string.Empty))
-            yield return (object)null;
+            yield return null;
     }
 
     private IEnumerator PlayerStatic()
@@ -126,7 +126,7 @@ public class PVP_Onboarding3 : MultiplayerMission
             this.enemyHurtTimer += ScriptManager.Instance.DeltaTime;
             if (this.enemyHurtTimer >= 45.0)
                 stayInLoop = false;
-            yield return (object)null;
+            yield return null;
         }
     }
 
