@@ -42,13 +42,13 @@ public class PVP_Onboarding4 : MultiplayerMission
 
     protected override IEnumerator PVPOnboardingBehavior()
     {
-        yield return (object)this.Onboarding4();
+        yield return this.Onboarding4();
     }
 
     protected override IEnumerator PopulateMission()
     {
         while (!this.IsResourceReady("Player_PVP_A"))
-            yield return (object)0;
+            yield return 0;
         this.SpawnSniper(0);
         this.SpawnSniper(1);
         TugOWar.Instance.DisplayPlayerHealth();
@@ -65,26 +65,26 @@ public class PVP_Onboarding4 : MultiplayerMission
 	#region Private Functions
     private IEnumerator Onboarding4()
     {
-        yield return (object)this.PauseMission(1f);
+        yield return this.PauseMission(1f);
         while (this.ShowOnboarding("$[1118]", "center", 0.0f, string.Empty, false, true, string.Empty))
-            yield return (object)null;
+            yield return null;
         while (this.ShowOnboarding("$[1319]", "center", 0.0f, "AutoDeploy", true, false, string.Empty))
-            yield return (object)null;
+            yield return null;
         // The handler is attached only after the AutoDeploy prompt has been dismissed, so an auto
         // deploy change made before that point does not count.
         OnboardingEventManager.Event_AutoDeploySet += new OnboardingEventManager.AutoDeploySet(this.Callback_SetAutodeploy);
         // Waits with no timeout, so the mission stays paused until the player sets auto deploy.
         while (!this.setAutodeploy)
-            yield return (object)0;
+            yield return 0;
         this.AdvanceOnboardingTrigger();
-        yield return (object)this.UnpauseMission(1f);
+        yield return this.UnpauseMission(1f);
         while (!this.Wait(2f))
-            yield return (object)0;
-        yield return (object)this.PauseMission(1f);
+            yield return 0;
+        yield return this.PauseMission(1f);
         // The two text keys joined by a bar are shown together in a single prompt.
         while (this.ShowOnboarding("$[1119]|$[1320]", "center", 0.0f, string.Empty, false, true, string.Empty))
-            yield return (object)null;
-        yield return (object)this.UnpauseMission(1f);
+            yield return null;
+        yield return this.UnpauseMission(1f);
     }
 
     private IEnumerator PlayerStatic()
@@ -95,7 +95,7 @@ public class PVP_Onboarding4 : MultiplayerMission
             this.enemyHurtTimer += ScriptManager.Instance.DeltaTime;
             if (this.enemyHurtTimer >= 45.0)
                 stayInLoop = false;
-            yield return (object)null;
+            yield return null;
         }
     }
 
