@@ -78,7 +78,7 @@ public class ResultScreenPVPPlayerInfo : MonoBehaviour
 		Gun gun = string.IsNullOrEmpty(playerinfo.gun) ? null : WeaponManager.Instance.GetGun(playerinfo.gun);
 
 		playerScore.cardImage.SetCard(gun == null ? null : gun.GetBluePrint());
-		playerScore.killText.text = string.Format("KILLS: {0}",(object)playerinfo.personalKills);
+		playerScore.killText.text = string.Format("KILLS: {0}",playerinfo.personalKills);
 
 		// card kills
 		for (int i = 0; i < 4; i++)
@@ -87,7 +87,7 @@ public class ResultScreenPVPPlayerInfo : MonoBehaviour
 			if (item == null)
 				continue;
 			cardScores[i].cardImage.SetCard(item.baseCard);
-			cardScores[i].killText.text = string.Format("KILLS: {0}", (object)playerinfo.cardKills[i]);
+			cardScores[i].killText.text = string.Format("KILLS: {0}", playerinfo.cardKills[i]);
 		}
 	}
 
