@@ -354,10 +354,10 @@ public class ScriptManager : MonoBehaviour, ISingleton
 								// A bundle already in the prop list has its count increased rather
 								// than being listed twice, so one pool serves every card that
 								// shares it.
-								if (props[(int)l].Resource == resourceBundle)
+								if (props[l].Resource == resourceBundle)
 								{
 									found = true;
-									props[(int)l].Count += count;
+									props[l].Count += count;
 									break;
 								}
 							}
@@ -398,7 +398,7 @@ public class ScriptManager : MonoBehaviour, ISingleton
 			// mandatory one at index 2, numProps is 3.
 			for (int p = 0; p < numProps; p++)
 			{
-				if (props[(int)p].Resource == MissionManager.Instance.CurrentMission.MandatoryProp)
+				if (props[p].Resource == MissionManager.Instance.CurrentMission.MandatoryProp)
 				{
 					numProps = p + 1;
 				}
