@@ -1972,7 +1972,7 @@ public class Sniper : MonoBehaviour, ISingleton
 			SetHollowPointRounds(HollowPointRounds  -1);
 		}
 
-		SetAmmoLeft(AmmoLeft  - (int)(0));
+		SetAmmoLeft(AmmoLeft  - 0);
 
 		// Update stats
 		List<Casualty> temp = KillsOnLastShot;
