@@ -215,9 +215,15 @@ public class ChallengeCrateSummaryScreen : MonoBehaviour
 
                 if (m_Timer <= 0f)
                 {
-                    // DelayAfterCrateComplete has no case in this switch, so the screen stays
-                    // there once it is reached.
                     SetAnimState(m_CrateComplete ? EScreenAnimationState.DelayAfterCrateComplete : EScreenAnimationState.DelayBeforeLeavingScreen);
+                }
+
+                break;
+
+            case EScreenAnimationState.DelayAfterCrateComplete:
+                if (m_Timer <= 0f)
+                {
+                    SetAnimState(EScreenAnimationState.DelayBeforeLeavingScreen);
                 }
 
                 break;
