@@ -257,10 +257,6 @@ public class FrontEndMenuTransitionAnimation : MonoBehaviour
         if (showing == Showing && !reset)
             return;
 
-        // Set before InstantShow/InstantHide so the fallback Showing setter sees no change and
-        // fires no trigger, unless the state was already different.
-        _showing = showing;
-
         if (showing)
         {
             InstantShow();
@@ -269,6 +265,9 @@ public class FrontEndMenuTransitionAnimation : MonoBehaviour
         {
             InstantHide();
         }
+        // Set after InstantShow/InstantHide so the fallback Showing setter still sees the change
+        // and fires its trigger.
+        _showing = showing;
 
         for (int i = 0; i < m_subTransitions.Length; ++i)
         {
