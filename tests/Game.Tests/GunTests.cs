@@ -59,6 +59,30 @@ public class GunTests
         Assert.Equal("sniper_advanced, then assault_basic", World.Run<int, string>(TypeJumpBody, 0));
     }
 
+    /// <summary>
+    /// The armory shown again (WeaponScreen.OnEnable, as the menu's transition in activates it)
+    /// shows its upgrade panel again at once: the panel's transition, hidden as it woke and whose
+    /// animator has no instant show, falls back to its animated show.
+    /// </summary>
+    [Fact]
+    public void TheArmoryShownAgainShowsItsUpgradePanel()
+    {
+        Assert.True(World.Run<int, bool>(ArmoryShownAgainBody, 0));
+    }
+
+    private static bool ArmoryShownAgainBody(int unused)
+    {
+        GameHost.Configure(World.TempFolder());
+        using (WebServices services = GameHost.StartServices())
+        {
+            WeaponScreen.WeaponScreen armory = OpenArmory();
+            var transition = (FrontEndMenuTransitionAnimation)FrontEndScene.Field(armory, "m_WeaponUpgradeTransitionAnimator");
+            armory.gameObject.SetActive(false);
+            armory.gameObject.SetActive(true);
+            return transition.Showing && transition.animator.GetBool("Show");
+        }
+    }
+
     private static string UpgradeBody(int unused)
     {
         GameHost.Configure(World.TempFolder());
