@@ -6,7 +6,7 @@ public interface IStoreCardController
     /// <summary>
     /// Refresh and purchase results come back through the Action callbacks, not return values.
     /// </summary>
-    void RefreshCardStoreData(Action onSuccess);
+    void RefreshCardStoreData(Action onSuccess, Action onFailure = null);
     DateTime GetExpiry();
     IDictionary<string, StoreCardData> GetStoreCardData();
     void BuyCard(string cardName, bool buyAll, Action<string> onCardReceived);

@@ -18,13 +18,17 @@ public class StoreCardController : IStoreCardController
 
     DateTime m_Expiry = DateTime.MinValue;
 
-    public void RefreshCardStoreData(Action onSuccess)
+    public void RefreshCardStoreData(Action onSuccess, Action onFailure = null)
     {
         RemoteApi.GetCardStoreData(
             x => OnGetStoreCardDataSuccess(x, onSuccess), 
             x =>
             {
                 ShadowNetPopups.Instance.ShowShadowNetError(x.code, x.message);
+                if (onFailure != null)
+                {
+                    onFailure();
+                }
             });
     }
 

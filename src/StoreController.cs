@@ -149,11 +149,12 @@ public class StoreController : MonoBehaviour, IStorePurchaseResponder
 
     IEnumerator GetSecondaryStoreData()
     {
+        // A failed request has shown its error; the store then goes on without new card offers.
         bool cardDataFetched = false;
         cardController.RefreshCardStoreData(() => 
             {
                 cardDataFetched = true;
-            });
+            }, () => cardDataFetched = true);
 
        
         while (!cardDataFetched)
