@@ -199,9 +199,9 @@ public class DebugMenu : MonoBehaviour {
 		region = MissionDatabase.Main.m_Regions[ri];
 		regionDropdown.value = ri;
 		regionDropdown.RefreshShownValue();
-		// Keeps the previously chosen package type across region changes; falls back to 0 on first
-		// use.
-		RefreshPackages(package==null?0:(int)package.Type);
+		// Keeps the previously chosen package type across region changes, passed as its dropdown
+		// index (the non-null slots before it); falls back to 0 on first use.
+		RefreshPackages(package==null?0:region.MissionPackages.Take((int)package.Type).Count(p => p != null));
 	}
 
 	public void RefreshPackages(int pi) {
