@@ -196,7 +196,7 @@ namespace GameClient.Analytics
                     break;
 
                 case EParameter.isPayer:
-                    parameterValue = m_saveData.FreePlayer.ToString();
+                    parameterValue = (!m_saveData.FreePlayer).ToString();
                     break;
 
                 case EParameter.purchaseNumber:
@@ -664,7 +664,7 @@ namespace GameClient.Analytics
         {
             string result = string.Empty;
 
-            for (int i = 0; i < rewards.Count - 1; i++)
+            for (int i = 0; i < rewards.Count; i++)
             {
                 result += rewards[i] + ": " + values[i] + ", ";
             }
