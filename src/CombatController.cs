@@ -164,6 +164,8 @@ public class CombatController : IOComponent
 
 	[Tooltip("Damage per bullet")]
 	public float Damage;
+	[NonSerialized]
+	public float BaseDamage; // Damage as loaded, before the mission's damage multiplier
 
 	[Tooltip("Time between two bullets.")]
 	public float FireRate;
@@ -239,6 +241,12 @@ public class CombatController : IOComponent
 			return InitialAimTimer;
 		}
 		return AimTimer;
+	}
+
+	public override void Init()
+	{
+		base.Init();
+		BaseDamage = Damage;
 	}
 
 	public void ResetInitialAim()

@@ -215,9 +215,8 @@ public partial class GameScript : ScriptableObject
 
 		if (obj.GetComponent<CombatController>() != null)
 		{
-			// Multiplies in place on a pooled component, so the factor applies to whatever Damage
-			// the reused object already holds.
-			obj.CombatController.Damage *= MissionManager.Instance.CurrentMission.ServerData.DamageMultiplier;
+			// Applied to the loaded damage, so a pooled object's reuse does not compound it.
+			obj.CombatController.Damage = obj.CombatController.BaseDamage * MissionManager.Instance.CurrentMission.ServerData.DamageMultiplier;
 		}
 	}
 
