@@ -1630,10 +1630,9 @@ public class Sniper : MonoBehaviour, ISingleton
 		int numberHostilesHit = 0;
 		int numberHeadshots = 0;
 
-		// A shot is refused while a reload or rebolt step is active. It is also refused while the
-		// shoot button fill is above zero, and that fill is FireTimer / FireDelay while zoomed, so
-		// the button's cooldown display doubles as the fire-rate gate.
-		if( IsGunLocked() || UIManager.Instance.ShootButtonFill.fillAmount > 0)
+		// A shot is refused while a reload or rebolt step is active, or while the fire timer runs,
+		// zoomed or not; the shoot button's fill shows that timer only while zoomed.
+		if( IsGunLocked() || !FireRateAllowsShot())
 		{
 			return;
 		}
