@@ -108,10 +108,9 @@ public partial class CubemapUtils
 
         for (int i = 0; i < buffer.Length; i++)
         {
-            // Scales the channels linearly by 2.2; no power curve is applied.
-            ret[i].r = buffer[i].r * 2.2f;
-            ret[i].g = buffer[i].g * 2.2f;
-            ret[i].b = buffer[i].b * 2.2f;
+            ret[i].r = Mathf.Pow(buffer[i].r, 2.2f);
+            ret[i].g = Mathf.Pow(buffer[i].g, 2.2f);
+            ret[i].b = Mathf.Pow(buffer[i].b, 2.2f);
             ret[i].a = buffer[i].a;
         }
 
@@ -124,9 +123,9 @@ public partial class CubemapUtils
 
         for (int i = 0; i < buffer.Length; i++)
         {
-            ret[i].r = buffer[i].r * 0.45454544f;
-            ret[i].g = buffer[i].g * 0.45454544f;
-            ret[i].b = buffer[i].b * 0.45454544f;
+            ret[i].r = Mathf.Pow(buffer[i].r, 0.45454544f);
+            ret[i].g = Mathf.Pow(buffer[i].g, 0.45454544f);
+            ret[i].b = Mathf.Pow(buffer[i].b, 0.45454544f);
             ret[i].a = buffer[i].a;
         }
 
